@@ -211,7 +211,17 @@ namespace UnityEngine
 		public Quaternion localRotation { get => localRot; set => localRot = value.Normalized(); }
 		public Vector3 localScale { get => localScl; set => localScl = value; }
 
-		public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
+		Vector3 eulerHint;
+		Quaternion eulerHintRot;
+
+		/// <summary>Returns the angles last set (normalised to 0..360) while the rotation is unchanged, as Unity does.</summary>
+		public Vector3 localEulerAngles
+		{
+			get => localRot.Equals(eulerHintRot) ? new Vector3(Wrap(eulerHint.x), Wrap(eulerHint.y), Wrap(eulerHint.z)) : localRot.eulerAngles;
+			set { localRot = Quaternion.Euler(value).Normalized(); eulerHint = value; eulerHintRot = localRot; }
+		}
+
+		static float Wrap(float a) { a %= 360f; return a < 0f ? a + 360f : a + 0f; }
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
 		public Vector3 position

@@ -64,7 +64,11 @@ namespace UnityEngine
 			foreach (var go in scene.ToArray())
 				if (go.alive && go.activeInHierarchy)
 					foreach (var c in go.components.ToArray())
-						if (c.alive && (!(c is Behaviour b) || b.enabled)) c.Tick(dt);
+						if (c.alive && (!(c is Behaviour b) || b.enabled))
+						{
+							try { c.Tick(dt); }
+							catch (Exception e) { Debug.LogException(e); }
+						}
 			ResumeCoroutines();
 			Broadcast("OnGUI");
 			DestroyPending();

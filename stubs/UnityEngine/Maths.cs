@@ -94,6 +94,7 @@ namespace UnityEngine
 			double d = r * 180.0 / Math.PI % 360.0;
 			if (d < 0) d += 360.0;
 			if (d >= 359.9999) d = 0;
+			d += 0.0;
 			return (float)d;
 		}
 

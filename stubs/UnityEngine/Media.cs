@@ -36,7 +36,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Material
+	public class Material : Object
 	{
 		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
