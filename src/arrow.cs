@@ -181,7 +181,7 @@ public class arrow
 
     // NEW V1.0 METHODS
 
-    public void setHandlerFlash(Color32 theColor, int theTime)
+    public void setHandlerFlash(Color32 theColor, int theTime = 0)
     {
         handlerFlashColor = theColor;
         handlerFlashTime = theTime;
@@ -546,7 +546,7 @@ public class arrow
         return false;
     }
 
-    public void bbqOn(bool solid)
+    public void bbqOn(bool solid = false)
     {
         BBQ = true;
         bbqIsSolidOn = solid;

@@ -52,7 +52,7 @@ public class comboObject
             }
         }
     }
-    public void start(bool thisJustCollected, int whichArrowStarted)
+    public void start(bool thisJustCollected = false, int whichArrowStarted = 0)
     {
         int combos = game.logicMode.countCombos();
         active = true;

@@ -15,6 +15,8 @@ using Pixelplacement;
 /// one second.
 /// </summary>
 public class cookMode : Mode {
+    public cookMode(pinballController game) : base(game, 100, "cookMode", "game") { this.game = game; } // SKELETON: the mode's start sequence is missing
+
 
     pinballController game;
 

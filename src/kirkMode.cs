@@ -4,6 +4,8 @@ using System.Text;
 
 public class kirkMode : Mode
 {
+    public kirkMode(pinballController game) : base(game, 100, "kirkMode", "game") { this.game = game; } // SKELETON: the mode's start sequence is missing
+
     private pinballController game;
     private string player_name;
     private mode_score modeScoreObject;

@@ -393,7 +393,7 @@ public class leatherfaceMode : Mode
             game.arrowColorBuild,
             "pulsing",
             (byte)2,
-            new Mode.AnonDelayedHandler(() =>
+            new AnonDelayedHandler(() =>
             {
                 game.lightShows.chain_cw.play(2, false, null);
                 buildVictimValue(0.25f);
@@ -404,7 +404,7 @@ public class leatherfaceMode : Mode
             game.arrowColorBuild,
             "pulsing",
             (byte)2,
-            new Mode.AnonDelayedHandler(() =>
+            new AnonDelayedHandler(() =>
             {
                 game.lightShows.chain_ccw.play(2, false, null);
                 buildVictimValue(0.75f);
@@ -426,7 +426,7 @@ public class leatherfaceMode : Mode
             50,
             "pulsing",
             (byte)2,
-            new Mode.AnonDelayedHandler(() =>
+            new AnonDelayedHandler(() =>
             {
                 leatherfaceExtra(75000);
             }),
@@ -438,7 +438,7 @@ public class leatherfaceMode : Mode
             50,
             "pulsing",
             (byte)5,
-            new Mode.AnonDelayedHandler(() =>
+            new AnonDelayedHandler(() =>
             {
                 leatherfaceExtra(75000);
             }),
@@ -450,7 +450,7 @@ public class leatherfaceMode : Mode
             50,
             "pulsing",
             (byte)5,
-            new Mode.AnonDelayedHandler(() =>
+            new AnonDelayedHandler(() =>
             {
                 leatherfaceExtra(25000);
             }),
@@ -462,7 +462,7 @@ public class leatherfaceMode : Mode
             50,
             "pulsing",
             (byte)5,
-            new Mode.AnonDelayedHandler(() =>
+            new AnonDelayedHandler(() =>
             {
                 leatherfaceExtra(50000);
             }),

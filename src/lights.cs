@@ -118,7 +118,7 @@ public static class lights
 
     }
 
-    public static void blinkCross(Color32 colorLeft, Color32 colorRight, double blinkTime)
+    public static void blinkCross(Color32 colorLeft, Color32 colorRight, double blinkTime = 1)
     {
         apronLeft.blink(colorLeft, apronFlashFrames, true, blinkTime);
         apronRight.blink(colorRight, apronFlashFrames, true, blinkTime);
@@ -252,7 +252,7 @@ public static class lights
         deadbars[3].off();
     }
 
-    public static void apronFadeBetweenCross(Color32 colorA, Color32 colorB, double fadeTimeSeconds)
+    public static void apronFadeBetweenCross(Color32 colorA, Color32 colorB, double fadeTimeSeconds = 1)
     {
         apronLeft.fadeBetween(colorA, colorB, fadeTimeSeconds);
         apronRight.fadeBetween(colorB, colorA, fadeTimeSeconds);
@@ -307,20 +307,20 @@ public static class lights
         deadbars[3].flash(whatColor, flashTime);
     }
 
-    public static void deadbarFlashLeft(Color32 whatColor, double flashTime)
+    public static void deadbarFlashLeft(Color32 whatColor, double flashTime = 1)
     {
         deadbars[0].flash(whatColor, flashTime);
         deadbars[1].flash(whatColor, flashTime);
 
     }
 
-    public static void deadbarFlashRight(Color32 whatColor, double flashTime)
+    public static void deadbarFlashRight(Color32 whatColor, double flashTime = 1)
     {
         deadbars[2].flash(whatColor, flashTime);
         deadbars[3].flash(whatColor, flashTime);
     }
 
-    public static void deadbarFadeBetweenCross(Color32 colorA, Color32 colorB, double fadeTimeSeconds)
+    public static void deadbarFadeBetweenCross(Color32 colorA, Color32 colorB, double fadeTimeSeconds = 1)
     {
         deadbars[0].fadeBetween(colorA, colorB, fadeTimeSeconds);
         deadbars[1].fadeBetween(colorA, colorB, fadeTimeSeconds);
@@ -339,7 +339,7 @@ public static class lights
 
 
 
-    public static void deadbarFadeTo(Color32 whatColor, double fadeTime)
+    public static void deadbarFadeTo(Color32 whatColor, double fadeTime = 2)
     {
         deadbars[0].fadeTo(whatColor, fadeTime);
         deadbars[1].fadeTo(whatColor, fadeTime);

@@ -100,19 +100,19 @@ public class menuSystem : Mode {
         // Display order of the categories; select_category matches on these titles, so a title
         // changed here must also change there.
         this.categories = new List<menuCategory>() {
-            cat_switchTest = new menuCategory(game, "SWITCH TEST"),
-            cat_stuckswitchTest = new menuCategory(game, "STUCK SWITCH TEST"),
-            cat_lightTest = new menuCategory(game, "LIGHT TEST"),
-            cat_GameSettings = new menuCategory(game, "GAMEPLAY SETTINGS"),
-            cat_Standardsettings = new menuCategory(game, "AUDIO/VIDEO SETTINGS"),
-            cat_Coilsettings = new menuCategory(game, "COIL SETTINGS"),
-            cat_Coiltest = new menuCategory(game, "COIL TEST"),
-            cat_ServoTest = new menuCategory(game, "SERVO SETTINGS"),
-            cat_pricing = new menuCategory(game, "PRICING/REPLAY"),
-            cat_Utilities = new menuCategory(game, "UTILITIES"),
-            cat_audits = new menuCategory(game, "AUDITS"),
-            cat_SwitchReports = new menuCategory(game, "SWITCH REPORTS"),
-            cat_BurnInTest = new menuCategory(game, "BURN-IN TESTS")
+            (cat_switchTest = new menuCategory(game, "SWITCH TEST")),
+            (cat_stuckswitchTest = new menuCategory(game, "STUCK SWITCH TEST")),
+            (cat_lightTest = new menuCategory(game, "LIGHT TEST")),
+            (cat_GameSettings = new menuCategory(game, "GAMEPLAY SETTINGS")),
+            (cat_Standardsettings = new menuCategory(game, "AUDIO/VIDEO SETTINGS")),
+            (cat_Coilsettings = new menuCategory(game, "COIL SETTINGS")),
+            (cat_Coiltest = new menuCategory(game, "COIL TEST")),
+            (cat_ServoTest = new menuCategory(game, "SERVO SETTINGS")),
+            (cat_pricing = new menuCategory(game, "PRICING/REPLAY")),
+            (cat_Utilities = new menuCategory(game, "UTILITIES")),
+            (cat_audits = new menuCategory(game, "AUDITS")),
+            (cat_SwitchReports = new menuCategory(game, "SWITCH REPORTS")),
+            (cat_BurnInTest = new menuCategory(game, "BURN-IN TESTS"))
         };
 
         game.flippermode.disable_flippers();

@@ -22,6 +22,8 @@ using Text = UnityEngine.UI.Text;
 
 public class pamMode : Mode
 {
+    public pamMode(pinballController game) : base(game, 100, "pamMode", "game") { this.game = game; } // SKELETON: the mode's start sequence is missing
+
 
     // *********************************************************************************
     // **  Class Variables

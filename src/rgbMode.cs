@@ -9,6 +9,8 @@ using System.IO.Ports;
 /// </summary>
 public static class rgbMode
 {
+    public enum flashPriority { low, medium, high } // SKELETON
+
     public static pinballController game;
 
     public static SerialPort lightKit;
