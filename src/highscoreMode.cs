@@ -215,12 +215,11 @@ public class highscoreMode : Mode
     }
 
     /// <summary>
-    /// The menu opened during the entry ends the game without the entry or the match.
+    /// A game ended from the menu or restarted during the entry ends it without the match.
     /// </summary>
-    public bool evt_menusystem_started()
+    public override void reset()
     {
         modeStarted = false;
         delaySystem.cancel_delayed("hsTimeout", Name);
-        return true;
     }
 }

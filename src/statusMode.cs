@@ -178,4 +178,10 @@ public class statusMode : Mode
         game.basegamemode.suppressBaseUpdate = false;
         if (resume) game.callEvent("resume_game");
     }
+
+    public override void reset()
+    {
+        released(false);
+        clearInfoScreens();
+    }
 }

@@ -91,10 +91,10 @@ public class tiltMode : Mode
         return true;
     }
 
-    public bool evt_game_started()
+    public override void reset()
     {
         tiltSuppress = false;
         diverterMask = false;
-        return evt_ball_starting();
+        evt_ball_starting();
     }
 }
