@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Judges the tilt bob (switch "tilt"). Each hit during a ball counts as a warning; once the count
 /// passes the WARNINGS BEFORE TILT setting the ball is tilted: flippers and slings go dead, scoring
-/// stops and the balls drain. A hit within TILT COOLDOWN seconds of the last counted one is the bob
-/// still swinging and is ignored. myTiltMode draws the warning and the tilt.
+/// and the ball saves stop, and the balls drain. A hit within TILT COOLDOWN seconds of the last
+/// counted one is the bob still swinging and is ignored. myTiltMode draws the warning and the tilt.
 /// </summary>
 public class tiltMode : Mode
 {
@@ -76,6 +76,8 @@ public class tiltMode : Mode
         game.scoring_enabled = false;
         game.flippermode.disable_flippers();
         game.slingmode.disable();
+        game.ballsavemode.disable_save();
+        game.ballsavemode.disableMBsave();
         game.callEvent("tilt");
     }
 
