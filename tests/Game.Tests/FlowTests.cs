@@ -154,6 +154,87 @@ public class FlowTests
         Assert.True(h.shows("ABC"), h.report());
     }
 
+    static void press(pinballController game, string sw)
+    {
+        game.key2Switch(sw, "_active");
+        game.key2Switch(sw, "_inactive");
+    }
+
+    [Fact]
+    public void tilt_hits_count_only_in_play_and_unmasked_and_no_warnings_tilts_at_once()
+    {
+        using Harness h = Harness.Start(false);
+        h.ticks(5);
+        pinballController game = h.game;
+        game.gameStarted = true;
+        game.scoring_enabled = true;
+
+        game.tiltmode.setTiltSuppress(true);
+        press(game, "tilt");
+        game.tiltmode.setTiltSuppress(false);
+        game.tiltmode.diverterMask = true;
+        press(game, "tilt");
+        game.tiltmode.diverterMask = false;
+        Assert.Equal(0, game.tiltmode.tiltWarningCount);
+
+        game.tilt_warnings = 0;
+        press(game, "tilt");
+        Assert.True(game.tiltmode.tilted);
+        // Tilted, the bob counts no more; the next ball starts clean.
+        h.ticks(50 * 10);
+        press(game, "tilt");
+        Assert.Equal(1, game.tiltmode.tiltWarningCount);
+        game.tiltmode.evt_ball_starting();
+        Assert.False(game.tiltmode.tilted);
+        Assert.Equal(0, game.tiltmode.tiltWarningCount);
+    }
+
+    [Fact]
+    public void high_score_places_credits_and_mode_records_go_to_the_players_who_earned_them()
+    {
+        File.Delete("/game/game_settings/highscores.json");
+        using Harness h = Harness.Start(false);
+        h.ticks(5);
+        pinballController game = h.game;
+        listener l = new listener(game);
+        game.add_mode(l);
+        game.machine_pricing.free_play.value = false;
+        game.machine_pricing.bonus_highscore.value = true;
+        int awarded = game.game_audits.highscore_credits_awards.which;
+        for (int i = 0; i < 3; i++)
+        {
+            game.addPlayer();
+        }
+        // Player 1 only ties 2nd place (30,000,000), so takes 3rd; player 2 beats the champion;
+        // player 3 makes no place but set the DINNER record.
+        game.players[0].score = 30000000;
+        game.players[1].score = 60000000;
+        game.players[2].score = 100;
+        mode_score dinner = highscoreHandler.getModeScoreObject("DINNER");
+        highscoreHandler.setModeNewTopScore(dinner, 2, "PLAYER 3", 5000000);
+        // Modes that never fetch their record pass none.
+        highscoreHandler.setModeNewTopScore(null, 0, "PLAYER 1", 1);
+        Assert.Equal(("", 0L), highscoreHandler.getRecordsFromMode(null));
+
+        game.highscoremode.start_highscore_mode();
+        Assert.True(h.shows("3RD PLACE"), h.report());
+        for (int i = 0; i < 3; i++) press(game, "startButton");
+        Assert.True(h.shows("GRAND CHAMPION"), h.report());
+        press(game, "rightFlipper");
+        for (int i = 0; i < 3; i++) press(game, "startButton");
+        Assert.True(h.shows("TOP DINNER"), h.report());
+        // Player 3 enters nothing: the entry times out and the record keeps "PLAYER 3".
+        h.ticks(50 * game.gameplay_settings.highScoreTimeout.value + 2);
+
+        Assert.Contains("highscore_ended", l.seen);
+        Assert.Equal(("BBB", 60000000L), highscoreHandler.getScore(0));
+        Assert.Equal(("AAA", 30000000L), highscoreHandler.getScore(3));
+        Assert.Equal(("", 30000000L), highscoreHandler.getScore(2));
+        Assert.Equal(("PLAYER 3", 5000000L), highscoreHandler.getRecordsFromMode(dinner));
+        Assert.Equal(2, game.coindropmode.credits);
+        Assert.Equal(awarded + 2, game.game_audits.highscore_credits_awards.which);
+    }
+
     [Fact]
     public void holding_a_flipper_shows_the_status_and_letting_go_resumes_the_game()
     {
