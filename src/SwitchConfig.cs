@@ -18,8 +18,8 @@ public class switchDefine
     public bool isReversed;
 
     /// <summary>
-    /// createSwitch always passes false for isReversed here; the real inversion is sent straight to
-    /// Warden.invert_switch.
+    /// isReversed is the inversion createSwitch sends to Warden.invert_switch, kept so the board
+    /// can be configured again after a reconnect.
     /// </summary>
     public switchDefine(byte Num, int ramp, int debounce, bool isReversed)
     {
@@ -398,7 +398,7 @@ public static class SwitchConfig
         reverseState.Add(false);
         switchKeyNum.Add(key, num);
         switchNumKey.Add(num, key);
-        switches.Add(key, new switchDefine(num, ramp, debounce, false));
+        switches.Add(key, new switchDefine(num, ramp, debounce, isReversed));
         switchPos.Add(key, new switchXY(mapX, mapY, num));
         // Warden's debounce takes a byte; the unclamped value is still kept in switchDefine.
         if (debounce > 255)

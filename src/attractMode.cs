@@ -147,7 +147,7 @@ public class attractMode : Mode {
 		// which_ls is -1 only before the first show has started.
 		if (which_ls > -1) lightShowManager.stop_all(); // kill prior ls before starting new one
     which_ls += 1;
-    // Cycles through lamp shows 0 to 5, so ralbevio must hold at least six entries.
+    // Cycles through lamp shows 0 to 5, so corwin must hold at least six entries.
     if (which_ls >= 6) which_ls = 0;
 
 		// Alternates between a GI fade and a steady full brightness on each show change.
@@ -163,7 +163,7 @@ public class attractMode : Mode {
 			game.logicMode.giSetBrightness(255);
 
 		}
-		game.lightShows.ralbevio[which_ls].play(2, true);
+		game.lightShows.corwin[which_ls].play(2, true);
 
     delaySystem.delay("next_ls", Name, 4, () => {
       this.next_ls();

@@ -74,7 +74,7 @@ public static class delaySystem
     /// Reusing an existing key reschedules it and replaces the handler, so no duplicate is created.
     /// Delay 1.5 gives 75 ticks.
     /// </summary>
-    public static void delay(string Name, string modeName, double Delay, System.Delegate Handler, object Param = null)
+    public static Delayed delay(string Name, string modeName, double Delay, System.Delegate Handler, object Param = null)
     {
         System.Text.StringBuilder newname = new System.Text.StringBuilder(Name); // StringBuilder >=.NET2
         newname.Append(modeName);
@@ -87,10 +87,12 @@ public static class delaySystem
                 item.timeInTicks = (int)(Delay * 50d);
                 item.Handler = Handler;
                 item.Param = Param;
-                return;
+                return item;
             }
         }
-        delays.Add(new Delayed(newname.ToString(), Delay, Handler, Param, modeName));
+        Delayed d = new Delayed(newname.ToString(), Delay, Handler, Param, modeName);
+        delays.Add(d);
+        return d;
     }
 
     public static void dispatch_delays()

@@ -19,7 +19,7 @@ public class eobMode : Mode
 
   private bool startTotalsFromHere;
 
-  public eobMode(pinballController game) : base(game, priority: 100, name: "eobmode", lightBase: "game")
+  public eobMode(pinballController game) : base(game, priority: 100, name: "eobmode", modeType: "game")
   {
     this.game = game;
 

@@ -25,7 +25,7 @@ public class flipperMode:Mode
 	/// Looks up the four EOS switch numbers once here, so the pinotaur setup later reads these
 	/// fields and needs the switch names already registered.
 	/// </summary>
-	public flipperMode(pinballController game):base(game, priority:9999, name:"flippermode", type:"system"){		
+	public flipperMode(pinballController game):base(game, priority:9999, name:"flippermode", modeType:"system"){		
 		this.game = game;
 
 		left_eos_num = this.game.getSwitchNumber("left_eos");

@@ -59,10 +59,10 @@ public class knockerShakerMode : Mode
 			knockerhits--;
 			if(knockerhits > 0){
 				delaySystem.delay(
-					tag: "execute_knocker",
-					mode: Name,
-					time_seconds: knockSpacing,
-					callback: delegate () {
+					Name: "execute_knocker",
+					modeName: Name,
+					Delay: knockSpacing,
+					Handler: delegate () {
 						knockerKnock();
 				});
 			}
@@ -87,10 +87,10 @@ public class knockerShakerMode : Mode
 		game.hookLockMode.shakerIgnore = true;
 
 		delaySystem.delay(
-			tag: "shakerMask",
-			mode: Name,
-			time_seconds: fadeTime,
-			callback: delegate () {
+			Name: "shakerMask",
+			modeName: Name,
+			Delay: fadeTime,
+			Handler: delegate () {
 				game.hookLockMode.shakerIgnore = false;
 			});
 
@@ -99,10 +99,10 @@ public class knockerShakerMode : Mode
 		//time_ms is the length and total amount of time that the shaker should be active
 		shakerActive = true;
 		delaySystem.delay(
-			tag: "shakerMaskOff",
-			mode: Name,
-			timeMS: time_ms,
-			callback: delegate () {
+			Name: "shakerMaskOff",
+			modeName: Name,
+			Delay: time_ms / 1000.0,
+			Handler: delegate () {
 				shakerActive = false;
 			});
 
@@ -146,10 +146,10 @@ public class knockerShakerMode : Mode
 
 		//gap time
 		delaySystem.delay(
-			tag: "chainsawChop_gap",
-			mode: Name,
-			time_seconds: .5,
-			callback: delegate () {
+			Name: "chainsawChop_gap",
+			modeName: Name,
+			Delay: .5,
+			Handler: delegate () {
 				//longer chomp
 				shakeItBaby(1500, 12);
 			});

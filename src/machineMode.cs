@@ -25,7 +25,7 @@ public class machineMode : Mode
     public bool bonusBallActive;
     public int random_number = 0;
     public bool out_of_menu = false;
-    private byte lastVolume;
+    private int lastVolume;
     public bool delete_once = false;
     public bool playerAddSuppress;
     public bool gameended = true;
