@@ -15,4 +15,14 @@ public static class ListExtensions
             list[j] = tmp;
         }
     }
+
+    /// <summary>
+    /// Removes the item at index and returns it.
+    /// </summary>
+    public static T PopAt<T>(this List<T> list, int index)
+    {
+        T item = list[index];
+        list.RemoveAt(index);
+        return item;
+    }
 }

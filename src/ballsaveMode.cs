@@ -160,7 +160,7 @@ public class ballsaveMode : Mode {
     update_lamps();
   }
 
-	public bool riskyBallSaveTime(double time, bool overrideRiskyEnable, bool onlyIfOneBall) // 11/10/19 - added override
+	public bool riskyBallSaveTime(double time, bool overrideRiskyEnable = false, bool onlyIfOneBall = false) // 11/10/19 - added override
 	{
 		if (game.machinemode.bonusBallActive)
 		{

@@ -132,7 +132,7 @@ public class comboMode : Mode
                     {
                         if (!game.logicMode.superSpinner)
                         {
-                            game.logicMode.superSpinnerEnable(whichArrow: 0,playSFX: true);
+                            game.logicMode.superSpinnerEnable(0, true);
                         }
                         else
                         {

@@ -74,6 +74,8 @@ public static class delaySystem
     /// Reusing an existing key reschedules it and replaces the handler, so no duplicate is created.
     /// Delay 1.5 gives 75 ticks.
     /// </summary>
+    public static Delayed delay(string Name, string modeName, double Delay, AnonDelayedHandler Handler) => delay(Name, modeName, Delay, (System.Delegate)Handler);
+
     public static Delayed delay(string Name, string modeName, double Delay, System.Delegate Handler, object Param = null)
     {
         System.Text.StringBuilder newname = new System.Text.StringBuilder(Name); // StringBuilder >=.NET2

@@ -1963,7 +1963,7 @@ public class doorMode : Mode {
         return true;
     }
 
-    public void rearScoopTimer(double numSeconds, bool autoKick=true, bool quickBallSave=false, bool soundFX=true, bool lightShow=true) {
+    public void rearScoopTimer(double numSeconds = 0.1, bool autoKick=true, bool quickBallSave=false, bool soundFX=true, bool lightShow=true) {
         reenableAutoKick = autoKick;
 
         if (soundFX) {

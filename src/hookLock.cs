@@ -1488,7 +1488,7 @@ public class hookLock : Mode {
   /// The hold is capped at 2,000 ms. The tilt mask stays on 0.5 s longer than the open time, so the
   /// diverter's jolt isn't read as a tilt.
   /// </summary>
-  public void opengate(double theTime, bool makeSound = true)
+  public void opengate(double theTime = 0.75, bool makeSound = true)
   {
 
     int pulseMS = (int)(theTime * 1000);

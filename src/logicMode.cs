@@ -3573,6 +3573,11 @@ public class logicMode : Mode
     } //ends deadend combos
 
     //COMBO SETTINGS
+    public void combo_settings(bool enable = false)
+    {
+        combo_settings(enable, enable);
+    }
+
     public void combo_settings(bool splashTrue, bool lightTrue)
     {
         comboSplashEnable = splashTrue;
@@ -4161,7 +4166,7 @@ public class logicMode : Mode
     /// <summary>
     /// Runs the grinder at servo value 10 with no ball check. sw_grind_exit_active ends the dump.
     /// </summary>
-    public void dumpGrinder(bool disableOnExit)
+    public void dumpGrinder(bool disableOnExit = false)
     {
         grinderDumping = true; //suppresses most normal grinder actions
         disableGrinderAfterDump = disableOnExit;
@@ -5024,7 +5029,7 @@ public class logicMode : Mode
     /// 0.05 to 3 s. Example: baseline 100, 1 s: from 227, 127 / 50 ticks = 2 per tick in integer
     /// steps, so the failsafe or target ends it.
     /// </summary>
-    public void apronFlash(double time, bool dupeToRGB = true)
+    public void apronFlash(double time = 0.5, bool dupeToRGB = true)
     {
         if (apronFlashActive) { return; }  // Can't flash while already flashing      
 
@@ -5102,7 +5107,7 @@ public class logicMode : Mode
     }
     //backglass effects
 
-    public void backglassBlink(double time)
+    public void backglassBlink(double time = 1)
     {
         //kill it if they suppressed it in options
         if (game.backglassBlinkOn == 0) { return; }
@@ -5114,7 +5119,7 @@ public class logicMode : Mode
     /// <summary>
     /// Same shape as apronFlash, but the step is a float with a minimum of 0.5 per tick.
     /// </summary>
-    public void backglassFlash(double time)
+    public void backglassFlash(double time = 0.5)
     {
         backglassFlashActive = true;
         backglassFlashValue = game.backglassBrightness + 127;
@@ -5347,7 +5352,7 @@ public class logicMode : Mode
     /// Off at speed ticks and on at 2 × speed, then the count restarts. Starting at on − 1 turns
     /// the light on at the first tick.
     /// </summary>
-    public void giFlash(int speed, int bright, double durationSeconds, int doneLevel = 255, bool withApron = false)
+    public void giFlash(int speed, int bright = 255, double durationSeconds = 2.5, int doneLevel = 255, bool withApron = false)
     {
         if (speed < 1) { speed = 1; }
         giEffectLevel = bright;

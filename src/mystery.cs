@@ -67,7 +67,7 @@ public class mystery : Mode
 		game.logicMode.mysteryModeActive = true;
 		game.countSeconds = false;
 		game.logicMode.actionCashInEnable = false;
-		game.logicMode.frontScoopHoldState(isheld: true);
+		game.logicMode.frontScoopHoldState(true);
 		game.showTotalsMode.resetNextLit();
 		game.combomode.endSlice(false);
 		game.basegamemode.LCDstate = basegameMode.gameStates.modeActive;
@@ -365,10 +365,10 @@ public class mystery : Mode
 			else
 			{
 				audioHelper.playSFX("cash_register");
-				game.logicMode.giBinaryControl(turnOn: true);
+				game.logicMode.giBinaryControl(true);
 				sawState = 10;
 				tickTimer = 0;
-				game.logicMode.frontScoopHoldState(isheld: false);
+				game.logicMode.frontScoopHoldState(false);
 				game.logicMode.eject_front_scoop_warning(1.5);
 			}
 			break;
@@ -463,9 +463,9 @@ public class mystery : Mode
 		audioHelper.stopSFX(7);
 		audioHelper.playSFX("saw_stop", 7);
 		copApronActive = false;
-		game.logicMode.setModeColor(game.arrowWhite, overDrive: true);
-		game.logicMode.apronGI(on: true);
-		game.logicMode.apronFlash(1.0, overDrive: true);
+		game.logicMode.setModeColor(game.arrowWhite, true);
+		game.logicMode.apronGI(true);
+		game.logicMode.apronFlash(1.0, true);
 		// This delay reuses the same name as the one in endMysteryMeat.
 		delaySystem.delay("shakersHauntedCigarBar", Name, 0.25, (AnonDelayedHandler)delegate
 		{
@@ -515,7 +515,7 @@ public class mystery : Mode
 		{
 			coilControl.coils["knocker"].pulse(5);
 			audioHelper.playSFX("sawSlap");
-			game.logicMode.apronFlash(0.5, overDrive: true);
+			game.logicMode.apronFlash(0.5, true);
 			pinAPI.led_disable("mystery_scoop", 1, true);
 			game.lightShows.sawStop.play(2);
 			stopSaw();
@@ -540,10 +540,10 @@ public class mystery : Mode
 			game.addScore(slotPoints[slot]);
 			break;
 		case 2:
-			game.machinemode.lightExtraBall(audio: true);
+			game.machinemode.lightExtraBall(true);
 			break;
 		case 3:
-			game.hookLockMode.lightHookLock(audio: true);
+			game.hookLockMode.lightHookLock(true);
 			game.hookLockMode.update_lamps();
 			break;
 		case 4:
