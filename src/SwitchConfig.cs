@@ -179,6 +179,12 @@ public static class SwitchConfig
     {
         game = gameLink;
         reverseState = new ArrayList();
+        // A machine built again in the same run starts from empty tables.
+        foreach (IDictionary table in new IDictionary[] { switches, switchNumKey, switchKeyNum, switchPos, switch_labels, switch_visible_label, timingLogDic })
+            table.Clear();
+        switchData.Clear();
+        switch_base_copy.Clear();
+        timingData.Clear();
         // This is a cross-reference array.	Each key will be a transposition between
         // the "slam_switches" a "left_flipper_switch" and such above
         // and its important to get the name and index in the right order (along with

@@ -120,7 +120,7 @@ public static class Warden
         // --- Reconnect Scheduling ---
         public void ScheduleReconnect()
         {
-            if (!isReconnecting)
+            if (!isReconnecting && !emergency_shutdown)
             {
                 // Raised for the game to show; it is never cleared here.
                 game.showDisconnect = true;
@@ -153,7 +153,7 @@ public static class Warden
         // --- Reconnect Loop ---
         private void Reconnect()
         {
-            while (isReconnecting)
+            while (isReconnecting && !emergency_shutdown)
             {
                 try
                 {
@@ -805,6 +805,9 @@ public static class Warden
     public static bool Connect(pinballController _game, string winCOMport = "COM4")
     {
         game = _game;
+        // Each connection boots afresh.
+        bootScans = 0;
+        emergency_shutdown = false;
         serial = new SerialPort();
 
         try

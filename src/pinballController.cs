@@ -284,6 +284,12 @@ public class pinballController
     {
         pinAPI.game = this;
         rgbMode.game = this;
+        // Nothing an earlier machine in this run left behind carries over.
+        delaySystem.reset();
+        lightShowManager.stop_all();
+        coilControl.coils.Clear();
+        pinAPI.audioFilesToLoad = 0;
+        pinAPI.audioLoadProgress = 0;
 
         loadSettings();
         copySettings();
