@@ -47,6 +47,7 @@ public static class Warden
 
         // Reconnect handling
         private volatile bool isReconnecting = false;
+        private volatile bool stoppedForGood = false;
         private const int reconnectInterval = 1000; // 1 second
 
         // Hex message debug
@@ -106,9 +107,11 @@ public static class Warden
         /// Clearing isRunning makes both worker loops end after their current pass. Closing the
         /// port also makes a blocked read or write throw, which releases the thread.
         /// </summary>
-        public void Stop()
+        public void Stop(bool forGood = false)
         {
             Debug.Log("Stopping COM port " + thisPortName + " and associated threads");
+            // Stopped for good (Warden.shutdown), the port is not opened again.
+            stoppedForGood |= forGood;
             isRunning = false;
             lock (lockObject)
             {
@@ -120,7 +123,7 @@ public static class Warden
         // --- Reconnect Scheduling ---
         public void ScheduleReconnect()
         {
-            if (!isReconnecting && !emergency_shutdown)
+            if (!isReconnecting && !stoppedForGood)
             {
                 // Raised for the game to show; it is never cleared here.
                 game.showDisconnect = true;
@@ -153,7 +156,7 @@ public static class Warden
         // --- Reconnect Loop ---
         private void Reconnect()
         {
-            while (isReconnecting && !emergency_shutdown)
+            while (isReconnecting && !stoppedForGood)
             {
                 try
                 {
@@ -162,6 +165,8 @@ public static class Warden
 
                     lock (lockObject)
                     {
+                        if (stoppedForGood)
+                            break;
                         if (serialPort.IsOpen)
                         {
                             Debug.LogWarning("Port " +  thisPortName + " was open before reconnect attempt, closing...");
@@ -1082,7 +1087,7 @@ public static class Warden
         disable_48V();
         emergency_shutdown = true;
 
-        serialManager.Stop();
+        serialManager.Stop(true);
         Debug.LogError("WARDEN: shutting down");
     }
 
