@@ -1,5 +1,8 @@
-public static class VideoPlaybackBehavior
+/// <summary>
+/// How a base video call treats the playing video; the value is the frame argument of
+/// vplayer.baseVideoControl, where 65535 means "leave the frame where it is".
+/// </summary>
+public enum VideoPlaybackBehavior
 {
-    // The frame argument of vplayer.baseVideoControl that means "leave the frame where it is".
-    public const int IgnorePlaylists = 65535;
+    IgnorePlaylists = 65535
 }

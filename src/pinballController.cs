@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -236,7 +235,6 @@ public class pinballController
     int badMessagesWarden;
     int badMessagesThreads;
     int badMessagesReported;
-    Stopwatch watchDogeClock = Stopwatch.StartNew();
     long lastPingMs;
     long lastReplyMs;
     const long watchDogePingMs = 2000;
@@ -832,7 +830,7 @@ public class pinballController
         {
             return;
         }
-        long now = watchDogeClock.ElapsedMilliseconds;
+        long now = Environment.TickCount64;
         if (now - lastPingMs >= watchDogePingMs)
         {
             lastPingMs = now;
@@ -862,7 +860,7 @@ public class pinballController
     /// </summary>
     public void watchDogeResponse()
     {
-        lastReplyMs = watchDogeClock.ElapsedMilliseconds;
+        lastReplyMs = Environment.TickCount64;
         if (bootstrapped)
         {
             return;
@@ -873,8 +871,8 @@ public class pinballController
     }
 
     /// <summary>
-    /// Configures every switch and coil on the board again and reads every switch back, so what
-    /// the board lost is rebuilt. Runs on Warden's reconnect thread too: it only sends.
+    /// Configures every switch on the board again and reads it back, so the switch states lost
+    /// during an outage are rebuilt. Runs on Warden's reconnect thread too: it only sends.
     /// </summary>
     public void reconnectScan()
     {
@@ -885,7 +883,6 @@ public class pinballController
             Warden.set_switch_debounce(sw.number, (byte)Math.Min(sw.debounce, 255));
             Warden.get_switch_state(sw.number);
         }
-        coilControl.apply_settings(this);
     }
 
     // A bad opcode or an overflow in Warden's receive thread.
