@@ -355,7 +355,7 @@ public class pinballController
             logicMode, basegamemode, doorMode, combomode, ballsavemode, bbqMode, freezerMode,
             hookLockMode, knockershakermode, rolloverMode, eobmode, showTotalsMode, statusmode,
             tiltmode, slingmode, new myTiltMode(this),
-            attractmode, new myAttractMode(this) })
+            attractmode, new myAttractMode(this), displaylist })
         {
             add_mode(m);
             residentModes.Add(m);
