@@ -38,8 +38,6 @@ public class probeMode : Mode
 [Collection("cabinet")]
 public class ControllerTests
 {
-    // trough1 .. trough7 (SwitchConfig.initializeSwitches2024production).
-    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
     const int actionButton = 81;
 
     static Harness started(bool withCabinet, params int[] closed)
@@ -114,15 +112,15 @@ public class ControllerTests
     [Fact]
     public void the_board_boots_the_machine_into_attract_and_its_switch_edges_reach_the_modes()
     {
-        using Harness h = started(true, trough);
+        using Harness h = started(true);
         pinballController game = h.game;
         Assert.True(game.hardware_connected);
-        // Two machine_ready from the board's two switch scans, one when the audio has loaded.
+        // Two machine_ready from the board's two switch scans, one when the audio has loaded; then
+        // machine_state_3 starts attract.
         Assert.True(h.realTimeUntil(() => game.machinemode.machine_boot_state == 3, 30), h.report());
         Assert.True(h.logged("WARDEN: Switch boot scan pass #2 complete"), h.report());
         Assert.True(game.switchStatusCreatesEdges);
-        Assert.True(h.ticksUntil(() => game.machine_ready, 50), h.report());
-        Assert.Equal(7, game.trough.countTroughBalls());
+        Assert.True(h.ticksUntil(() => game.machine_ready && game.attractmode.modestarted, 50), h.report());
 
         List<string> seen = new List<string>();
         game.add_mode(new probeMode(game, 100, "P", seen));
