@@ -92,9 +92,9 @@ public static class delaySystem
                 return item;
             }
         }
-        Delayed d = new Delayed(newname.ToString(), Delay, Handler, Param, modeName);
-        delays.Add(d);
-        return d;
+        Delayed added = new Delayed(newname.ToString(), Delay, Handler, Param, modeName);
+        delays.Add(added);
+        return added;
     }
 
     public static void dispatch_delays()
