@@ -311,7 +311,7 @@ public class pinballController
 
         for (int i = 0; i < shotArrows.GetLength(0); i++)
         {
-            arrows.Add(new arrow((byte)shotArrows[i, 0], i, shotArrows[i, 1] / 100f, this, shotArrows[i, 2], shotArrows[i, 3] == 1));
+            arrows.Add(new arrow((byte)shotArrows[i, 0], i, 0.25f, this, shotArrows[i, 1], shotArrows[i, 2] == 1));
         }
         // The index of each combo matches arrow.comboOn's combo numbers.
         combos.Add(new comboObject("lowLeftCombo", this));
@@ -368,31 +368,33 @@ public class pinballController
         pingWatchDoge();
     }
 
-    // One row per shot arrow: LED, score multiplier in percent, splat show (-1 none), takes combos.
+    // One row per shot arrow: LED, splat show (-1 none), takes part in combos. The shots have
+    // inserts 60-75; the door, freeze target, eyeball and VUK arrows are the inserts of those names
+    // in LightConfig.
     static readonly int[,] shotArrows = {
-        { 0, 100, 0, 1 },   // 0 left orbit
-        { 1, 100, 1, 1 },   // 1 left ramp 2
-        { 2, 100, 2, 1 },   // 2 right ramp 2
-        { 3, 100, 3, 1 },   // 3 right orbit
-        { 4, 50, -1, 0 },   // 4 standup Q
-        { 5, 50, -1, 0 },   // 5 drop target / scoop entry
-        { 6, 50, -1, 0 },   // 6 standup B
-        { 7, 75, 4, 1 },    // 7 left sneakback
-        { 8, 100, 5, 1 },   // 8 left loop
-        { 9, 100, 6, 1 },   // 9 left ramp 1
-        { 10, 150, 7, 0 },  // 10 door
-        { 11, 100, 8, 1 },  // 11 right ramp 1
-        { 12, 100, 9, 1 },  // 12 right loop
-        { 13, 100, 10, 0 }, // 13 back right VUK lane
-        { 14, 50, -1, 0 },  // 14 freeze target top
-        { 15, 50, -1, 0 },  // 15 freeze target middle
-        { 16, 50, -1, 0 },  // 16 freeze target bottom
-        { 17, 50, -1, 0 },  // 17 back left standup
-        { 18, 50, -1, 0 },  // 18 back right standup
-        { 19, 50, -1, 0 },  // 19 captive ball
-        { 20, 100, -1, 0 }, // 20 back right VUK
-        { 21, 50, -1, 0 },  // 21 windmill
-        { 22, 100, -1, 0 }, // 22 right loop (franklin light)
+        { 60, 0, 1 },   // 0 left orbit
+        { 61, 1, 1 },   // 1 left ramp 2
+        { 62, 2, 1 },   // 2 right ramp 2
+        { 63, 3, 1 },   // 3 right orbit
+        { 64, -1, 0 },  // 4 standup Q
+        { 65, -1, 1 },  // 5 drop target / scoop entry
+        { 66, -1, 0 },  // 6 standup B
+        { 67, 4, 1 },   // 7 left sneakback
+        { 68, 5, 1 },   // 8 left loop
+        { 69, 6, 1 },   // 9 left ramp 1
+        { 3, 7, 0 },    // 10 door (door_arrow)
+        { 70, 8, 1 },   // 11 right ramp 1
+        { 71, 9, 1 },   // 12 right loop
+        { 72, 10, 0 },  // 13 back right VUK lane
+        { 48, -1, 0 },  // 14 freeze target top (right_target_1)
+        { 49, -1, 0 },  // 15 freeze target middle (right_target_2)
+        { 50, -1, 0 },  // 16 freeze target bottom (right_target_3)
+        { 0, -1, 0 },   // 17 back left standup (back_left_eyeball)
+        { 1, -1, 0 },   // 18 back right standup (back_right_eyeball)
+        { 73, -1, 0 },  // 19 captive ball
+        { 47, -1, 0 },  // 20 back right VUK (right_rear_VUK)
+        { 74, -1, 0 },  // 21 windmill
+        { 75, -1, 0 },  // 22 right loop (franklin light)
     };
 
     void loadSettings()
