@@ -304,8 +304,8 @@ public class pinballController
 
         // Each switch is configured on the board and read back: the first boot scan.
         SwitchConfig.initializeSwitches2024production(this);
+        // Configured on the board by updateSettings, once the modes are built.
         coilControl.createCoils();
-        coilControl.apply_settings(this);
         lights.setupDeadbar(this);
         lightShows = new LightShows();
 
@@ -519,10 +519,6 @@ public class pinballController
     public void updateCamera()
     {
         Camera cam = Camera.main;
-        if (cam == null)
-        {
-            return;
-        }
         if (cameraHomeSize < 0f)
         {
             cameraHome = cam.transform.position;
