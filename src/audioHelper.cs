@@ -5,6 +5,8 @@ using UnityEngine;
 
 public class audioHelper // SKELETON
 {
+    public static void init(pinballController game) { } // SKELETON
+    public static void setVolume(params object[] a) { } // SKELETON
     public static dynamic LoadAudio_ogg(params object[] a) => null; // SKELETON
     public static dynamic clearFades(params object[] a) => null; // SKELETON
     public static dynamic clearVoiceQueue(params object[] a) => null; // SKELETON

@@ -5,6 +5,7 @@ using UnityEngine;
 
 public class highscoreHandler // SKELETON
 {
+    public static void load() { } // SKELETON
     public static dynamic getModeScoreCount(params object[] a) => null; // SKELETON
     public static dynamic getModeScoreObject(params object[] a) => null; // SKELETON
     public static dynamic last_scores; // SKELETON

@@ -171,6 +171,8 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
+		public float pitch = 1f;
+		public float panStereo;
 		[SerializeField] float vol = 1f;
 
 		public float volume { get => vol; set => vol = Mathf.Clamp01(value); }
