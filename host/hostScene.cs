@@ -136,7 +136,9 @@ public static class hostScene
 
 	static string textOf(appendTextX text)
 	{
-		return text.text;
+		// TODO(host): read the display's text field directly once appendTextX lands.
+		object value = typeof(appendTextX).GetField("text")?.GetValue(text) ?? typeof(appendTextX).GetProperty("text")?.GetValue(text);
+		return value?.ToString() ?? "";
 	}
 
 	static bool hidden(GameObject go)
