@@ -101,7 +101,8 @@ public static class hostScene
 	}
 
 	/// <summary>
-	/// Every text now shown, as "name: text", then every image's name. Shown means active and not
+	/// Every text now shown, as "text name: value" (a line break written \n), and every image, as
+	/// "image name", sorted. Shown means active and not
 	/// on a parked layer or the hidden debug curtain (those sit at z above 0, behind the visible
 	/// base layer).
 	/// </summary>
@@ -117,7 +118,7 @@ public static class hostScene
 			appendTextX text = go.GetComponent<appendTextX>();
 			if (text != null)
 			{
-				shown.Add("text " + go.name + ": " + textOf(text));
+				shown.Add("text " + go.name + ": " + textOf(text).Replace("\n", "\\n"));
 			}
 			else if (go.GetComponent<appendImage>() != null || go.GetComponent<fadeImage>() != null)
 			{
@@ -131,7 +132,7 @@ public static class hostScene
 	/// <summary>The texts now shown, without their names.</summary>
 	public static List<string> texts()
 	{
-		return screen().Where(s => s.StartsWith("text ")).Select(s => s.Substring(s.IndexOf(": ") + 2)).ToList();
+		return Object.FindObjectsOfType<appendTextX>().Where(t => !hidden(t.gameObject)).Select(textOf).ToList();
 	}
 
 	static string textOf(appendTextX text)

@@ -1,0 +1,274 @@
+// The shared test harness: starts the cabinet stand-in, builds the host's scene in this process,
+// steps the engine loop (50 ticks = 1 s of game time, no real-time waiting unless asked), sends
+// switch lines, reads the screen and the log, and shuts everything down. Tests that use it are in
+// [Collection("cabinet")] and run one at a time.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+public sealed class Harness : IDisposable
+{
+	readonly List<string> log = new List<string>();
+	readonly List<string> cabinetOut = new List<string>();
+	Process cabinet;
+
+	/// <summary>The object carrying vplayer; vp.game is the controller once Start has run.</summary>
+	public vplayer vp { get; private set; }
+	public pinballController game => vp.game;
+
+	/// <summary>
+	/// Does the README's install step for this checkout, starts the cabinet stand-in (unless
+	/// withCabinet is false), waits for its READY and closes the given switches (balls resting
+	/// on them at power-on), then builds the host's scene. Nothing runs until the loop is stepped.
+	/// </summary>
+	public static Harness Start(bool withCabinet = true, params int[] closed)
+	{
+		Harness h = new Harness();
+		try
+		{
+			install();
+			if (withCabinet)
+			{
+				h.startCabinet();
+				foreach (int sw in closed)
+				{
+					h.cabinet.StandardInput.WriteLine("close " + sw);
+				}
+				h.cabinet.StandardInput.Flush();
+				h.waitCabinet(() => h.cabinetLines().Count(l => l.StartsWith("SWITCH ")) >= closed.Length, "closing " + string.Join(" ", closed));
+			}
+			Engine.consoleLog = Environment.GetEnvironmentVariable("HARNESS_LOG") == "1";
+			Application.logMessageReceived += h.onLog;
+			h.vp = hostScene.build();
+		}
+		catch
+		{
+			h.Dispose();
+			throw;
+		}
+		return h;
+	}
+
+	/// <summary>The repository's root: the folder above src/ (Application.dataPath).</summary>
+	public static string root => Path.GetDirectoryName(Path.GetFullPath(Application.dataPath).TrimEnd('/'));
+
+	// The README's install step: the folders under /game and the assets link (left alone when it
+	// is a real folder, which an installed cabinet has).
+	static void install()
+	{
+		foreach (string dir in new[] { "/game/code", "/game/game_settings", "/game/audits", "/game/logs", "/game/media" })
+		{
+			Directory.CreateDirectory(dir);
+		}
+		string assets = Path.Combine(root, "assets");
+		FileInfo link = new FileInfo("/game/code/assets");
+		if (Directory.Exists(assets) && (link.LinkTarget != null || !Directory.Exists(link.FullName)))
+		{
+			if (link.LinkTarget != assets)
+			{
+				if (link.LinkTarget != null)
+				{
+					link.Delete();
+				}
+				File.CreateSymbolicLink(link.FullName, assets);
+			}
+		}
+	}
+
+	void startCabinet()
+	{
+		ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Cabinet.dll"));
+		start.RedirectStandardInput = true;
+		start.RedirectStandardOutput = true;
+		start.RedirectStandardError = true;
+		start.UseShellExecute = false;
+		cabinet = Process.Start(start);
+		cabinet.OutputDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add(e.Data); };
+		cabinet.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add("stderr: " + e.Data); };
+		cabinet.BeginOutputReadLine();
+		cabinet.BeginErrorReadLine();
+		waitCabinet(() => cabinetSaid("READY"), "READY");
+	}
+
+	void waitCabinet(Func<bool> done, string what)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (cabinet.HasExited || clock.Elapsed.TotalSeconds > 20)
+			{
+				throw new InvalidOperationException("the cabinet stand-in did not answer " + what + ":\n" + string.Join("\n", cabinetLines()));
+			}
+			Thread.Sleep(20);
+		}
+	}
+
+	void onLog(string message, string stack, LogType type)
+	{
+		lock (log)
+		{
+			log.Add(type == LogType.Exception ? message + "\n" + stack : message);
+		}
+	}
+
+	/// <summary>Steps the loop n fixed ticks (1/50 s of game time each) without waiting.</summary>
+	public void ticks(int n)
+	{
+		Engine.Ticks(n);
+	}
+
+	/// <summary>Steps the loop without waiting until done() holds; false after maxTicks.</summary>
+	public bool ticksUntil(Func<bool> done, int maxTicks)
+	{
+		for (int i = 0; i < maxTicks; i++)
+		{
+			if (done())
+			{
+				return true;
+			}
+			Engine.Ticks(1);
+		}
+		return done();
+	}
+
+	/// <summary>
+	/// Runs the loop in real time (frames of 1/30 s) until done() holds; false after maxSeconds. For
+	/// waits on the board, whose answers cross the serial link in real time.
+	/// </summary>
+	public bool realTimeUntil(Func<bool> done, double maxSeconds)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (clock.Elapsed.TotalSeconds > maxSeconds || Engine.quitRequested)
+			{
+				return false;
+			}
+			Engine.Frame();
+			Thread.Sleep(TimeSpan.FromSeconds(Engine.frameTime));
+		}
+		return true;
+	}
+
+	/// <summary>Runs the loop in real time for this many seconds.</summary>
+	public void realTime(double seconds)
+	{
+		realTimeUntil(() => false, seconds);
+	}
+
+	/// <summary>
+	/// Sends one line to the cabinet stand-in (close N, open N, hit N, wait S); for a switch line, runs
+	/// the loop in real time until the cabinet has sent it and a few frames more, so the game has read it.
+	/// </summary>
+	public void send(string line)
+	{
+		int before = cabinetLines().Count;
+		cabinet.StandardInput.WriteLine(line);
+		cabinet.StandardInput.Flush();
+		string[] word = line.Split(' ');
+		if (word[0] == "close" || word[0] == "open" || word[0] == "hit")
+		{
+			string ack = "SWITCH " + word[1] + (word[0] == "close" ? " closed" : " opened");
+			realTimeUntil(() => cabinetLines().Skip(before).Any(l => l == ack), 5);
+			realTime(0.1);
+		}
+	}
+
+	/// <summary>Closes and opens a switch with this many game ticks between (a hit).</summary>
+	public void hit(int sw, int holdTicks = 5)
+	{
+		send("close " + sw);
+		ticks(holdTicks);
+		send("open " + sw);
+	}
+
+	/// <summary>Presses and releases a key on the keyboard (a frame down, then up).</summary>
+	public void key(KeyCode k)
+	{
+		Engine.PressKey(k);
+		Engine.Frame();
+		Engine.Frame();
+	}
+
+	/// <summary>Every text now shown ("text name: value") and every image ("image name").</summary>
+	public List<string> screen()
+	{
+		return hostScene.screen();
+	}
+
+	/// <summary>True when a text now shown contains s.</summary>
+	public bool shows(string s)
+	{
+		return hostScene.texts().Any(t => t.Contains(s));
+	}
+
+	/// <summary>The Debug.Log lines so far (exceptions with their stack).</summary>
+	public List<string> logLines()
+	{
+		lock (log)
+		{
+			return log.ToList();
+		}
+	}
+
+	public bool logged(string s)
+	{
+		return logLines().Any(l => l.Contains(s));
+	}
+
+	/// <summary>The lines the cabinet stand-in printed so far (one per board command).</summary>
+	public List<string> cabinetLines()
+	{
+		lock (cabinetOut)
+		{
+			return cabinetOut.ToList();
+		}
+	}
+
+	public bool cabinetSaid(string s)
+	{
+		return cabinetLines().Any(l => l.Contains(s));
+	}
+
+	/// <summary>The screen, the last log lines and the cabinet's last lines, for a failed assertion.</summary>
+	public string report(int lines = 40)
+	{
+		List<string> l = logLines();
+		List<string> c = cabinetLines();
+		return "screen:\n" + string.Join("\n", screen()) + "\nlog:\n" + string.Join("\n", l.Skip(Math.Max(0, l.Count - lines)))
+			+ "\ncabinet:\n" + string.Join("\n", c.Skip(Math.Max(0, c.Count - lines)));
+	}
+
+	/// <summary>Runs the quit sequence (OnApplicationQuit, OnDisable), clears the scene and ends the cabinet.</summary>
+	public void Dispose()
+	{
+		Application.logMessageReceived -= onLog;
+		Engine.Shutdown();
+		Engine.consoleLog = true;
+		if (cabinet != null)
+		{
+			try
+			{
+				cabinet.StandardInput.WriteLine("quit");
+				cabinet.StandardInput.Flush();
+				if (!cabinet.WaitForExit(5000))
+				{
+					cabinet.Kill();
+				}
+			}
+			catch (InvalidOperationException)
+			{
+			}
+			catch (IOException)
+			{
+			}
+			cabinet.Dispose();
+			cabinet = null;
+		}
+	}
+}
