@@ -15,6 +15,7 @@ public sealed class Harness : IDisposable
 	readonly List<string> log = new List<string>();
 	readonly List<string> cabinetOut = new List<string>();
 	Process cabinet;
+	const string setpriv = "/usr/bin/setpriv";
 
 	/// <summary>The object carrying vplayer; vp.game is the controller once Start has run.</summary>
 	public vplayer vp { get; private set; }
@@ -81,13 +82,45 @@ public sealed class Harness : IDisposable
 
 	void startCabinet()
 	{
-		ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
+		string dotnet = Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet";
+		ProcessStartInfo start = new ProcessStartInfo(File.Exists(setpriv) ? setpriv : dotnet);
+		if (File.Exists(setpriv))
+		{
+			// The stand-in outlives a closed standard input; the parent-death signal ends it (and
+			// removes its device links) when this test process dies without disposing the harness.
+			start.ArgumentList.Add("--pdeathsig");
+			start.ArgumentList.Add("TERM");
+			start.ArgumentList.Add("--");
+			start.ArgumentList.Add(dotnet);
+		}
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Cabinet.dll"));
 		start.RedirectStandardInput = true;
 		start.RedirectStandardOutput = true;
 		start.RedirectStandardError = true;
 		start.UseShellExecute = false;
-		cabinet = Process.Start(start);
+		// The signal follows the thread that started the child, so that thread lives as long as the child.
+		ManualResetEventSlim started = new ManualResetEventSlim();
+		Exception failed = null;
+		Thread owner = new Thread(() =>
+		{
+			try
+			{
+				cabinet = Process.Start(start);
+			}
+			catch (Exception e)
+			{
+				failed = e;
+			}
+			started.Set();
+			cabinet?.WaitForExit();
+		});
+		owner.IsBackground = true;
+		owner.Start();
+		started.Wait();
+		if (failed != null)
+		{
+			throw failed;
+		}
 		cabinet.OutputDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add(e.Data); };
 		cabinet.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add("stderr: " + e.Data); };
 		cabinet.BeginOutputReadLine();
