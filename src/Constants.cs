@@ -1,9 +1,5 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class Constants // SKELETON
+public static class Constants
 {
-    public static dynamic debug_level; // SKELETON
+    // 0 keeps the optional diagnostics quiet; 1 and above print them.
+    public static int debug_level = 0;
 }

@@ -1,10 +1,28 @@
-// SKELETON: replaced by the real class
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
-public static class ListExtensions // SKELETON
+public static class ListExtensions
 {
-    public static void Shuffle<T>(this IList<T> list) { } // SKELETON
-    public static T PopAt<T>(this List<T> list, int index) { T r = list[index]; list.RemoveAt(index); return r; } // SKELETON
+    /// <summary>
+    /// Shuffles the list in place (Fisher-Yates).
+    /// </summary>
+    public static void Shuffle<T>(this IList<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T tmp = list[i];
+            list[i] = list[j];
+            list[j] = tmp;
+        }
+    }
+
+    /// <summary>
+    /// Removes the item at index and returns it.
+    /// </summary>
+    public static T PopAt<T>(this List<T> list, int index)
+    {
+        T item = list[index];
+        list.RemoveAt(index);
+        return item;
+    }
 }

@@ -76,8 +76,6 @@ public static class delaySystem
     /// </summary>
     public static Delayed delay(string Name, string modeName, double Delay, AnonDelayedHandler Handler) => delay(Name, modeName, Delay, (System.Delegate)Handler);
 
-    public static Delayed delay(string tag, string mode, AnonDelayedHandler callback, double time_seconds = 0, int timeMS = 0) => delay(tag, mode, timeMS > 0 ? timeMS / 1000d : time_seconds, callback);
-
     public static Delayed delay(string Name, string modeName, double Delay, System.Delegate Handler, object Param = null)
     {
         System.Text.StringBuilder newname = new System.Text.StringBuilder(Name); // StringBuilder >=.NET2
