@@ -43,7 +43,7 @@ public static class highscoreHandler
 
     public static void load()
     {
-        table = withDefaults((highscore_Table)table.Load());
+        table = withDefaults((highscore_Table)new highscore_Table("highscores.json").Load());
         pendingModeRecords.Clear();
         save();
     }

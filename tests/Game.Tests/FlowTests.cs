@@ -7,8 +7,8 @@ using Xunit;
 [Collection("cabinet")]
 public class FlowTests
 {
-    // trough1 .. trough4 hold the four balls (SwitchConfig.initializeSwitches2024production).
-    static readonly int[] trough = { 49, 6, 5, 4 };
+    // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
+    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
     const int shooter = 7, tilt = 84, launch = 85, leftFlipper = 86, rightFlipper = 80, startButton = 87, coin = 90;
 
     // A mode that notes the events the flow raises for the game's modes.
@@ -28,22 +28,29 @@ public class FlowTests
         public bool evt_highscore_ended() { seen.Add("highscore_ended"); return true; }
     }
 
+    // Boots into attract, then the seven balls come to rest in the trough.
     static Harness attract(bool freePlay = true)
     {
         File.Delete("/game/game_settings/highscores.json");
-        Harness h = Harness.Start(true, trough);
-        Assert.True(h.realTimeUntil(() => h.game.attractmode.modestarted, 60), h.report());
+        Harness h = Harness.Start(true);
+        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
+        foreach (int sw in trough)
+        {
+            h.send("close " + sw);
+        }
+        // Start is taken once the boot's ball search has swept the playfield.
+        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
         h.game.machine_pricing.free_play.value = freePlay;
         h.game.updateSettings();
         return h;
     }
 
-    // The trough kicks the first ball: it leaves trough4's place and lands in the shooter lane;
-    // the launch button plunges it onto the playfield.
+    // The trough kicks the first ball: the stack rolls down from trough7 and the ball lands in
+    // the shooter lane; the launch button plunges it onto the playfield.
     static void serveAndPlunge(Harness h)
     {
         Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
-        h.send("open " + trough[3]);
+        h.send("open " + trough[6]);
         h.send("close " + shooter);
         Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.scoring_enabled, 100), h.report());
         h.send("close " + launch);
@@ -80,7 +87,7 @@ public class FlowTests
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("WARDEN disable_flippers") && h.cabinetSaid("WARDEN clear_autoactions"), 5), h.report());
 
         // The dead ball drains: the end of ball shows the tilt, and the next ball starts untilted.
-        h.send("close " + trough[3]);
+        h.send("close " + trough[6]);
         Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 30), h.report());
         Assert.False(game.tiltmode.tilted);
         Assert.Equal(0, game.tiltmode.tiltWarningCount);
@@ -205,8 +212,9 @@ public class FlowTests
         {
             game.addPlayer();
         }
-        // Player 1 only ties 2nd place (30,000,000), so takes 3rd; player 2 beats the champion;
-        // player 3 makes no place but set the DINNER record.
+        // Player 2 beats the champion (50,000,000) and moves everyone down; player 1 only ties the
+        // old 2nd place (30,000,000), so comes after it, 4th; player 3 makes no place but set the
+        // DINNER record.
         game.players[0].score = 30000000;
         game.players[1].score = 60000000;
         game.players[2].score = 100;
@@ -217,19 +225,20 @@ public class FlowTests
         Assert.Equal(("", 0L), highscoreHandler.getRecordsFromMode(null));
 
         game.highscoremode.start_highscore_mode();
-        Assert.True(h.shows("3RD PLACE"), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("4TH PLACE"), 2), h.report());
         for (int i = 0; i < 3; i++) press(game, "startButton");
-        Assert.True(h.shows("GRAND CHAMPION"), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("GRAND CHAMPION"), 2), h.report());
         press(game, "rightFlipper");
         for (int i = 0; i < 3; i++) press(game, "startButton");
-        Assert.True(h.shows("TOP DINNER"), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("TOP DINNER"), 2), h.report());
         // Player 3 enters nothing: the entry times out and the record keeps "PLAYER 3".
         h.ticks(50 * game.gameplay_settings.highScoreTimeout.value + 2);
 
         Assert.Contains("highscore_ended", l.seen);
         Assert.Equal(("BBB", 60000000L), highscoreHandler.getScore(0));
-        Assert.Equal(("AAA", 30000000L), highscoreHandler.getScore(3));
-        Assert.Equal(("", 30000000L), highscoreHandler.getScore(2));
+        Assert.Equal(("", 50000000L), highscoreHandler.getScore(1));
+        Assert.Equal(("", 30000000L), highscoreHandler.getScore(3));
+        Assert.Equal(("AAA", 30000000L), highscoreHandler.getScore(4));
         Assert.Equal(("PLAYER 3", 5000000L), highscoreHandler.getRecordsFromMode(dinner));
         Assert.Equal(2, game.coindropmode.credits);
         Assert.Equal(awarded + 2, game.game_audits.highscore_credits_awards.which);
