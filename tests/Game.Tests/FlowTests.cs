@@ -9,7 +9,7 @@ public class FlowTests
 {
     // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int shooter = 7, tilt = 84, launch = 85, leftFlipper = 86, rightFlipper = 80, startButton = 87, coin = 90;
+    const int shooter = 7, tilt = 84, launch = 85, rightFlipper = 80, startButton = 87, coin = 90, menuButton = 91, backButton = 94;
 
     // A mode that notes the events the flow raises for the game's modes.
     class listener : Mode
@@ -159,6 +159,36 @@ public class FlowTests
         Assert.True(h.ticksUntil(() => game.attractmode.modestarted, 50 * 20), h.report());
         Assert.True(h.ticksUntil(() => h.shows("TOP SCORES"), 50 * 80), h.report());
         Assert.True(h.shows("ABC"), h.report());
+    }
+
+    [Fact]
+    public void the_coil_test_pulses_the_chosen_coil_and_burn_in_runs_coils_then_lights()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        h.hit(menuButton);
+        // COIL TEST is the 7th category, BURN-IN TESTS the 13th.
+        for (int i = 0; i < 6; i++) h.hit(rightFlipper);
+        h.hit(startButton);
+        h.hit(rightFlipper);
+        h.hit(startButton);
+        List<string> coils = new List<string>(coilControl.coils.Keys);
+        Assert.True(h.realTimeUntil(() => h.cabinetSaid("WARDEN pulse coil=" + coilControl.getNumber(coils[1])), 5), h.report());
+        Assert.True(h.shows("PULSED"), h.report());
+
+        h.hit(backButton);
+        for (int i = 0; i < 6; i++) h.hit(rightFlipper);
+        h.hit(startButton);
+        Assert.True(h.ticksUntil(() => h.shows("BURN-IN TESTS"), 5), h.report());
+        h.hit(startButton);
+        // One coil a second (GAP PER COIL): the third is reached after two.
+        h.ticks(50 * 2 + 5);
+        Assert.True(h.realTimeUntil(() => h.cabinetSaid("WARDEN pulse coil=" + coilControl.getNumber(coils[2])), 5), h.report());
+        h.hit(rightFlipper);
+        h.hit(startButton);
+        Assert.True(h.realTimeUntil(() => h.cabinetSaid("WARDEN set_all_leds rgb=192,0,0"), 5), h.report());
+        h.hit(backButton);
+        Assert.True(h.ticksUntil(() => h.shows("MENU SYSTEM"), 5), h.report());
     }
 
     static void press(pinballController game, string sw)
