@@ -32,6 +32,9 @@ public static class rgbMode
 
     public const byte OPCODE_TOPPER_ALL = 0xd0;
 
+    // Flash speeds for setFlash (0-3).
+    public enum flashPriority { low, medium, high }
+
     private static string lightKitPortNameWindows;
 
     private static bool connected = false;
