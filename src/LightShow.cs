@@ -46,6 +46,7 @@ public class LightShow {
         pinAPI.led_disable(0, 76, false);
         return false;
       }
+      if (totalFrames == 0) return true; // a repeating empty show has no frame to draw
     }
 		// each frame holds only the lights that changed: light index, red, green, blue
 		int entries = animationData[current_index].Count / 4;
