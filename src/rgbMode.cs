@@ -9,6 +9,8 @@ using System.IO.Ports;
 /// </summary>
 public static class rgbMode
 {
+    public enum flashPriority { low, medium, high } // flash speeds for setFlash (0-3)
+
     public static pinballController game;
 
     public static SerialPort lightKit;
@@ -31,9 +33,6 @@ public static class rgbMode
     public const byte OPCODE_SPEAKERS_TIMER = 0xef;
 
     public const byte OPCODE_TOPPER_ALL = 0xd0;
-
-    // Flash speeds for setFlash (0-3).
-    public enum flashPriority { low, medium, high }
 
     private static string lightKitPortNameWindows;
 
