@@ -1,9 +1,25 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
+using System.Collections;
 using UnityEngine;
 
-public class CoroutineController // SKELETON
+/// <summary>
+/// Runs coroutines for code that is not a MonoBehaviour, on one object kept for the whole run.
+/// </summary>
+public static class CoroutineController
 {
-    public static dynamic Start(params object[] a) => null; // SKELETON
+    class runner : MonoBehaviour
+    {
+    }
+
+    static runner host;
+
+    public static Coroutine Start(IEnumerator routine)
+    {
+        if (host == null)
+        {
+            GameObject go = new GameObject("CoroutineController");
+            Object.DontDestroyOnLoad(go);
+            host = go.AddComponent<runner>();
+        }
+        return host.StartCoroutine(routine);
+    }
 }

@@ -1,9 +1,15 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
+using System.Diagnostics;
 
-public class Time // SKELETON
+/// <summary>
+/// The game's clock in seconds since start, for Mode's absolute-time delays. Being global, it
+/// hides UnityEngine.Time in every file of the game.
+/// </summary>
+public static class Time
 {
-    public static double GetTime() => 0; // SKELETON
+    static Stopwatch clock = Stopwatch.StartNew();
+
+    public static double GetTime()
+    {
+        return clock.Elapsed.TotalSeconds;
+    }
 }

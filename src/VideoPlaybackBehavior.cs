@@ -1,9 +1,8 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class VideoPlaybackBehavior // SKELETON
+/// <summary>
+/// How a base video call treats the playing video; the value is the frame argument of
+/// vplayer.baseVideoControl, where 65535 means "leave the frame where it is".
+/// </summary>
+public enum VideoPlaybackBehavior
 {
-    public static dynamic IgnorePlaylists; // SKELETON
+    IgnorePlaylists = 65535
 }

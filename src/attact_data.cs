@@ -1,12 +1,14 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class attact_data // SKELETON
+/// <summary>
+/// One attract screen: the event that draws it (evt_ + method_call) and how long it stays up.
+/// </summary>
+public class attact_data
 {
-    public attact_data(params object[] a) { } // SKELETON
-    public attact_data() { } // SKELETON
-    public double time; // SKELETON
-    public string method_call; // SKELETON
+    public string method_call;
+    public double time;
+
+    public attact_data(string method_call, double time)
+    {
+        this.method_call = method_call;
+        this.time = time;
+    }
 }
