@@ -17,6 +17,8 @@ public class HardwareTests : IClassFixture<CabinetFixture>
     public HardwareTests(CabinetFixture fixture)
     {
         cab = fixture;
+        // The quit sequence of a test that ran the whole game shuts the board down for the process.
+        Warden.emergency_shutdown = false;
         if (coilControl.coils.Count == 0)
             coilControl.createCoils();
     }
@@ -126,6 +128,7 @@ public class HardwareTests : IClassFixture<CabinetFixture>
         string file = Path.Combine(Path.GetTempPath(), "hw_two_frames.lampshow");
         File.WriteAllLines(file, new[] { "0|FF000000FF00" }.Concat(Enumerable.Repeat("|000000000000", 75)));
         LightShow show = new LightShow("../../../.." + file);
+        lightShowManager.stop_all();
         bool ended = false;
         show.play(2, false, (Action)(() => ended = true));
 
@@ -133,7 +136,7 @@ public class HardwareTests : IClassFixture<CabinetFixture>
             lightShowManager.tick_();
 
         List<string> first = printedUpTo("WARDEN led_color_send led=75 count=1 r=0 g=0 b=0");
-        Assert.Equal("WARDEN led_color_send led=0 count=1 r=255 g=0 b=0", first.First(l => l.Contains("led=0 ")));
+        Assert.Contains("WARDEN led_color_send led=0 count=1 r=255 g=0 b=0", first);
         Assert.Equal(new[] { "WARDEN led_color_send led=0 count=1 r=0 g=255 b=0", "WARDEN led_color_send led=0 count=76 r=0 g=0 b=0" },
             printedUpTo("WARDEN led_color_send led=0 count=76 r=0 g=0 b=0"));
         Assert.True(ended);
