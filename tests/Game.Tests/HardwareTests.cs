@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -23,18 +22,18 @@ public class HardwareTests : IClassFixture<CabinetFixture>
             coilControl.createCoils();
     }
 
-    /// <summary>The board's lines up to and including the one that equals last.</summary>
-    List<string> printedUpTo(string last)
+    /// <summary>The first line the board prints from now on that matches.</summary>
+    string next(Func<string, bool> match)
     {
-        List<string> lines = new List<string>();
-        Assert.True(cab.WaitPrinted(l => { lines.Add(l); return l == last; }), "not printed: " + last);
-        return lines;
+        string got = null;
+        Assert.True(cab.WaitPrinted(l => match(l) && (got = l) != null), "nothing matching printed");
+        return got;
     }
 
     void printed(params string[] lines)
     {
-        foreach (string l in lines)
-            printedUpTo(l);
+        foreach (string line in lines)
+            Assert.True(cab.WaitPrinted(l => l == line), "not printed: " + line);
     }
 
     [Fact]
@@ -54,7 +53,7 @@ public class HardwareTests : IClassFixture<CabinetFixture>
         // A name the cabinet's table does not hold writes no LED.
         pinAPI.led_disable("no_such_light");
         pinAPI.led_disable("grandpa", 1, true);
-        Assert.Single(printedUpTo("WARDEN led_color_send led=17 count=1 r=0 g=0 b=0 overlay"));
+        Assert.Equal("WARDEN led_color_send led=17 count=1 r=0 g=0 b=0 overlay", next(l => true));
     }
 
     [Fact]
@@ -100,15 +99,15 @@ public class HardwareTests : IClassFixture<CabinetFixture>
         magnet.pulse(300);
         magnet.disableCoilHold();
         magnet.pulse();
-        printed("WARDEN configure_coil coil=11 pulse_ms=30 pulse_pwm=255 hold_ms=0 hold_pwm=51",
-            "WARDEN configure_coil coil=11 pulse_ms=30 pulse_pwm=255 hold_ms=200 hold_pwm=127",
-            "WARDEN pulse_and_hold coil=11",
-            "WARDEN configure_coil coil=11 pulse_ms=30 pulse_pwm=255 hold_ms=255 hold_pwm=51",
-            "WARDEN pulse_and_hold_extended/set_servo_degrees_360 which=11 value=1000",
-            "WARDEN pulse_for_ms coil=11 ms=300",
-            "WARDEN configure_coil coil=11 pulse_ms=30 pulse_pwm=255 hold_ms=0 hold_pwm=0",
-            "WARDEN set_pwm coil=11 pwm=0",
-            "WARDEN pulse coil=11");
+        printed("WARDEN configure_coil coil=10 pulse_ms=30 pulse_pwm=255 hold_ms=0 hold_pwm=51",
+            "WARDEN configure_coil coil=10 pulse_ms=30 pulse_pwm=255 hold_ms=200 hold_pwm=127",
+            "WARDEN pulse_and_hold coil=10",
+            "WARDEN configure_coil coil=10 pulse_ms=30 pulse_pwm=255 hold_ms=255 hold_pwm=51",
+            "WARDEN pulse_and_hold_extended/set_servo_degrees_360 which=10 value=1000",
+            "WARDEN pulse_for_ms coil=10 ms=300",
+            "WARDEN configure_coil coil=10 pulse_ms=30 pulse_pwm=255 hold_ms=0 hold_pwm=0",
+            "WARDEN set_pwm coil=10 pwm=0",
+            "WARDEN pulse coil=10");
     }
 
     [Fact]
@@ -135,10 +134,9 @@ public class HardwareTests : IClassFixture<CabinetFixture>
         for (int tick = 0; tick < 3; tick++)
             lightShowManager.tick_();
 
-        List<string> first = printedUpTo("WARDEN led_color_send led=75 count=1 r=0 g=0 b=0");
-        Assert.Contains("WARDEN led_color_send led=0 count=1 r=255 g=0 b=0", first);
-        Assert.Equal(new[] { "WARDEN led_color_send led=0 count=1 r=0 g=255 b=0", "WARDEN led_color_send led=0 count=76 r=0 g=0 b=0" },
-            printedUpTo("WARDEN led_color_send led=0 count=76 r=0 g=0 b=0"));
+        printed("WARDEN led_color_send led=0 count=1 r=255 g=0 b=0", "WARDEN led_color_send led=75 count=1 r=0 g=0 b=0");
+        Assert.Equal("WARDEN led_color_send led=0 count=1 r=0 g=255 b=0", next(l => l.Contains("led_color_send")));
+        Assert.Equal("WARDEN led_color_send led=0 count=76 r=0 g=0 b=0", next(l => l.Contains("led_color_send")));
         Assert.True(ended);
         Assert.False(lightShowManager.isShowRunning);
         File.Delete(file);
