@@ -15,7 +15,59 @@ using Pixelplacement;
 /// one second.
 /// </summary>
 public class cookMode : Mode {
-    public cookMode(pinballController game) : base(game, 100, "cookMode", "game") { this.game = game; } // SKELETON: the mode's start sequence is missing
+    public cookMode(pinballController game) : base(game, 100, "cookMode", "game") {
+        game.modesStartedThisGame++;
+        player_name = "PLAYER " + game.getCurrentPlayer();
+        modeScoreObject = highscoreHandler.getModeScoreObject("THE COOK");
+        (modeTopName, modeTopScore) = highscoreHandler.getRecordsFromMode(modeScoreObject);
+        winStatusString = "TOTAL WINS: " + game.logicMode.theCookWins;
+
+        this.game = game;
+        modestarted = true;
+        game.showTotalsMode.resetNextLit();
+        game.combomode.endSlice(false);
+        audioHelper.fadeStop();
+        game.logicMode.combo_settings(false, false);
+        game.logicMode.progressDisable();
+        game.logicMode.pauseSelection();
+        game.basegamemode.LCDstate = basegameMode.gameStates.modeActive;
+
+        game.logicMode.setModeColor(modeColor, true);
+        game.logicMode.apronGI(true);
+        pinAPI.led_color("door_mode_square", game.arrowColorModeActive, 1);
+
+        // Build slot 0 is the spinner's left orbit, which spawnBuildArrows lights apart.
+        cookShotLoc = new int[] { 0, 1, 9, 10, 11, 2, 3 };
+        cookBuildShot.AddRange(new int[] { 1, 1, 1, 0, 0, 0 });
+        maxJackpotShots = 2;
+        jackpotValue = 500000 * (game.logicMode.theCookWins + 1);
+        cookMux = 1f;
+        ramp2leftOrbitEnable = true;
+        // 7 is "no order" until spawnNewOrder picks the first one; tempImages has an image for it.
+        orderIndex = 7;
+        cookPhrases.Add("FRESH MEAT!");
+        cookPhrases.Add("PRIME CUT!");
+        cookPhrases.Add("CHOICE BEEF!");
+        for (int i = 1; i < 13; i++) {
+            loopLights.Add("loop_" + i);
+        }
+        // RAW, RARE, MEDIUM RARE, MEDIUM, MEDIUM WELL, WELL DONE, BURNT.
+        tempColors = new Color32[] { game.TCMmagenta, game.TCMred, game.TCMred, game.TCMorange, game.TCMorange, game.TCMyellow, game.TCMdarkRed };
+        tempImages = new string[] { "temp_raw", "temp_rare", "temp_medium_rare", "temp_medium", "temp_medium_well", "temp_well_done", "temp_burnt", "temp_served" };
+
+        game.display.videoSplash("cookModeStart", 100, 0.25, false, true);
+        audioHelper.playSFX("cookModeStart");
+        audioHelper.playMusicChannel("cook_env_m", 1.0f, 1.0f, true);
+        delaySystem.delay("firstMusicRamp", Name, 4, delegate {
+            musicRamp("cook_ramp_1", 14);
+        });
+
+        game.doorMode.rearScoopTimer(4.5, true, true, true, true);
+        delaySystem.delay("first_video", Name, 4, delegate {
+            game.combomode.showTopModeScoreSlice(modeScoreObject.modeName, modeTopName, modeTopScore);
+            startHurryUp();
+        });
+    }
 
 
     pinballController game;
@@ -267,7 +319,7 @@ public class cookMode : Mode {
                 } else {
 
                     //tick audio - last 5 seconds only
-                    audioHelper.countdown(secondsCounter, 5);
+                    audioHelper.countdown(cookHurryUpTimer, 5);
 
                     //last arrow - blink both
                     if (cookHurryUpTimer == 4) {
@@ -583,7 +635,7 @@ public class cookMode : Mode {
             leftRampPromptCount = 0;
 
             if (game.countdownVoiceEnable) {
-                if (secondsCounter > 10) {
+                if (cookHurryUpTimer > 10) {
                     audioHelper.speechRange("cook_hurry_left_ramp_", 2);
                 }
             } else {

@@ -4,7 +4,86 @@ using System.Text;
 
 public class kirkMode : Mode
 {
-    public kirkMode(pinballController game) : base(game, 100, "kirkMode", "game") { this.game = game; } // SKELETON: the mode's start sequence is missing
+    public kirkMode(pinballController game) : base(game, 100, "kirkMode", "game")
+    {
+        game.modesStartedThisGame++;
+        player_name = "PLAYER " + game.getCurrentPlayer();
+        modeScoreObject = highscoreHandler.getModeScoreObject("KIRK");
+        (modeTopName, modeTopScore) = highscoreHandler.getRecordsFromMode(modeScoreObject);
+        winStatusString = "TOTAL WINS: " + game.logicMode.kirkWins;
+        game.logicMode.kirkActive = 1;
+
+        this.game = game;
+        modestarted = true;
+        game.showTotalsMode.resetNextLit();
+        game.combomode.endSlice(false);
+        audioHelper.fadeStop();
+        game.logicMode.combo_settings(false, false);
+        game.hookLockMode.hookLockPause(true);
+        game.logicMode.progressDisable();
+        game.logicMode.pauseSelection();
+        game.basegamemode.LCDstate = basegameMode.gameStates.modeActive;
+
+        // Search slots 0..3 run left to right, as the generator sound is panned.
+        searchLoc = new int[] { 0, 1, 2, 3 };
+        searchSpot = new int[4];
+        searchArrowXpos = new int[] { 190, 490, 790, 1090 };
+        correctPaths = new List<int> { 0, 1, 2, 3 };
+        correctPaths.Shuffle();
+        playerText = new List<string> { "", "ONE", "TWO", "THREE", "FOUR" };
+        meatColumn = new List<List<byte>>();
+        fillMeat();
+        meatColumnTop = new int[7];
+        meatColumnState = new int[7];
+        meatColumnArrowIndex = new int[] { 0, 1, 9, 10, 11, 2, 3 };
+
+        // pathShots == 1 is the last path, so with no booster 3 paths are found, one more per win.
+        pathShots = 3 + game.logicMode.kirkWins - game.logicMode.modSpeedBooster;
+        pathTimerSeconds = game.calculateSeconds(60, game.logicMode.kirkWins, 5, 30);
+        findSpeedDecPerSecond = 50000 * (game.logicMode.kirkWins + 1);
+        findSpeedBonus = findSpeedDecPerSecond * pathTimerSeconds;
+        jackpotPhase2Seconds = game.calculateSeconds(20, game.logicMode.kirkWins, 5, 15);
+        phase2jackpotBuildEnable = true;
+        meatSliceValue = 100000 * (game.logicMode.kirkWins + 1);
+        generatorVolume = 0.25f;
+        generatorIncreasePer = 0.25f;
+        lightTemp = 25;
+        lightIncPer = 25;
+        game.logicMode.backglassPercentage(lightTemp);
+        failReason = "WHITE SHOTS FIND GENERATOR";
+
+        game.display.videoSplash("kirkModeStart", 100, 0.25, false, true);
+        audioHelper.playSFX("kirkModeStart");
+
+        leatherMux = 1f;
+        if (game.logicMode.getCharacter() == "leatherface")
+        {
+            float mux = 0.1f * (game.logicMode.leatherfaceWins + 1);
+            leatherMux = 1f + mux;
+            int muxInt = (int)(mux * 100);
+            game.display.splashTextChunky("LFBonusA", game.TCMyellow, game.TCMblack, 0.0f, 8, "LEATHERFACE", 640, 540, 0, 3, 1999, "center", -5);
+            game.display.splashTextChunky("LFBonusB", game.TCMyellow, game.TCMblack, 0.0f, 8, "CHARACTER BONUS: +" + muxInt + "%", 640, 630, 4, 3, 1999, "center", -5);
+            game.basegamemode.changeScoreModifier("LEATHERFACE BONUS " + muxInt + "%");
+        }
+
+        audioHelper.playMusicChannel("kirk_env_m", 1f, 1f, true);
+        delaySystem.delay("firstMusicRamp", Name, 4, delegate ()
+        {
+            musicRamp("kirk_ramp_1", 14);
+        });
+
+        game.doorMode.rearScoopTimer(4.5, true, true, true, true);
+        delaySystem.delay("first_video", Name, 4, delegate ()
+        {
+            game.combomode.showTopModeScoreSlice(modeScoreObject.modeName, modeTopName, modeTopScore);
+            kirkPhase = 1;
+            changePath(true);
+            timerActive = true;
+            update_display();
+        });
+
+        updateKirkInfoPhase1();
+    }
 
     private pinballController game;
     private string player_name;

@@ -22,7 +22,104 @@ using Text = UnityEngine.UI.Text;
 
 public class pamMode : Mode
 {
-    public pamMode(pinballController game) : base(game, 100, "pamMode", "game") { this.game = game; } // SKELETON: the mode's start sequence is missing
+    public pamMode(pinballController game) : base(game, 100, "pamMode", "game")
+    {
+        game.modesStartedThisGame++;
+        player_name = "PLAYER " + game.getCurrentPlayer();
+        modeScoreObject = highscoreHandler.getModeScoreObject("PAM");
+        (modeTopName, modeTopScore) = highscoreHandler.getRecordsFromMode(modeScoreObject);
+        winStatusString = "TOTAL WINS: " + game.logicMode.pamWins;
+        game.logicMode.pamActive = 1;
+
+        this.game = game;
+        modestarted = true;
+        game.showTotalsMode.resetNextLit();
+        game.combomode.endSlice(false);
+        audioHelper.fadeStop();
+        game.logicMode.combo_settings(false, false);
+        game.hookLockMode.hookLockPause(true);
+        game.hookLockMode.captiveBallHookAdvance(false);
+        game.logicMode.progressDisable();
+        game.logicMode.pauseSelection();
+        game.basegamemode.LCDstate = basegameMode.gameStates.modeActive;
+        game.doorMode.changeDoor("closed", true);
+
+        // Every switch torments PAM in phase 1, so the switches' own shows stay quiet until
+        // startPamPhase3.
+        game.rolloverMode.rolloverShowVideo = false;
+        game.rolloverMode.anySwitchSuppress = true;
+        game.slingmode.anySwitchSuppress = true;
+        game.logicMode.standupMaskSwitch = true;
+
+        pamPhase = 1;
+        // Cabinet buttons, flipper EOS, trough and mechanism switches are not playfield hits; the
+        // spinner torments through evt_spinAdvanced.
+        invalidSwitches = new List<string> { "rightFlipper", "actionButton", "rightUpperFlipper", "leftUpperFlipper", "tilt",
+            "launchbutton", "leftFlipper", "startButton", "coin", "menuButton", "volumeUp", "volumeDown", "backButton",
+            "right_select", "right_eos", "left_eos", "upper_left_eos", "upper_right_eos", "trough1", "trough2", "trough3",
+            "trough4", "trough5", "trough6", "trough7", "troughjam", "shooter", "left_spinner", "leatherface_home", "diverter_down" };
+        // The harder shots count more, as grandpaMode weighs them for its red switches.
+        extraValueSwitches = new Dictionary<string, int> { { "left_outlane", 2 }, { "right_outlane", 2 }, { "left_front_scoop", 2 },
+            { "freeze_target_bottom", 2 }, { "right_trap_ball", 3 }, { "freeze_target_top", 3 }, { "freeze_target_middle", 2 },
+            { "left_middle_scoop_entry", 2 }, { "left_sneakback", 4 }, { "left_orbit", 2 }, { "left_loop", 3 },
+            { "back_left_standup", 2 }, { "left_ramp_1", 2 }, { "back_right_standup", 2 }, { "right_ramp_1", 2 },
+            { "right_loop", 3 }, { "right_ramp_2", 2 }, { "right_orbit", 2 } };
+        boneClip = new List<string>();
+        for (int i = 0; i < 9; i++)
+        {
+            boneClip.Add("pam_bone_" + i);
+        }
+        boneClip.Shuffle();
+        // Arrows 1 and 3 are left out: the grinder and hook supers take them over and switch them off.
+        jackpotLoc = new int[] { 0, 9, 10, 11, 2 };
+
+        chunksNeeded = 15 + (5 * game.logicMode.pamWins) - (5 * game.logicMode.modSpeedBooster);
+        barSizeMax = 1.0f;
+        progPerSwitch = barSizeMax / chunksNeeded;
+        switchValue = game.freezerMode.getPamSwitchIncrease() * (game.logicMode.pamWins + 1);
+        secondsCounter = game.calculateSeconds(60, game.logicMode.pamWins, 5, 30);
+        lossPerSecond = 10000 * (game.logicMode.pamWins + 1);
+        bonusValue = lossPerSecond * secondsCounter;
+        backglassSpeed = 2.0;
+        backglassDecPer = 0.1;
+        pamStaggerOn = 50;
+        pamStaggerOff = 50;
+        doubleUpBonus = 50000 * (game.logicMode.pamWins + 1);
+        pam_JackpotValue = 500000 * (game.logicMode.pamWins + 1);
+        failReason = "TORMENT PAM";
+
+        game.display.videoSplash("pamModeStart", 100, 0.25, false, true);
+        audioHelper.playSFX("pamModeStart");
+
+        leatherMux = 1.0f;
+        if (game.logicMode.getCharacter() == "leatherface")
+        {
+            float mux = 0.1f * (game.logicMode.leatherfaceWins + 1);
+            leatherMux = 1.0f + mux;
+            int muxInt = (int)(mux * 100);
+            game.display.splashTextChunky("LFBonusA", game.TCMyellow, game.TCMblack, 0, 8, "LEATHERFACE", 640, 540, 0, 3, 1999, "center");
+            game.display.splashTextChunky("LFBonusB", game.TCMyellow, game.TCMblack, 0, 8, "CHARACTER BONUS: +" + muxInt + "%", 640, 630, 4, 3, 1999, "center");
+            game.basegamemode.changeScoreModifier("LEATHERFACE BONUS " + muxInt + "%");
+        }
+
+        audioHelper.playMusicChannel("pam_env_m", 1.0f, 1.0f, true);
+        delaySystem.delay("firstMusicRamp", Name, 4.0f, () =>
+        {
+            musicRamp("pam_ramp_1", 14);
+        });
+
+        game.doorMode.rearScoopTimer(4.5f, true, true, true, true);
+        delaySystem.delay("first_video", Name, 4.0f, () =>
+        {
+            game.combomode.showTopModeScoreSlice(modeScoreObject.modeName, modeTopName, modeTopScore);
+            startPamAnySwitch();
+            timerActive = true;
+            update_display();
+        });
+
+        update_lamps();
+        updatePamInfoPhase1();
+    }
 
 
     // *********************************************************************************
@@ -636,6 +733,7 @@ public class pamMode : Mode
 
         grinderLockDouble = false;
         hookLockDouble = false;
+        game.hookLockMode.setHookLockType("pam3", default(Color32), 4, true);
 
         game.freezerMode.enable_freezer_lock(game.arrowColorLock);
         // This mode handles freezer locks and multiball end itself while active; endPamMode gives
