@@ -39,6 +39,10 @@ public class kirkMode : Mode
 
         // pathShots == 1 is the last path, so with no booster 3 paths are found, one more per win.
         pathShots = 3 + game.logicMode.kirkWins - game.logicMode.modSpeedBooster;
+        if (pathShots < 1)
+        {
+            pathShots = 1;
+        }
         pathTimerSeconds = game.calculateSeconds(60, game.logicMode.kirkWins, 5, 30);
         findSpeedDecPerSecond = 50000 * (game.logicMode.kirkWins + 1);
         findSpeedBonus = findSpeedDecPerSecond * pathTimerSeconds;

@@ -74,8 +74,13 @@ public class pamMode : Mode
         jackpotLoc = new int[] { 0, 9, 10, 11, 2 };
 
         chunksNeeded = 15 + (5 * game.logicMode.pamWins) - (5 * game.logicMode.modSpeedBooster);
+        if (chunksNeeded < 5)
+        {
+            chunksNeeded = 5;
+        }
+        // The bar snaps full one step early, so chunksNeeded + 1 steps fill it in chunksNeeded hits.
         barSizeMax = 1.0f;
-        progPerSwitch = barSizeMax / chunksNeeded;
+        progPerSwitch = barSizeMax / (chunksNeeded + 1);
         switchValue = game.freezerMode.getPamSwitchIncrease() * (game.logicMode.pamWins + 1);
         secondsCounter = game.calculateSeconds(60, game.logicMode.pamWins, 5, 30);
         lossPerSecond = 10000 * (game.logicMode.pamWins + 1);
