@@ -9,7 +9,7 @@ using System.IO.Ports;
 /// </summary>
 public static class rgbMode
 {
-    public enum flashPriority { low, medium, high } // SKELETON
+    public enum flashPriority { low, medium, high } // flash speeds for setFlash (0-3)
 
     public static pinballController game;
 

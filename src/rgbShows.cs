@@ -1,6 +1,9 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public enum rgbShows { chainsaw_lf_slow, chainsaw_lf_fast } // SKELETON
+/// <summary>
+/// Numbers of the shows stored in the RGB light kit's firmware, for rgbMode.runShow (0-63). Shows
+/// the code starts by bare number: 2, 3, 17, 19-23, 50.
+/// </summary>
+public enum rgbShows
+{
+    chainsaw_lf_slow = 24,
+    chainsaw_lf_fast = 25
+}
