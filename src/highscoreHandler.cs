@@ -26,7 +26,7 @@ public static class highscoreHandler
 {
     public const int tableSize = 6;
     static string[] modeNames = { "DOOR FRENZY", "HOOK MULTIBALL", "GRAVE ROBBING", "HITCHHIKER", "WOODS CHASE", "LEATHERFACE",
-        "THE FAMILY", "GAS STATION", "GRANDPA", "NIGHT CHASE", "DINNER", "JERRY", "FRANKLIN", "SALLY" };
+        "THE COOK", "THE FAMILY", "GAS STATION", "GRANDPA", "NIGHT CHASE", "DINNER", "KIRK", "PAM", "JERRY", "FRANKLIN", "SALLY" };
     static long[] defaultTopScores = { 50000000, 40000000, 30000000, 20000000, 15000000, 10000000 };
     const long defaultModeScore = 1000000;
 
