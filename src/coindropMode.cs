@@ -127,6 +127,12 @@ public class coindropMode : Mode
         return true;
     }
 
+    public bool evt_start_attract()
+    {
+        startLightUpdate();
+        return true;
+    }
+
     public bool evt_game_started()
     {
         game.display.remove_chunky_text_by_name("credit_line");

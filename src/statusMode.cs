@@ -75,7 +75,8 @@ public class statusMode : Mode
     public override void mode_tick()
     {
         bool held = game.getSwitchState("leftFlipper") == 1 || game.getSwitchState("rightFlipper") == 1;
-        bool inPlay = game.gameStarted && game.scoring_enabled && !game.menuActive && !game.tiltmode.tilted;
+        // The skill shot screen, which the left flipper steers, is not covered.
+        bool inPlay = game.gameStarted && game.scoring_enabled && !game.bbqMode.skillShotActive && !game.menuActive && !game.tiltmode.tilted;
         if (!held || !inPlay)
         {
             // A page taken down because the ball ended resumes nothing.

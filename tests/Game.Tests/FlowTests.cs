@@ -283,6 +283,7 @@ public class FlowTests
         game.add_mode(l);
         h.hit(startButton);
         serveAndPlunge(h);
+        Assert.True(h.ticksUntil(() => !game.bbqMode.skillShotActive, 50 * 5), h.report());
 
         h.send("close " + rightFlipper);
         h.ticks(50 * game.gameplay_settings.flipperStatusAfter.value + 2);
