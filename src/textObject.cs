@@ -1,0 +1,6 @@
+/// <summary>
+/// Entry type of vplayer.textObjects; nothing reads or fills the list, so it holds no members.
+/// </summary>
+public class textObject
+{
+}
