@@ -36,9 +36,9 @@ public class appendImage : MonoBehaviour
 	public void setAlpha(float newAlpha)
 	{
 		alpha = newAlpha;
-		Color c = sr.color;
+		Color c = sr.material.color;
 		c.a = newAlpha;
-		sr.color = c;
+		sr.material.color = c;
 	}
 
 	public void setBlink(int blinkSpeed)
@@ -46,16 +46,14 @@ public class appendImage : MonoBehaviour
 		blink_speed = blinkSpeed;
 		blinkTick = 0;
 		shown = true;
-		sr.enabled = true;
 	}
 
 	private void FixedUpdate()
 	{
-		if (blink_speed > 0 && ++blinkTick >= Mathf.Max(1, 25 / blink_speed))
+		if (blink_speed > 0 && ++blinkTick >= System.Math.Max(1, 25 / blink_speed))
 		{
 			blinkTick = 0;
 			shown = !shown;
-			sr.enabled = shown;
 		}
 	}
 }

@@ -115,7 +115,7 @@ public class appendTextX : MonoBehaviour
 		{
 			update_blink(false, 0);
 		}
-		if (blink_speed > 0 && ++blinkTick >= Mathf.Max(1, 25 / blink_speed))
+		if (blink_speed > 0 && ++blinkTick >= System.Math.Max(1, 25 / blink_speed))
 		{
 			blinkTick = 0;
 			blinkOn = !blinkOn;

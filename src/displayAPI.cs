@@ -22,7 +22,7 @@ public class displayAPI
 	{
 		this.game = game;
 		// vplayer.Start creates the controller without handing itself over, so it is looked up.
-		vp = Object.FindObjectOfType<vplayer>();
+		vp = Object.FindObjectsOfType<vplayer>()[0];
 		vpapi.game = this;
 	}
 

@@ -108,11 +108,11 @@ public class textAnimate
 			case "vert":
 				// One pixel a tick, turning at either end of the range.
 				sweep += sweepUp ? 1 : -1;
-				if (sweep >= Mathf.Max(a, b))
+				if (sweep >= System.Math.Max(a, b))
 				{
 					sweepUp = false;
 				}
-				if (sweep <= Mathf.Min(a, b))
+				if (sweep <= System.Math.Min(a, b))
 				{
 					sweepUp = true;
 				}
