@@ -168,11 +168,11 @@ public class displayAPI
 	}
 
 	/// <summary>
-	/// The playback behaviour keeps the current frame.
+	/// atWhichFrame seeks while pausing; VideoPlaybackBehavior.IgnorePlaylists keeps the frame.
 	/// </summary>
-	public void baseVideoControl(string action, VideoPlaybackBehavior behavior)
+	public void baseVideoControl(string action, int atWhichFrame = VideoPlaybackBehavior.IgnorePlaylists)
 	{
-		vp.baseVideoControl(action, 65535);
+		vp.baseVideoControl(action, atWhichFrame);
 	}
 
 	/// <summary>
@@ -185,11 +185,12 @@ public class displayAPI
 	}
 
 	/// <summary>
-	/// Frees the textures and sprites that earlier image calls loaded and nothing uses any more.
+	/// Frees the textures and sprites that earlier image calls loaded (each spawn loads its own) and
+	/// that nothing uses any more.
 	/// </summary>
 	public void unload_assets()
 	{
-		Resources.UnloadUnusedAssets();
+		System.GC.Collect();
 	}
 
 	public void empty_base_trashes()

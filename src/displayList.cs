@@ -6,8 +6,9 @@ using UnityEngine;
 /// The rotating screens of a mode (game.displaylist). A mode's update_display() clears the list,
 /// adds its pages and runs it. Page X plays base video X and then calls the owning mode's
 /// public bool dis_X(), which draws the page's text and arrows on the new base layer. With two or
-/// more pages, each page stays for its base video's length, counted while the base plays, and
-/// then the next one follows.
+/// more pages, each page stays for its base video's length from when its layer is on screen, then
+/// the next one follows; a splash that holds the base video holds the page, and its end gives the
+/// page its full time again.
 /// </summary>
 public class displayList : Mode
 {
@@ -18,9 +19,8 @@ public class displayList : Mode
 	private int currentPage = -1;
 	private bool running;
 	private bool counting;
-	private int frameCounter;
-	// Ticks a page stays while its base video's length is not known.
-	private int defaultPageTicks = 250;
+	// Seconds a page stays while its base video's length is not known.
+	private double defaultPageTime = 5d;
 
 	public displayList(pinballController game) : base(game, 1, "displayList", "system")
 	{
@@ -58,6 +58,7 @@ public class displayList : Mode
 		running = false;
 		counting = false;
 		currentPage = -1;
+		delaySystem.cancel_delayed("nextPage", Name);
 	}
 
 	/// <summary>
@@ -65,8 +66,8 @@ public class displayList : Mode
 	/// </summary>
 	public void startFrameCounter()
 	{
-		frameCounter = 0;
 		counting = running;
+		resetTimer();
 	}
 
 	/// <summary>
@@ -74,44 +75,41 @@ public class displayList : Mode
 	/// </summary>
 	public void resetTimer()
 	{
-		frameCounter = 0;
-	}
-
-	public override void mode_tick()
-	{
-		if (!running || !counting || pages.Count < 2)
-		{
-			return;
-		}
-		// A splash holds the base video, and the page with it.
-		if (game.display.vp.getBasePauseState())
+		if (!counting || pages.Count < 2)
 		{
 			return;
 		}
 		double length = game.display.vp.get_video_base_length();
-		int pageTicks = length > 0d ? (int)(length * 50d) : defaultPageTicks;
-		if (++frameCounter >= pageTicks)
+		delaySystem.delay("nextPage", Name, length > 0d ? length : defaultPageTime, new AnonDelayedHandler(nextPage));
+	}
+
+	private void nextPage()
+	{
+		// A splash holds the base video and the page with it; its end restarts the time.
+		if (game.display.vp.getBasePauseState())
 		{
-			showPage((currentPage + 1) % pages.Count);
+			return;
 		}
+		showPage((currentPage + 1) % pages.Count);
 	}
 
 	private void showPage(int index)
 	{
 		currentPage = index;
-		frameCounter = 0;
 		string page = pages[index];
+		delaySystem.cancel_delayed("nextPage", Name);
 		if (pagePlaysVideo[index])
 		{
-			// Timing starts when the new base layer is on screen (startFrameCounter).
+			// The time starts when the new base layer is on screen (startFrameCounter).
 			counting = false;
 			game.display.videoBase(page);
 		}
 		else
 		{
 			// No new base layer may come, so the page is timed from now; a videoBase in its dis_
-			// method restarts the count once that layer is on screen.
+			// method starts the time again once that layer is on screen.
 			counting = true;
+			resetTimer();
 		}
 		foreach (Mode mode in game.modes)
 		{
