@@ -168,11 +168,11 @@ public class displayAPI
 	}
 
 	/// <summary>
-	/// atWhichFrame seeks while pausing; VideoPlaybackBehavior.IgnorePlaylists keeps the frame.
+	/// The behaviour's value is vplayer's frame argument; IgnorePlaylists keeps the frame.
 	/// </summary>
-	public void baseVideoControl(string action, int atWhichFrame = VideoPlaybackBehavior.IgnorePlaylists)
+	public void baseVideoControl(string action, VideoPlaybackBehavior behavior)
 	{
-		vp.baseVideoControl(action, atWhichFrame);
+		vp.baseVideoControl(action, (int)behavior);
 	}
 
 	/// <summary>
