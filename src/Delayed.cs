@@ -1,16 +1,32 @@
-// SKELETON: replaced by the real class
 using System;
-using System.Collections.Generic;
-using UnityEngine;
 
-public class Delayed // SKELETON
+/// <summary>
+/// One scheduled handler, shared by delaySystem (time counted down in ticks, 50 a second) and
+/// Mode's own list (time as an absolute Time.GetTime() value). Sorted by timeInSeconds.
+/// </summary>
+public class Delayed : IComparable
 {
-    public Delayed(params object[] a) { } // SKELETON
-    public Delayed() { } // SKELETON
-    public dynamic Handler; // SKELETON
-    public dynamic Name; // SKELETON
-    public dynamic Param; // SKELETON
-    public dynamic modeName; // SKELETON
-    public dynamic timeInSeconds; // SKELETON
-    public dynamic timeInTicks; // SKELETON
+    public string Name;
+    public string modeName;
+    public double timeInSeconds;
+    public int timeInTicks;
+    public Delegate Handler;
+    // Null means the handler takes no arguments; otherwise it is the handler's one argument.
+    public object Param;
+
+    public Delayed(string name, double time, Delegate handler, object param, string modeName)
+    {
+        this.Name = name;
+        this.timeInSeconds = time;
+        // 1.5 s gives 75 ticks; delaySystem counts these down once per game tick.
+        this.timeInTicks = (int)(time * 50d);
+        this.Handler = handler;
+        this.Param = param;
+        this.modeName = modeName;
+    }
+
+    public int CompareTo(object obj)
+    {
+        return timeInSeconds.CompareTo(((Delayed)obj).timeInSeconds);
+    }
 }

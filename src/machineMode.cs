@@ -25,7 +25,7 @@ public class machineMode : Mode
     public bool bonusBallActive;
     public int random_number = 0;
     public bool out_of_menu = false;
-    private byte lastVolume;
+    private int lastVolume;
     public bool delete_once = false;
     public bool playerAddSuppress;
     public bool gameended = true;
@@ -848,7 +848,7 @@ public class machineMode : Mode
         return true;
     }
 
-    public void setStuckBallState(bool state, bool saveIt)
+    public void setStuckBallState(bool state, bool saveIt = true)
     {
         game.display.Text("Stuck ball state set to: " + state.ToString());
         game.stuckBall = state;
