@@ -518,14 +518,18 @@ public class displayAPI
 
 	/// <summary>
 	/// A base-layer arrow: the coloured arrow at depth -5 (blinking when flags is nonzero) over its
-	/// shadow at -4, scaled to scale percent. arrowParam is accepted for the callers that pass it;
-	/// no caller shows what it changes.
+	/// shadow at -4, scaled to scale percent. They are named "image_&lt;key&gt;", which is how
+	/// destroy_image's callers take an arrow down. arrowParam is accepted for the callers that pass
+	/// it; no caller shows what it changes.
 	/// </summary>
 	public void arrowLCD(string theImage, int x, int y, float rotation, int flags, float arrowParam = 0f, float scale = 100f, string shadowImage = "blackArrow")
 	{
-		int n = arrowsLCD.Count;
-		arrowsLCD.Add(baseImage(shadowImage, "arrowLCD_shadow_" + n, x, y, -4, rotation, 0, 65535, 0, 0f, false, false, scale));
-		arrowsLCD.Add(baseImage(theImage, "arrowLCD_" + n, x, y, -5, rotation, 0, 65535, flags, 0f, false, false, scale));
+		GameObject shadowGO = baseImage(shadowImage, shadowImage, x, y, -4, rotation, 0, 65535, 0, 0f, false, false, scale);
+		GameObject arrowGO = baseImage(theImage, theImage, x, y, -5, rotation, 0, 65535, flags, 0f, false, false, scale);
+		shadowGO.name = "image_" + shadowImage;
+		arrowGO.name = "image_" + theImage;
+		arrowsLCD.Add(shadowGO);
+		arrowsLCD.Add(arrowGO);
 	}
 
 	public void clearArrowsLCD()

@@ -71,6 +71,27 @@ public class DisplayTests
 	}
 
 	[Fact]
+	public void arrows_are_drawn_over_their_shadow_and_taken_down_by_name_or_all_at_once()
+	{
+		using Harness h = boot();
+		h.game.display.arrowLCD("blueArrow", 640, 275, 10f, 4, 0f, 100f, "blackArrow");
+		h.game.display.arrowLCD("redArrow", 200, 320, 0f, 0);
+		h.ticks(1);
+		GameObject arrow = GameObject.Find("image_blueArrow");
+		Assert.True(arrow.transform.position.z < GameObject.Find("image_blackArrow").transform.position.z);
+		Assert.Equal(4, arrow.GetComponent<appendImage>().blink_speed);
+
+		// As franklinMode.killFrankArrow does.
+		h.game.display.destroy_image("image_blueArrow");
+		h.ticks(1);
+		Assert.DoesNotContain("image image_blueArrow", h.screen());
+		Assert.Contains("image image_redArrow", h.screen());
+		h.game.display.clearArrowsLCD();
+		h.ticks(1);
+		Assert.DoesNotContain(h.screen(), l => l.Contains("Arrow"));
+	}
+
+	[Fact]
 	public void a_splash_pauses_the_base_video_and_its_end_resumes_it()
 	{
 		using Harness h = boot();
