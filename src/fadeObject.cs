@@ -48,8 +48,12 @@ public class fadeObject
 			if (this.source.volume <= this.targetVolume)
 			{
 				flag = true;
-				// A fade-out stops the channel when it ends; a fade-up leaves it playing.
-				this.soundManager.stopSFX(this.channel);
+				// A fade down to silence stops the channel when it ends; a fade that ends above zero
+				// (also one to the level the channel already has) leaves it playing.
+				if (this.targetVolume <= 0f)
+				{
+					this.soundManager.stopSFX(this.channel);
+				}
 			}
 		}
 		if (flag)
