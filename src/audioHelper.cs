@@ -309,18 +309,22 @@ public static class audioHelper
     }
 
     /// <summary>
-    /// Plays one of prefix1 to prefixN, picked at random, and returns its length in seconds.
-    /// Without playQue the line is dropped (returning 0) when another line is playing, unless it
-    /// interrupts.
+    /// Plays one of prefix1 to prefixN, picked at random, and returns its length in seconds (the
+    /// modes time what follows by it). Without playQue the line does not wait in the queue: it is
+    /// dropped when another line is playing, unless it interrupts.
     /// </summary>
     public static float speechRange(string prefix, int numOfSamples = 1, bool playQue = true, bool interrupt = false, bool nowait = false)
     {
-        string clip = prefix + Random.Range(1, numOfSamples + 1);
-        if (!playQue && !interrupt && soundManager.voiceBusy)
+        AudioClip line = find(voiceClips, prefix + Random.Range(1, numOfSamples + 1), "voice");
+        if (line == null)
         {
             return 0f;
         }
-        return voice(clip, interrupt, nowait, true);
+        if (playQue || interrupt || !soundManager.voiceBusy)
+        {
+            soundManager.playVoice(line, interrupt, nowait, true);
+        }
+        return line.length;
     }
 
     /// <summary>
