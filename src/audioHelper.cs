@@ -217,6 +217,7 @@ public static class audioHelper
         if (track != null)
         {
             soundManager.music.play(track, fade, volume, looping);
+            soundManager.applyLevels();
         }
     }
 
@@ -252,6 +253,7 @@ public static class audioHelper
         if (track != null)
         {
             soundManager.ambience.play(track, fade, volume, looping);
+            soundManager.applyLevels();
         }
     }
 
