@@ -157,6 +157,33 @@ public class AudioTests : IClassFixture<AudioFixture>
     }
 
     [Fact]
+    public void countdown_ticks_in_its_window_and_the_chosen_voice_counts_when_countdown_voice_is_on()
+    {
+        bool voiceOn = h.game.countdownVoiceEnable;
+        h.game.countdownVoiceEnable = true;
+        try
+        {
+            audioHelper.countdown(12, 10);
+            Assert.DoesNotContain(sm.sfx_channel, s => s.isPlaying);
+            Assert.False(sm.voice_channel.isPlaying);
+
+            audioHelper.countdownVoiceSelect("hitchhiker");
+            audioHelper.countdown(7, 5);
+            Assert.DoesNotContain(sm.sfx_channel, s => s.isPlaying);
+            Assert.Equal("hitchhiker_count_7", sm.voice_channel.clip.name);
+
+            audioHelper.countdownVoiceSelect("narrator");
+            audioHelper.countdown(4, 5);
+            Assert.Contains(sm.sfx_channel, s => s.isPlaying && s.clip.name == "tick");
+            Assert.Equal("narrator_count_4", sm.voice_channel.clip.name);
+        }
+        finally
+        {
+            h.game.countdownVoiceEnable = voiceOn;
+        }
+    }
+
+    [Fact]
     public void volume_up_outside_a_game_raises_the_master_level_and_plays_windyDoom_which_fades_away()
     {
         int before = h.game.volume;
