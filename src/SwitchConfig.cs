@@ -18,8 +18,8 @@ public class switchDefine
     public bool isReversed;
 
     /// <summary>
-    /// createSwitch always passes false for isReversed here; the real inversion is sent straight to
-    /// Warden.invert_switch.
+    /// isReversed is the inversion createSwitch sends to Warden.invert_switch, kept so the board
+    /// can be configured again after a reconnect.
     /// </summary>
     public switchDefine(byte Num, int ramp, int debounce, bool isReversed)
     {
@@ -179,6 +179,12 @@ public static class SwitchConfig
     {
         game = gameLink;
         reverseState = new ArrayList();
+        // A machine built again in the same run starts from empty tables.
+        foreach (IDictionary table in new IDictionary[] { switches, switchNumKey, switchKeyNum, switchPos, switch_labels, switch_visible_label, timingLogDic })
+            table.Clear();
+        switchData.Clear();
+        switch_base_copy.Clear();
+        timingData.Clear();
         // This is a cross-reference array.	Each key will be a transposition between
         // the "slam_switches" a "left_flipper_switch" and such above
         // and its important to get the name and index in the right order (along with
@@ -398,7 +404,7 @@ public static class SwitchConfig
         reverseState.Add(false);
         switchKeyNum.Add(key, num);
         switchNumKey.Add(num, key);
-        switches.Add(key, new switchDefine(num, ramp, debounce, false));
+        switches.Add(key, new switchDefine(num, ramp, debounce, isReversed));
         switchPos.Add(key, new switchXY(mapX, mapY, num));
         // Warden's debounce takes a byte; the unclamped value is still kept in switchDefine.
         if (debounce > 255)
