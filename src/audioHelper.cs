@@ -48,6 +48,9 @@ public static class audioHelper
         {
             path = "C:/GameEngine_Pinball_TCM/assets/sound/";
         }
+        // A machine built again in the same run counts its own loads only.
+        pinAPI.audioFilesToLoad = 0;
+        pinAPI.audioLoadProgress = 0;
         load(path + "sfx", typeSFX);
         load(path + "voice", typeVoice);
         // load_all_music adds 1 to audioLoadProgress once all of its folders are loaded.
