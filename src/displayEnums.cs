@@ -1,10 +1,10 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class displayEnums // SKELETON
+/// <summary>
+/// Names for the line and style slots of statusmode.addInfoDetail. Line 0 is the description
+/// line, so first..fourth are 1..4 (the mode score goes on third, the top score on fourth).
+/// </summary>
+public static class displayEnums
 {
-    public static dynamic lineItems; // SKELETON
-    public static dynamic lineThickness; // SKELETON
+	public enum lineItems { first = 1, second, third, fourth }
+
+	public enum lineThickness { Small = 2 }
 }
