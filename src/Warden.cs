@@ -276,6 +276,7 @@ public static class Warden
                     {
                         // Blocking read of one byte, so one frame is parsed byte by byte.
                         int read = serialPort.BaseStream.Read(buffer, 0, 1);
+                        if (read < 1) continue;
                         byte receivedData = buffer[0];
                         switch (inputState)
                         {
