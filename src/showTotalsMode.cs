@@ -134,6 +134,12 @@ public class showTotalsMode : Mode
 		}
 		else
 		{
+			// The mode that ended left the score screen in its ending state: it comes back now.
+			if (game.basegamemode.LCDstate == basegameMode.gameStates.ending)
+			{
+				game.basegamemode.LCDstate = basegameMode.gameStates.standard;
+				game.basegamemode.evt_update_display();
+			}
 			runNextLit();
 		}
 	}
