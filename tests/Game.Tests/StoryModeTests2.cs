@@ -1,0 +1,236 @@
+// The later story modes (Grandpa, Night Chase, Dinner, Kirk, PAM, Jerry, Franklin and Sally), lit
+// the way the game lights them, started from their shot and played against the cabinet stand-in.
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+[Collection("cabinet")]
+public partial class StoryModeTests2
+{
+    // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
+    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
+    const int shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
+    const int leftRamp2 = 45, grinderLoaded = 53, rearDoorScoop = 24, doorOpto = 51;
+
+    // Boots into attract with the seven balls in the trough, starts a free game (holding a flipper
+    // chooses the lit mode of each pair), plunges and lets the skill shot run out: modes advance.
+    static Harness inPlay(int holdFlipper = 0, Action<pinballController> settings = null)
+    {
+        File.Delete("/game/game_settings/highscores.json");
+        Harness h = Harness.Start(true);
+        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
+        foreach (int sw in trough)
+        {
+            h.send("close " + sw);
+        }
+        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+        h.game.machine_pricing.free_play.value = true;
+        settings?.Invoke(h.game);
+        h.game.updateSettings();
+        if (holdFlipper > 0) h.send("close " + holdFlipper);
+        h.hit(startButton);
+        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
+        if (holdFlipper > 0) h.send("open " + holdFlipper);
+        h.send("open " + trough[6]);
+        h.send("close " + shooter);
+        Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.scoring_enabled, 100), h.report());
+        h.send("close " + launch);
+        h.ticks(10);
+        h.send("open " + launch);
+        h.send("open " + shooter);
+        Assert.True(h.ticksUntil(() => h.game.logicMode.modeProgress, 50 * 10), h.report());
+        return h;
+    }
+
+    // The switch of each shot arrow (logicMode.standardShotCheck): the door is its scoop, open.
+    static readonly System.Collections.Generic.Dictionary<int, int> shotSwitch = new()
+    {
+        { 0, 25 }, { 1, 45 }, { 2, 52 }, { 3, 33 }, { 4, 28 }, { 5, 29 }, { 6, 30 }, { 7, 17 }, { 8, 54 },
+        { 9, 46 }, { 10, 24 }, { 11, 41 }, { 12, 50 }, { 14, 8 }, { 15, 11 }, { 16, 10 }, { 17, 26 }, { 18, 34 }, { 20, 32 },
+    };
+
+    // Shoots the first of these arrows to have a handler lit (waiting for one), through the cabinet.
+    static int shootLit(Harness h, params int[] arrows)
+    {
+        Assert.True(h.ticksUntil(() => arrows.Any(x => h.game.arrows[x].doesArrowHaveHandler()), 200), h.report());
+        int a = arrows.First(x => h.game.arrows[x].doesArrowHaveHandler());
+        shoot(h, a);
+        return a;
+    }
+
+    // The door shot is the scoop behind the open door (held 15 ticks), or the closed door itself.
+    static void shoot(Harness h, int arrow)
+    {
+        if (arrow == 10 && h.game.doorMode.doorPosition == 0)
+        {
+            h.send("close " + rearDoorScoop);
+            h.ticks(20);
+            h.send("open " + rearDoorScoop);
+        }
+        else
+        {
+            h.hit(arrow == 10 ? doorOpto : shotSwitch[arrow]);
+        }
+    }
+
+    static T running<T>(Harness h) where T : Mode => h.game.modes.OfType<T>().FirstOrDefault();
+
+    // Game time passes, up to maxSeconds, until done() holds; the ball rolls about (a switch now
+    // and then keeps ball search off).
+    static bool playUntil(Harness h, Func<bool> done, int maxSeconds)
+    {
+        for (int s = 0; s < maxSeconds; s++)
+        {
+            if (s % 10 == 0)
+            {
+                press(h.game, "right_trap_ball_preload");
+            }
+            if (h.ticksUntil(done, 50))
+            {
+                return true;
+            }
+        }
+        return done();
+    }
+
+    static void timesOut<T>(Harness h, int maxSeconds) where T : Mode
+    {
+        Assert.True(playUntil(h, () => running<T>(h) == null, maxSeconds), h.report());
+    }
+
+    // The mode-totals screen comes up with this title and status line.
+    static void totals(Harness h, string title, string status)
+    {
+        Assert.True(h.ticksUntil(() => h.shows(title) && h.shows(status) && h.shows("MODE TOTAL"), 50 * 5), h.report());
+    }
+
+    // trough i's switch: trough7 is 1 .. trough2 is 6, trough1 is 49.
+    static int troughSwitch(int i) => i == 1 ? 49 : 8 - i;
+
+    // Serves every ball the trough kicks out: it leaves the trough, lands in the shooter lane and
+    // is fired onto the playfield.
+    static int feed(Harness h)
+    {
+        int served = 0;
+        while (h.ticksUntil(() => h.game.trough.launch_lifecycle == 4, 100))
+        {
+            h.send("open " + troughSwitch(h.game.trough.drainSwitch_number - 1));
+            h.send("close " + shooter);
+            h.ticks(40);
+            h.send("open " + shooter);
+            served++;
+        }
+        return served;
+    }
+
+    // A ball drains into the trough.
+    static void drain(Harness h)
+    {
+        h.send("close " + troughSwitch(h.game.trough.drainSwitch_number));
+        h.ticks(60);
+    }
+
+    // The game tilts (no warnings allowed).
+    static void tilt(Harness h)
+    {
+        h.game.tilt_warnings = 0;
+        h.hit(84);
+        Assert.True(h.game.tiltmode.tilted, h.report());
+    }
+
+    static void press(pinballController game, string sw)
+    {
+        game.key2Switch(sw, "_active");
+        game.key2Switch(sw, "_inactive");
+    }
+
+    // ---------------------------------------------------------------- Grandpa
+
+    // Grandpa lit by the right flipper held at start, its lane spotted to 2: one more left ramp
+    // arms the diverter and the ball reaching the grinder starts the mode.
+    static Harness grandpa(Action<pinballController> setup = null)
+    {
+        Harness h = inPlay(rightFlipper, g => g.gameplay_settings.laneSpotGrandpa.value = 2);
+        Assert.True(h.game.logicMode.grandpaEnable, h.report());
+        setup?.Invoke(h.game);
+        h.hit(leftRamp2);
+        h.hit(grinderLoaded);
+        Assert.NotNull(running<grandpaMode>(h));
+        h.ticks(50 * 4);
+        return h;
+    }
+
+    // Three lit chase shots (the door aside, which catches at once) catch the victim; the door then
+    // starts the feed. The lit shots move on while a shot is on its way, so some may miss.
+    static void grandpaToFeed(Harness h)
+    {
+        for (int i = 0; i < 8 && !h.ticksUntil(() => h.shows("BLOOD SUCK"), 50 * 2); i++)
+        {
+            shootLit(h, 0, 1, 8, 9, 11, 12, 2, 3);
+        }
+        Assert.True(h.shows("BLOOD SUCK"), h.report());
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.shows("RED SHOTS DRAIN BLOOD"), 50 * 10), h.report());
+        // The blood fills the inserts row by row before the red switches count.
+        h.ticks(50 * 6);
+    }
+
+    [Fact]
+    public void grandpa_chases_feeds_and_times_out_with_its_totals()
+    {
+        using Harness h = grandpa();
+        pinballController game = h.game;
+        grandpaToFeed(h);
+        // Two red switches drain a row of blood.
+        h.hit(22);
+        h.hit(14);
+        Assert.True(h.ticksUntil(() => h.shows("BLOOD PROGRESS: 1/16"), 50), h.report());
+
+        timesOut<grandpaMode>(h, 120);
+        totals(h, "GRANDPA", "RED SWITCHES DRAIN BLOOD");
+        // Lost: lit again, and the next start resumes the feed at the row it reached.
+        Assert.True(game.logicMode.grandpaEnable);
+        Assert.Equal(2, game.logicMode.grandpaProgress);
+        Assert.True(game.players[0].grandpaGotSuck);
+        Assert.Equal(0, game.logicMode.grandpaWins);
+
+        // The retry starts straight in the feed, one row down; a tilt ends it lost, with no totals.
+        h.hit(leftRamp2);
+        h.hit(grinderLoaded);
+        Assert.True(h.ticksUntil(() => h.shows("BLOOD PROGRESS: 0/15"), 50 * 2), h.report());
+        tilt(h);
+        Assert.Null(running<grandpaMode>(h));
+        h.ticks(50);
+        Assert.False(h.shows("MODE TOTAL"), h.report());
+        Assert.True(game.logicMode.grandpaEnable);
+        Assert.Equal(0, game.logicMode.grandpaWins);
+    }
+
+    [Fact]
+    public void grandpa_is_won_by_draining_the_blood_and_lights_gas_station_and_jerry()
+    {
+        using Harness h = grandpa(g => g.logicMode.gasStationWins = 1);
+        pinballController game = h.game;
+        grandpaToFeed(h);
+        // Sixteen rows of two red switches; the lanes and slings are red throughout.
+        for (int row = 0; row < 16; row++)
+        {
+            press(game, "left_inlane");
+            press(game, "right_inlane");
+            h.ticks(15);
+        }
+        Assert.True(h.ticksUntil(() => h.shows("SHOOT DOOR FOR BONUS"), 50 * 3), h.report());
+        shoot(h, 10);
+        totals(h, "GRANDPA", "MODE COMPLETE");
+        Assert.Null(running<grandpaMode>(h));
+        Assert.Equal(1, game.logicMode.grandpaWins);
+        Assert.False(game.logicMode.grandpaEnable);
+        Assert.False(game.players[0].grandpaGotSuck);
+        Assert.True(game.logicMode.gasStationEnable);
+        Assert.Contains("subU_jerry", game.doorMode.doorModeList[0]);
+        // After the totals the score screen is back, with Jerry at the door, and Jerry is announced.
+        Assert.True(h.ticksUntil(() => h.shows("JERRY SEARCH") && h.shows("DOOR STARTS"), 50 * 10), h.report());
+        Assert.False(h.shows("SHOOT DOOR FOR BONUS"), h.report());
+    }
+}
