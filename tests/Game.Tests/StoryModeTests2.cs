@@ -10,15 +10,16 @@ public partial class StoryModeTests2
 {
     // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
-    const int leftRamp2 = 45, grinderLoaded = 53, rearDoorScoop = 24, doorOpto = 51;
+    const int diverterDown = 43, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
+    const int leftRamp2 = 45, grinderLoaded = 53, grindExit = 47, frontScoop = 19, rearDoorScoop = 24, doorOpto = 51;
 
     // Boots into attract with the seven balls in the trough, starts a free game (holding a flipper
     // chooses the lit mode of each pair), plunges and lets the skill shot run out: modes advance.
     static Harness inPlay(int holdFlipper = 0, Action<pinballController> settings = null)
     {
         File.Delete("/game/game_settings/highscores.json");
-        Harness h = Harness.Start(true);
+        // The orbit diverter rests down on its switch.
+        Harness h = Harness.Start(true, diverterDown);
         Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
         foreach (int sw in trough)
         {
@@ -232,5 +233,159 @@ public partial class StoryModeTests2
         // After the totals the score screen is back, with Jerry at the door, and Jerry is announced.
         Assert.True(h.ticksUntil(() => h.shows("JERRY SEARCH") && h.shows("DOOR STARTS"), 50 * 10), h.report());
         Assert.False(h.shows("SHOOT DOOR FOR BONUS"), h.report());
+    }
+
+    // ---------------------------------------------------------------- Night Chase
+
+    // A Franklin win swaps the lit left-ramp mode for Night Chase (franklinMode.modeWasWon); here
+    // it is one ramp from the grinder. The diverted ball goes through the grinder and out to the
+    // front scoop, whose eject starts the chase.
+    static Harness nightChase()
+    {
+        Harness h = inPlay(rightFlipper);
+        pinballController game = h.game;
+        game.players[0].leftRampLitWas = "grandpaEnable";
+        game.logicMode.grandpaEnable = false;
+        game.logicMode.gasChaseEnable = true;
+        game.logicMode.gasChaseProgress = 1;
+        h.hit(leftRamp2);
+        h.ticks(50);
+        h.hit(leftRamp2);
+        h.hit(grinderLoaded);
+        Assert.NotNull(running<gasChaseMode>(h));
+        h.ticks(50 * 5);
+        h.hit(grindExit);
+        h.send("close " + frontScoop);
+        h.ticks(50 * 2);
+        h.send("open " + frontScoop);
+        Assert.True(h.ticksUntil(() => h.shows("CHASE VICTIM 0/3"), 50 * 2), h.report());
+        return h;
+    }
+
+    static readonly int[] whiteShots = { 0, 1, 9, 11, 2, 3 };
+
+    [Fact]
+    public void night_chase_starts_from_the_grinder_and_times_out_with_its_totals()
+    {
+        using Harness h = nightChase();
+        pinballController game = h.game;
+        shootLit(h, whiteShots);
+        Assert.True(h.ticksUntil(() => h.shows("VICTIM SLOWED"), 50), h.report());
+
+        timesOut<gasChaseMode>(h, 90);
+        totals(h, "NIGHT CHASE", "WHITE SHOTS CHASE VICTIM");
+        // Lost: lit again two shots on, and the earlier left-ramp mode stays off.
+        Assert.True(game.logicMode.gasChaseEnable);
+        Assert.Equal(2, game.logicMode.gasChaseProgress);
+        Assert.False(game.logicMode.grandpaEnable);
+    }
+
+    [Fact]
+    public void night_chase_is_won_by_a_jackpot_and_gives_the_left_ramp_back()
+    {
+        using Harness h = nightChase();
+        pinballController game = h.game;
+        for (int i = 0; i < 10 && !game.arrows[10].modeUse; i++)
+        {
+            shootLit(h, whiteShots);
+            h.ticks(50);
+        }
+        Assert.True(game.arrows[10].modeUse, h.report());
+        shoot(h, 10);
+        // Phase 2: six blue shots tie Sally up, then the door starts the multiball.
+        Assert.True(h.ticksUntil(() => h.shows("TIE UP SALLY"), 50 * 8), h.report());
+        for (int i = 0; i < 12 && !game.arrows[10].modeUse; i++)
+        {
+            shootLit(h, whiteShots);
+        }
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.game.trough.launch_lifecycle == 4, 50 * 15), h.report());
+        Assert.Equal(2, feed(h));
+        Assert.True(h.ticksUntil(() => h.shows("RED SCORES JACKPOTS"), 50 * 5), h.report());
+        shootLit(h, 0, 3, 1, 2, 9, 11);
+        Assert.True(h.ticksUntil(() => h.shows("X JACKPOT"), 50), h.report());
+
+        // The eternal multiball runs out, then the balls drain down to one.
+        Assert.True(playUntil(h, () => h.shows("DOUBLE JACKPOTS ACTIVE"), 60), h.report());
+        drain(h);
+        drain(h);
+        totals(h, "NIGHT CHASE", "MODE COMPLETE");
+        Assert.Null(running<gasChaseMode>(h));
+        Assert.Equal(1, game.logicMode.gasChaseWins);
+        Assert.False(game.logicMode.gasChaseEnable);
+        Assert.True(game.logicMode.grandpaEnable);
+    }
+
+    // ---------------------------------------------------------------- door modes
+
+    // Lights a mode at the door the way a win or award does (doorMode.addModeStart), then the ball
+    // held in the door scoop starts it.
+    static void doorStart<T>(Harness h, string which) where T : Mode
+    {
+        h.game.doorMode.addModeStart(which);
+        h.ticks(20);
+        Assert.True(h.shows("DOOR STARTS"), h.report());
+        shoot(h, 10);
+        Assert.NotNull(running<T>(h));
+    }
+
+    // ---------------------------------------------------------------- Dinner
+
+    static readonly int[] seats = { 0, 1, 9, 11, 2, 3, 5, 12 };
+
+    [Fact]
+    public void dinner_starts_at_the_door_and_times_out_with_its_totals_staying_lit()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        doorStart<dinnerMode>(h, "subI_dinner");
+        shootLit(h, seats);
+        Assert.True(h.ticksUntil(() => h.shows("MEAL SERVED!"), 50), h.report());
+
+        timesOut<dinnerMode>(h, 120);
+        totals(h, "DINNER", "SERVE ALL COURSES");
+        Assert.Contains("subI_dinner", game.doorMode.doorModeList[0]);
+        Assert.Equal(0, game.logicMode.dinnerWins);
+
+        // Lit still, it starts again at the door; a tilt ends it lost without totals.
+        h.ticks(50 * 5);
+        shoot(h, 10);
+        Assert.NotNull(running<dinnerMode>(h));
+        tilt(h);
+        Assert.Null(running<dinnerMode>(h));
+        h.ticks(50);
+        Assert.False(h.shows("MODE TOTAL"), h.report());
+        Assert.Contains("subI_dinner", game.doorMode.doorModeList[0]);
+    }
+
+    [Fact]
+    public void dinner_is_won_by_cleaning_a_plate_in_its_multiball()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        doorStart<dinnerMode>(h, "subI_dinner");
+        // Three courses of two seats each.
+        for (int i = 0; i < 12 && !h.shows("DINNER COMPLETE"); i++)
+        {
+            shootLit(h, seats);
+            h.ticks(50 * 2);
+        }
+        Assert.True(h.ticksUntil(() => h.shows("DOOR STARTS MULTIBALL"), 50 * 5), h.report());
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.game.trough.launch_lifecycle == 4, 50 * 12), h.report());
+        Assert.Equal(2, feed(h));
+        // Each plate shot clears its column and both neighbours: three shots clean the plate.
+        foreach (int column in new[] { 1, 11, 3 })
+        {
+            shootLit(h, column);
+        }
+        Assert.True(h.ticksUntil(() => h.shows("PLATE CLEANED!"), 50 * 5), h.report());
+        Assert.True(playUntil(h, () => !game.ballsavemode.multiballSaveActive, 30), h.report());
+        drain(h);
+        drain(h);
+        totals(h, "DINNER", "MODE COMPLETE");
+        Assert.Null(running<dinnerMode>(h));
+        Assert.Equal(1, game.logicMode.dinnerWins);
+        Assert.DoesNotContain("subI_dinner", game.doorMode.doorModeList[0]);
     }
 }
