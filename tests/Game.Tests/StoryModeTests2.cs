@@ -10,7 +10,7 @@ public partial class StoryModeTests2
 {
     // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int diverterDown = 43, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
+    const int diverterDown = 43, magnet = 55, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
     const int leftRamp2 = 45, grinderLoaded = 53, grindExit = 47, frontScoop = 19, rearDoorScoop = 24, doorOpto = 51;
 
     // Boots into attract with the seven balls in the trough, starts a free game (holding a flipper
@@ -387,5 +387,96 @@ public partial class StoryModeTests2
         Assert.Null(running<dinnerMode>(h));
         Assert.Equal(1, game.logicMode.dinnerWins);
         Assert.DoesNotContain("subI_dinner", game.doorMode.doorModeList[0]);
+    }
+
+    // ---------------------------------------------------------------- Kirk
+
+    static readonly int[] meatShots = { 0, 1, 9, 10, 11, 2, 3 };
+
+    // The ball drains with no save left: the ball ends.
+    static void drainLastBall(Harness h)
+    {
+        Assert.True(playUntil(h, () => !h.game.ballsavemode.standardSaveActive && !h.game.ballsavemode.multiballSaveActive, 40), h.report());
+        drain(h);
+    }
+
+    // The balls drain down to one once the multiball save has run out.
+    static void endMultiball(Harness h)
+    {
+        Assert.True(playUntil(h, () => !h.game.ballsavemode.multiballSaveActive, 40), h.report());
+        while (h.game.trough.activeBalls > 1)
+        {
+            drain(h);
+        }
+    }
+
+    // Slicing the middle standing column drops the smaller side with it: the slab goes in three.
+    static void sliceSlab(Harness h)
+    {
+        for (int i = 0; i < 7; i++)
+        {
+            int[] standing = meatShots.Where(a => h.game.arrows[a].doesArrowHaveHandler()).ToArray();
+            if (standing.Length == 0)
+            {
+                return;
+            }
+            shoot(h, standing[standing.Length / 2]);
+            h.ticks(25);
+        }
+    }
+
+    [Fact]
+    public void kirk_starts_at_the_door_finds_a_path_and_ends_with_the_ball_staying_lit()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        doorStart<kirkMode>(h, "subS_kirk");
+        Assert.True(h.ticksUntil(() => h.shows("PATHS LEFT: 3"), 50 * 6), h.report());
+        for (int i = 0; i < 4 && !h.shows("PATHS LEFT: 2"); i++)
+        {
+            shootLit(h, 0, 1, 2, 3);
+            h.ticks(50 * 2);
+        }
+        Assert.True(h.shows("PATHS LEFT: 2"), h.report());
+
+        drainLastBall(h);
+        totals(h, "KIRK", "WHITE SHOTS FIND GENERATOR");
+        Assert.Null(running<kirkMode>(h));
+        Assert.Contains("subS_kirk", game.doorMode.doorModeList[0]);
+        Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 20), h.report());
+    }
+
+    [Fact]
+    public void kirk_is_won_by_a_meat_slab_in_its_multiball_and_the_fourth_wizard_win_lights_sally()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        game.logicMode.pamWins = game.logicMode.jerryWins = game.logicMode.franklinWins = 1;
+        doorStart<kirkMode>(h, "subS_kirk");
+        // Three rounds of four white shots, until the generator is found and they go out.
+        Assert.True(h.ticksUntil(() => h.shows("PATHS LEFT: 3"), 50 * 6), h.report());
+        int[] paths = { 0, 1, 2, 3 };
+        for (int i = 0; i < 16 && h.ticksUntil(() => paths.Any(a => game.arrows[a].doesArrowHaveHandler()), 50 * 3); i++)
+        {
+            shootLit(h, paths);
+            h.ticks(10);
+        }
+        Assert.True(h.ticksUntil(() => h.shows("ENTER DOOR"), 50 * 10), h.report());
+        // The closed door catches the ball on its magnet, then slings it through: multiball.
+        h.hit(doorOpto);
+        h.send("close " + magnet);
+        Assert.True(h.ticksUntil(() => h.logged("MAG CAPTURE: SUCCESS"), 50 * 2), h.report());
+        Assert.True(h.ticksUntil(() => h.game.trough.launch_lifecycle == 4, 50 * 20), h.report());
+        h.send("open " + magnet);
+        Assert.Equal(2, feed(h));
+        Assert.True(h.ticksUntil(() => h.shows("SLICE UP STEAK"), 50 * 3), h.report());
+        sliceSlab(h);
+        endMultiball(h);
+        totals(h, "KIRK", "MODE COMPLETE");
+        Assert.Null(running<kirkMode>(h));
+        Assert.Equal(1, game.logicMode.kirkWins);
+        Assert.DoesNotContain("subS_kirk", game.doorMode.doorModeList[0]);
+        Assert.Contains("subY_sally", game.doorMode.doorModeList[0]);
+        Assert.True(h.ticksUntil(() => h.shows("SALLY ESCAPE"), 50 * 10), h.report());
     }
 }
