@@ -10,7 +10,7 @@ public partial class StoryModeTests2
 {
     // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int diverterDown = 43, magnet = 55, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
+    const int diverterDown = 43, magnet = 55, trapBall = 9, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
     const int leftRamp2 = 45, grinderLoaded = 53, grindExit = 47, frontScoop = 19, rearDoorScoop = 24, doorOpto = 51;
 
     // Boots into attract with the seven balls in the trough, starts a free game (holding a flipper
@@ -478,5 +478,65 @@ public partial class StoryModeTests2
         Assert.DoesNotContain("subS_kirk", game.doorMode.doorModeList[0]);
         Assert.Contains("subY_sally", game.doorMode.doorModeList[0]);
         Assert.True(h.ticksUntil(() => h.shows("SALLY ESCAPE"), 50 * 10), h.report());
+    }
+
+    // ---------------------------------------------------------------- PAM
+
+    // The last pass through the unlit freezer qualifies PAM for the door.
+    static void lightPam(Harness h)
+    {
+        h.game.logicMode.pamProgress = h.game.pamShotsToStart - 1;
+        h.send("close " + trapBall);
+        Assert.True(h.ticksUntil(() => h.shows("READY"), 50), h.report());
+        h.send("open " + trapBall);
+        Assert.Contains("subT_pam", h.game.doorMode.doorModeList[0]);
+        h.ticks(50 * 2);
+    }
+
+    [Fact]
+    public void pam_is_lit_by_the_freezer_tormented_and_ends_with_the_ball_staying_lit()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        lightPam(h);
+        shoot(h, 10);
+        Assert.NotNull(running<pamMode>(h));
+        Assert.True(h.ticksUntil(() => h.shows("TORMENT PAM") && h.shows("NEXT SWITCH: 1,100"), 50 * 6), h.report());
+        h.hit(shotSwitch[0]);
+        Assert.True(h.ticksUntil(() => h.shows("NEXT SWITCH: 2,200"), 50), h.report());
+
+        drainLastBall(h);
+        Assert.True(h.ticksUntil(() => h.shows("PAM") && h.shows("MODE TOTAL") && (h.shows("TORMENT PAM") || h.shows("TORMENT BETTER!")), 50 * 5), h.report());
+        Assert.Null(running<pamMode>(h));
+        Assert.Contains("subT_pam", game.doorMode.doorModeList[0]);
+        Assert.Equal(0, game.logicMode.pamWins);
+    }
+
+    [Fact]
+    public void pam_is_won_by_a_jackpot_in_its_multiball_and_qualifies_afresh()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        lightPam(h);
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.shows("TORMENT PAM"), 50 * 6), h.report());
+        // The sneakback counts four switch hits: four fill the bar.
+        for (int i = 0; i < 4; i++)
+        {
+            h.hit(shotSwitch[7]);
+        }
+        Assert.True(h.ticksUntil(() => h.shows("DOOR STARTS MULTIBALL"), 50 * 3), h.report());
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.game.trough.launch_lifecycle == 4, 50 * 15), h.report());
+        Assert.Equal(1, feed(h));
+        shootLit(h, 0, 9, 11, 2);
+        Assert.True(h.ticksUntil(() => h.shows("JACKPOT!"), 50), h.report());
+        endMultiball(h);
+        totals(h, "PAM", "MODE COMPLETE");
+        Assert.Null(running<pamMode>(h));
+        Assert.Equal(1, game.logicMode.pamWins);
+        Assert.DoesNotContain("subT_pam", game.doorMode.doorModeList[0]);
+        Assert.True(game.logicMode.pamProgressEnable);
+        Assert.Equal(0, game.logicMode.pamProgress);
     }
 }
