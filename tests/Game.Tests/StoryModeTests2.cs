@@ -539,4 +539,66 @@ public partial class StoryModeTests2
         Assert.True(game.logicMode.pamProgressEnable);
         Assert.Equal(0, game.logicMode.pamProgress);
     }
+
+    // ---------------------------------------------------------------- Jerry
+
+    // A combo: the lower right ramp lights the combo shots, the upper left ramp makes it.
+    static void combo(Harness h)
+    {
+        h.hit(shotSwitch[11]);
+        Assert.True(h.ticksUntil(() => h.game.logicMode.countCombos() > 0, 25), h.report());
+        h.hit(shotSwitch[9]);
+        h.ticks(50 * 2);
+    }
+
+    [Fact]
+    public void jerry_starts_at_the_door_makes_a_combo_and_times_out_staying_lit_until_a_tilt()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        doorStart<jerryMode>(h, "subU_jerry");
+        Assert.True(h.ticksUntil(() => h.shows("COMBO PROGRESS 0/3"), 50 * 8), h.report());
+        combo(h);
+        Assert.True(h.ticksUntil(() => h.shows("COMBO ADVANCE"), 50), h.report());
+
+        timesOut<jerryMode>(h, 120);
+        totals(h, "JERRY", "CHAIN MORE COMBOS");
+        Assert.Contains("subU_jerry", game.doorMode.doorModeList[0]);
+
+        h.ticks(50 * 5);
+        shoot(h, 10);
+        Assert.NotNull(running<jerryMode>(h));
+        tilt(h);
+        Assert.Null(running<jerryMode>(h));
+        h.ticks(50);
+        Assert.False(h.shows("MODE TOTAL"), h.report());
+        Assert.Equal(0, game.logicMode.jerryWins);
+    }
+
+    [Fact]
+    public void jerry_is_won_by_a_freezer_jackpot_even_when_he_escapes_through_the_door()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        doorStart<jerryMode>(h, "subU_jerry");
+        Assert.True(h.ticksUntil(() => h.shows("COMBO PROGRESS 0/3"), 50 * 8), h.report());
+        for (int i = 0; i < 3; i++)
+        {
+            combo(h);
+        }
+        Assert.True(h.ticksUntil(() => h.shows("HOUSE FOUND"), 50 * 2), h.report());
+        // A yellow shot builds the freezer value and lights the freezer; the held ball is a jackpot.
+        shootLit(h, 0, 1, 8, 9, 11, 12, 2, 3);
+        h.send("close " + trapBall);
+        Assert.True(h.ticksUntil(() => h.shows("FREEZER JACKPOT!"), 50), h.report());
+        Assert.True(h.ticksUntil(() => game.doorMode.doorPosition == 0, 50 * 4), h.report());
+        h.send("open " + trapBall);
+        // The released ball runs into the door scoop: Jerry escapes, the mode ends won.
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.shows("JERRY ESCAPED!"), 50), h.report());
+        totals(h, "JERRY", "MODE COMPLETE");
+        Assert.Null(running<jerryMode>(h));
+        Assert.Equal(1, game.logicMode.jerryWins);
+        Assert.DoesNotContain("subU_jerry", game.doorMode.doorModeList[0]);
+    }
 }
