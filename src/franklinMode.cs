@@ -939,11 +939,12 @@ public class franklinMode : Mode
 
             // The multiball opens with two lit jackpot shots. evt_MBdecrement never lets this drop
             // below 2.
+            // The shots are sorted before the screen that shows them is drawn.
             totalSliceCount = 2;
 
-            update_display();
-
             newSliceSort();
+
+            update_display();
 
             failReason = "CLEAR ALL JACKPOTS";
 

@@ -601,4 +601,72 @@ public partial class StoryModeTests2
         Assert.Equal(1, game.logicMode.jerryWins);
         Assert.DoesNotContain("subU_jerry", game.doorMode.doorModeList[0]);
     }
+
+    // ---------------------------------------------------------------- Franklin
+
+    static readonly int[] franklinSlots = { 0, 1, 9, 11, 2, 3 };
+
+    // The flashlight sweeps the shots and Franklin's lights as it passes him.
+    static void stalk(Harness h)
+    {
+        Assert.True(h.ticksUntil(() => franklinSlots.Any(a => h.game.arrows[a].doesArrowHaveHandler()), 50 * 12), h.report());
+        shootLit(h, franklinSlots);
+        h.ticks(50);
+    }
+
+    [Fact]
+    public void franklin_starts_at_the_door_is_stalked_once_and_times_out_until_a_tilt()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        doorStart<franklinMode>(h, "subV_franklin");
+        stalk(h);
+        Assert.True(h.ticksUntil(() => h.shows("CHASING THEM!"), 50), h.report());
+
+        timesOut<franklinMode>(h, 150);
+        totals(h, "FRANKLIN", "FIND AND MAKE BLUE SHOTS");
+        Assert.Contains("subV_franklin", game.doorMode.doorModeList[0]);
+
+        h.ticks(50 * 5);
+        shoot(h, 10);
+        Assert.NotNull(running<franklinMode>(h));
+        tilt(h);
+        Assert.Null(running<franklinMode>(h));
+        h.ticks(50);
+        Assert.False(h.shows("MODE TOTAL"), h.report());
+        Assert.Equal(0, game.logicMode.franklinWins);
+    }
+
+    [Fact]
+    public void franklin_is_won_by_reaching_the_multiball_and_lights_night_chase()
+    {
+        using Harness h = inPlay(rightFlipper);
+        pinballController game = h.game;
+        doorStart<franklinMode>(h, "subV_franklin");
+        // Two stalkings, then the last one is the left ramp, diverted into the grinder.
+        stalk(h);
+        stalk(h);
+        Assert.True(h.ticksUntil(() => game.arrows[1].doesArrowHaveHandler(), 50 * 12), h.report());
+        shoot(h, 1);
+        h.hit(grinderLoaded);
+        Assert.True(h.ticksUntil(() => h.shows("SLICE FRANKLIN"), 50 * 12), h.report());
+        // The grinder throws the ball out to the front scoop; a second ball joins.
+        h.hit(grindExit);
+        h.send("close " + frontScoop);
+        h.ticks(50 * 3);
+        h.send("open " + frontScoop);
+        Assert.Equal(1, feed(h));
+        // Its eject lights the red shots, which slice Franklin.
+        shootLit(h, franklinSlots);
+        Assert.True(h.ticksUntil(() => h.shows("JACKPOT"), 50), h.report());
+        endMultiball(h);
+        totals(h, "FRANKLIN", "MODE COMPLETE");
+        Assert.Null(running<franklinMode>(h));
+        Assert.Equal(1, game.logicMode.franklinWins);
+        Assert.DoesNotContain("subV_franklin", game.doorMode.doorModeList[0]);
+        Assert.True(game.logicMode.gasChaseEnable);
+        Assert.False(game.logicMode.grandpaEnable);
+        Assert.Equal("grandpaEnable", game.players[0].leftRampLitWas);
+        Assert.True(h.ticksUntil(() => h.shows("NIGHT CHASE"), 50 * 10), h.report());
+    }
 }
