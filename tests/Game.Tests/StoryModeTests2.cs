@@ -10,7 +10,7 @@ public partial class StoryModeTests2
 {
     // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int diverterDown = 43, magnet = 55, trapBall = 9, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
+    const int diverterDown = 43, rearVUK = 32, vukGood = 60, magnet = 55, trapBall = 9, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
     const int leftRamp2 = 45, grinderLoaded = 53, grindExit = 47, frontScoop = 19, rearDoorScoop = 24, doorOpto = 51;
 
     // Boots into attract with the seven balls in the trough, starts a free game (holding a flipper
@@ -33,7 +33,15 @@ public partial class StoryModeTests2
         h.hit(startButton);
         Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
         if (holdFlipper > 0) h.send("open " + holdFlipper);
-        h.send("open " + trough[6]);
+        plunge(h);
+        return h;
+    }
+
+    // The ball served to the shooter lane is plunged, and the skill shot runs out.
+    static void plunge(Harness h)
+    {
+        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
+        h.send("open " + troughSwitch(h.game.trough.drainSwitch_number - 1));
         h.send("close " + shooter);
         Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.scoring_enabled, 100), h.report());
         h.send("close " + launch);
@@ -41,7 +49,6 @@ public partial class StoryModeTests2
         h.send("open " + launch);
         h.send("open " + shooter);
         Assert.True(h.ticksUntil(() => h.game.logicMode.modeProgress, 50 * 10), h.report());
-        return h;
     }
 
     // The switch of each shot arrow (logicMode.standardShotCheck): the door is its scoop, open.
@@ -668,5 +675,119 @@ public partial class StoryModeTests2
         Assert.False(game.logicMode.grandpaEnable);
         Assert.Equal("grandpaEnable", game.players[0].leftRampLitWas);
         Assert.True(h.ticksUntil(() => h.shows("NIGHT CHASE"), 50 * 10), h.report());
+    }
+
+    // ---------------------------------------------------------------- Sally
+
+    // Lit once PAM, Kirk, Jerry and Franklin are each won more often than Sally
+    // (logicMode.checkForWizardModes, run on every one of their wins).
+    static void lightSally(Harness h)
+    {
+        pinballController game = h.game;
+        game.logicMode.pamWins = game.logicMode.kirkWins = game.logicMode.jerryWins = game.logicMode.franklinWins = 1;
+        game.logicMode.checkForWizardModes();
+        Assert.Contains("subY_sally", game.doorMode.doorModeList[0]);
+    }
+
+    static readonly int[] hookSwitch = { 0, 63, 62, 61 };
+
+    // The right orbit opens the diverter to the rear VUK, which lifts the ball to the hook the
+    // indexer stands at; a new ball is served for it.
+    static void hookLock(Harness h, int hook)
+    {
+        Assert.True(h.ticksUntil(() => h.game.hookLockMode.indexerReady() && h.game.logicMode.orbitToVUK, 50 * 6), h.report());
+        h.hit(shotSwitch[3]);
+        h.send("close " + rearVUK);
+        Assert.True(h.ticksUntil(() => h.logged("KICKED for HOOK LOCK"), 50 * 4), h.report());
+        h.send("open " + rearVUK);
+        h.hit(vukGood);
+        h.send("close " + hookSwitch[hook]);
+        h.ticks(50 * 4);
+    }
+
+    // The held balls come back into play: the VUK lifts its ball, the hooks and the door scoop let go.
+    static void releaseSallyLocks(Harness h)
+    {
+        h.send("open " + rearVUK);
+        h.hit(vukGood);
+        h.ticks(50 * 2);
+        foreach (int hook in new[] { 61, 62, 63 })
+        {
+            h.send("open " + hook);
+        }
+        h.ticks(50 * 2);
+        h.send("open " + rearDoorScoop);
+    }
+
+    [Fact]
+    public void sally_is_lit_by_the_four_wizard_wins_locks_a_ball_and_ends_with_the_ball_staying_lit()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        lightSally(h);
+        h.ticks(20);
+        shoot(h, 10);
+        Assert.NotNull(running<sallyMode>(h));
+        Assert.True(h.ticksUntil(() => h.shows("LOCK 3 BALLS ON HOOKS"), 50 * 7), h.report());
+        hookLock(h, 1);
+        Assert.True(h.shows("SALLY HOOK 1") || h.shows("LOCK 2 MORE BALLS ON HOOKS"), h.report());
+        Assert.Equal(1, feed(h));
+
+        drainLastBall(h);
+        totals(h, "SALLY", "LOCK 3 OR MORE BALLS");
+        Assert.Null(running<sallyMode>(h));
+        Assert.Contains("subY_sally", game.doorMode.doorModeList[0]);
+        Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 20), h.report());
+
+        // Still lit on the next ball; while it locks balls the tilt bob is not heeded.
+        plunge(h);
+        shoot(h, 10);
+        Assert.NotNull(running<sallyMode>(h));
+        game.tilt_warnings = 0;
+        h.hit(84);
+        Assert.False(game.tiltmode.tilted);
+        Assert.NotNull(running<sallyMode>(h));
+    }
+
+    [Fact]
+    public void sally_locks_five_balls_survives_collects_a_jackpot_and_escapes_through_the_door()
+    {
+        using Harness h = inPlay();
+        pinballController game = h.game;
+        lightSally(h);
+        h.ticks(20);
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.shows("LOCK 3 BALLS ON HOOKS"), 50 * 7), h.report());
+        for (int hook = 1; hook <= 3; hook++)
+        {
+            hookLock(h, hook);
+            Assert.Equal(1, feed(h));
+        }
+        // The fourth ball stays in the VUK, the fifth in the door scoop.
+        Assert.True(h.ticksUntil(() => h.shows("LOCK 1 BALL IN VUK"), 50 * 4), h.report());
+        h.hit(shotSwitch[3]);
+        h.send("close " + rearVUK);
+        Assert.True(h.ticksUntil(() => h.shows("LOCK BALL ANY BLUE SHOT"), 50 * 2), h.report());
+        Assert.Equal(1, feed(h));
+        h.send("close " + rearDoorScoop);
+        Assert.True(h.ticksUntil(() => h.shows("SURVIVE FOR"), 50 * 12), h.report());
+        releaseSallyLocks(h);
+        feed(h);
+        // Survived: the roving jackpots come out.
+        int[] roving = { 0, 1, 8, 9, 10, 11, 12, 2, 3 };
+        Assert.True(playUntil(h, () => roving.Any(a => game.arrows[a].doesArrowHaveHandler() && game.arrows[a].rColor == 255 && game.arrows[a].gColor == 0), 90), h.report());
+        shootLit(h, roving.Where(a => game.arrows[a].gColor == 0).ToArray());
+        Assert.True(h.ticksUntil(() => h.shows("JACKPOT!"), 50), h.report());
+        // The multiball ends: the door lights the final escape.
+        endMultiball(h);
+        Assert.True(h.ticksUntil(() => h.shows("ESCAPE VALUE"), 50 * 3), h.report());
+        shoot(h, 10);
+        Assert.True(h.ticksUntil(() => h.shows("SALLY ESCAPED!"), 50), h.report());
+        // The ending plays out, then the totals.
+        Assert.True(h.ticksUntil(() => running<sallyMode>(h) == null, 50 * 15), h.report());
+        totals(h, "SALLY", "MODE COMPLETE");
+        Assert.Null(running<sallyMode>(h));
+        Assert.Equal(1, game.logicMode.sallyWins);
+        Assert.DoesNotContain("subY_sally", game.doorMode.doorModeList[0]);
     }
 }
