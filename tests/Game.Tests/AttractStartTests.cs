@@ -1,0 +1,149 @@
+// Machine, attract and idle jobs, and credits, starting a game and its players, run from the start
+// (host scene and loop, cabinet stand-in), with the rules they rest on.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+[Collection("cabinet")]
+public class AttractStartTests
+{
+    // trough1 .. trough7 (SwitchConfig.initializeSwitches2024production).
+    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
+    const int shooter = 7, leftFrontScoop = 19, diverterDown = 43, grinderLoaded = 53;
+    const int rightFlipper = 80, leftFlipper = 86, startButton = 87, backButton = 94;
+
+    // Boots until attract starts: the board's scans in real time, the rest in game ticks.
+    static Harness boot()
+    {
+        File.Delete("/game/game_settings/highscores.json");
+        Harness h = Harness.Start(true);
+        try
+        {
+            Assert.True(h.realTimeUntil(() => h.game != null && h.game.switchStatusCreatesEdges, 20), h.report());
+            Assert.True(h.ticksUntil(() => h.game.attractmode.modestarted, 50 * 30), h.report());
+        }
+        catch
+        {
+            h.Dispose();
+            throw;
+        }
+        return h;
+    }
+
+    // Boots, then the balls rest in the trough and the orbit diverter rests down; the boot sweep ends.
+    static Harness attract(bool freePlay = true)
+    {
+        Harness h = boot();
+        foreach (int sw in trough.Append(diverterDown))
+        {
+            h.send("close " + sw);
+        }
+        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 8), h.report());
+        h.game.machine_pricing.free_play.value = freePlay;
+        h.game.updateSettings();
+        return h;
+    }
+
+    // The board lines from index `from` on that pulse the named coil.
+    static List<int> pulses(Harness h, string coilName, int from = 0)
+    {
+        string pattern = @"^WARDEN pulse\S* (coil|which)=" + coilControl.coils[coilName].index + "( |$)";
+        List<string> lines = h.cabinetLines();
+        return Enumerable.Range(from, lines.Count - from).Where(i => Regex.IsMatch(lines[i], pattern)).ToList();
+    }
+
+    static bool said(Harness h, string s, int from) => h.cabinetLines().Skip(from).Any(l => l.StartsWith(s));
+
+    [Fact]
+    public void boot_loads_the_audio_sweeps_every_ejector_then_starts_attract()
+    {
+        using Harness h = Harness.Start(true);
+        Assert.True(h.realTimeUntil(() => h.shows("LOADING AUDIO") && h.shows("SFX:") && h.shows("VOICE:") && h.shows("MUSIC:"), 10), h.report());
+        Assert.True(h.realTimeUntil(() => h.game.attractmode.modestarted, 30), h.report());
+        Assert.False(h.shows("LOADING AUDIO"), h.report());
+        Assert.True(h.game.myballsearch.bootSearchActive);
+        // Eight steps 0.75 s apart: the ejectors fire in order, then 48V goes off.
+        Assert.True(h.ticksUntil(() => !h.game.myballsearch.bootSearchActive, 50 * 7), h.report());
+        Assert.True(h.realTimeUntil(() => pulses(h, "upper_PF_VUK").Count > 0, 5), h.report());
+        int[] order = new[] { "left_middle_scoop", "rear_door_scoop", "left_front_scoop", "autofire", "upper_PF_VUK" }.Select(c => pulses(h, c).First()).ToArray();
+        Assert.Equal(order.OrderBy(i => i), order);
+        Assert.True(h.realTimeUntil(() => said(h, "WARDEN disable_48V", order.Last()), 5), h.report());
+    }
+
+    [Fact]
+    public void the_boot_sweep_stops_early_once_the_balls_are_home_or_all_but_one_when_allowed()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        game.myballsearch.bootSearchStart();
+        int from = h.cabinetLines().Count;
+        // One ball short and not allowed: the trough settles and the sweep goes on.
+        game.allowGameStartWith1BallMissing = false;
+        h.send("open " + trough[0]);
+        h.ticks(55);
+        Assert.True(game.myballsearch.bootSearchActive);
+        game.allowGameStartWith1BallMissing = true;
+        h.send("open " + trough[1]);
+        h.send("close " + trough[1]);
+        h.ticks(55);
+        Assert.False(game.myballsearch.bootSearchActive);
+        // Stopped before its last step (the upper VUK).
+        h.ticks(50 * 6);
+        Assert.Empty(pulses(h, "upper_PF_VUK", from));
+    }
+
+    // The attract screen `before` turns to the next after `seconds`.
+    static void turns(Harness h, double seconds, int before)
+    {
+        h.ticks((int)(50 * seconds) - 5);
+        Assert.Equal(before, h.game.attractmode.which_vid);
+        Assert.True(h.ticksUntil(() => h.game.attractmode.which_vid == (before + 1) % 5, 15), h.report());
+        h.ticks(5);
+    }
+
+    [Fact]
+    public void attract_turns_its_screens_and_runs_the_red_chase()
+    {
+        using Harness h = boot();
+        // The fang club video for 12 s, then the grand champion (a blank name reads DALTON), the
+        // top scores, the mode records, the last game, and round again.
+        Assert.False(h.shows("GRAND CHAMPION"), h.report());
+        turns(h, 12, 0);
+        Assert.True(h.shows("GRAND CHAMPION") && h.shows("DALTON") && h.shows("50,000,000"), h.report());
+        turns(h, 8, 1);
+        Assert.True(h.shows("TOP SCORES") && h.shows("1ST") && h.shows("5TH") && !h.shows("GRAND CHAMPION"), h.report());
+        turns(h, 14, 2);
+        Assert.True(h.shows("TOP " + highscoreHandler.getModeNamePlayerAndScore(0).mode) && !h.shows("TOP SCORES"), h.report());
+        turns(h, 15, 3);
+        Assert.True(h.shows("LAST GAME") && !h.shows("TOP "), h.report());
+        turns(h, 13, 4);
+        Assert.False(h.shows("LAST GAME"), h.report());
+        // The red chase runs down the LEDs 96 to 76.
+        Assert.True(h.realTimeUntil(() => h.cabinetSaid("led=96 count=1 r=255 g=0 b=0") && h.cabinetSaid("led=77 count=1 r=255 g=0 b=0"), 5), h.report());
+    }
+
+    [Fact]
+    public void the_flippers_browse_the_attract_screens_and_both_jump_to_the_long_last_game()
+    {
+        using Harness h = boot();
+        h.key(KeyCode.RightArrow);
+        Assert.True(h.shows("GRAND CHAMPION"), h.report());
+        // The other flipper after the 15-tick window steps back; from the first screen it wraps
+        // to the short last game.
+        h.ticks(16);
+        h.key(KeyCode.LeftArrow);
+        h.ticks(16);
+        h.key(KeyCode.LeftArrow);
+        Assert.Equal(4, h.game.attractmode.which_vid);
+        Assert.True(h.shows("LAST GAME"), h.report());
+        // The other flipper within 15 ticks: the long last game, 25 s, then the fang club.
+        h.key(KeyCode.RightArrow);
+        Assert.Equal(5, h.game.attractmode.which_vid);
+        Assert.True(h.shows("LAST GAME"), h.report());
+        h.ticks(50 * 25 + 2);
+        Assert.Equal(0, h.game.attractmode.which_vid);
+    }
+}
