@@ -12,7 +12,7 @@ public class AttractStartTests
 {
     // trough1 .. trough7 (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int shooter = 7, leftFrontScoop = 19, diverterDown = 43, grinderLoaded = 53;
+    const int shooter = 7, rightTrapBall = 9, leftFrontScoop = 19, diverterDown = 43;
     const int rightFlipper = 80, leftFlipper = 86, startButton = 87, backButton = 94;
 
     // Boots until attract starts: the board's scans in real time, the rest in game ticks.
@@ -145,5 +145,81 @@ public class AttractStartTests
         Assert.True(h.shows("LAST GAME"), h.report());
         h.ticks(50 * 25 + 2);
         Assert.Equal(0, h.game.attractmode.which_vid);
+    }
+
+    [Fact]
+    public void a_stray_ball_found_while_idle_is_kicked_home_and_48V_goes_off_after()
+    {
+        using Harness h = attract();
+        int from = h.cabinetLines().Count;
+        h.send("close " + leftFrontScoop);
+        Assert.True(h.ticksUntil(() => h.logged("BALL IN: [left_front_scoop] returning to trough..."), 50 * 2), h.report());
+        h.ticks(30);
+        Assert.True(h.realTimeUntil(() => pulses(h, "left_front_scoop", from).Count > 0, 5), h.report());
+        int kick = pulses(h, "left_front_scoop", from)[0];
+        Assert.True(said(h, "WARDEN enable_48V", from) && !said(h, "WARDEN disable_48V", kick), h.report());
+        h.ticks(50 * 3);
+        Assert.True(h.realTimeUntil(() => said(h, "WARDEN disable_48V", kick), 5), h.report());
+    }
+
+    [Fact]
+    public void the_idle_search_waits_for_the_boot_sweep_and_for_the_game()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        game.myballsearch.bootSearchStart();
+        h.send("close " + rightTrapBall);
+        h.ticks(50 * 5);
+        Assert.False(h.logged("BALL IN: [right_trap_ball]"), h.report());
+        game.machinemode.gameActive = true;
+        h.ticks(50 * 2);
+        Assert.False(h.logged("BALL IN: [right_trap_ball]"), h.report());
+        game.machinemode.gameActive = false;
+        Assert.True(h.ticksUntil(() => h.logged("BALL IN: [right_trap_ball]"), 50 * 2), h.report());
+    }
+
+    static bool sfx(string clip) => audioHelper.soundManager.sfx_channel.Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
+
+    [Fact]
+    public void start_takes_the_game_from_attract_to_the_first_ball()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        int from = h.cabinetLines().Count;
+        h.send("close " + startButton);
+        Assert.True(sfx("flash"), h.report());
+        Assert.Equal("playerAdd_1", game.display.video_splash_get_current_name());
+        h.send("open " + startButton);
+        Assert.True(h.ticksUntil(() => game.gameStarted && game.getPlayerCount() == 1 && game.ball == 1, 50), h.report());
+        Assert.False(game.attractmode.modestarted);
+        Assert.True(h.realTimeUntil(() => pulses(h, "trough", from).Count > 0, 5), h.report());
+    }
+
+    [Fact]
+    public void start_waits_for_the_boot_sweep_and_for_every_ball_and_a_missing_one_restarts_the_sweep()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        game.myballsearch.bootSearchStart();
+        h.hit(startButton);
+        h.ticks(25);
+        Assert.False(game.gameStarted);
+        h.ticks(50 * 6);
+        Assert.False(game.myballsearch.bootSearchActive);
+
+        h.send("open " + trough[0]);
+        h.send("open " + trough[1]);
+        h.ticks(60);
+        h.hit(startButton);
+        Assert.True(h.shows("INSTALL 2 BALLS"), h.report());
+        Assert.True(game.myballsearch.bootSearchActive);
+        Assert.False(game.gameStarted);
+
+        // One ball short starts only when the setting allows it.
+        h.send("close " + trough[1]);
+        game.allowGameStartWith1BallMissing = true;
+        h.ticks(50 * 6);
+        h.hit(startButton);
+        Assert.True(h.ticksUntil(() => game.gameStarted, 50), h.report());
     }
 }
