@@ -222,4 +222,131 @@ public class AttractStartTests
         h.hit(startButton);
         Assert.True(h.ticksUntil(() => game.gameStarted, 50), h.report());
     }
+
+    // Start, then the trough serves the first ball to the shooter lane, where the skill shot waits.
+    static void startAndServe(Harness h)
+    {
+        h.hit(startButton);
+        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
+        h.send("open " + trough[6]);
+        h.send("close " + shooter);
+        Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.bbqMode.skillShotActive, 100), h.report());
+    }
+
+    [Fact]
+    public void holding_a_flipper_at_start_chooses_the_lit_mode_of_each_pair()
+    {
+        using Harness h = attract();
+        h.send("close " + leftFlipper);
+        h.hit(startButton);
+        Assert.True(h.ticksUntil(() => h.game.getPlayerCount() == 1, 50), h.report());
+        Player p = h.game.players[0];
+        Assert.True(p.hitchhikerEnable && p.gasStationEnable && p.leatherfaceEnable && p.graveEnable);
+        Assert.False(p.theCookEnable || p.grandpaEnable || p.familyEnable || p.woodsChaseEnable);
+    }
+
+    [Fact]
+    public void the_service_button_gives_a_credit_in_attract_unless_on_free_play()
+    {
+        using Harness h = attract(false);
+        int from = h.cabinetLines().Count;
+        h.hit(backButton);
+        Assert.Equal(1, h.game.coindropmode.credits);
+        Assert.True(h.shows("CREDITS 1 - PRESS START"), h.report());
+        Assert.True(h.realTimeUntil(() => said(h, "WARDEN set_cabinet_lights start=on", from), 5), h.report());
+
+        h.game.machine_pricing.free_play.value = true;
+        h.game.updateSettings();
+        h.hit(backButton);
+        Assert.Equal(1, h.game.coindropmode.credits);
+    }
+
+    [Fact]
+    public void start_on_ball_1_adds_players_up_to_four()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        h.hit(startButton);
+        Assert.True(h.ticksUntil(() => game.getPlayerCount() == 1, 50), h.report());
+        h.send("close " + startButton);
+        Assert.Equal("playerAdd_2", game.display.video_splash_get_current_name());
+        Assert.True(sfx("player_added"), h.report());
+        Assert.Equal(1, game.getPlayerCount());
+        h.send("open " + startButton);
+        Assert.True(h.ticksUntil(() => game.getPlayerCount() == 2, 25), h.report());
+        for (int i = 0; i < 3; i++)
+        {
+            h.hit(startButton);
+            h.ticks(26);
+        }
+        Assert.Equal(4, game.getPlayerCount());
+        Assert.Equal("playerAdd_4", game.display.video_splash_get_current_name());
+    }
+
+    [Fact]
+    public void each_added_player_takes_a_credit_and_none_joins_after_ball_1()
+    {
+        using Harness h = attract(false);
+        pinballController game = h.game;
+        game.coindropmode.credits = 2;
+        h.hit(startButton);
+        h.hit(startButton);
+        h.ticks(26);
+        Assert.Equal(2, game.getPlayerCount());
+        Assert.Equal(0, game.coindropmode.credits);
+        h.hit(startButton);
+        h.ticks(26);
+        Assert.Equal(2, game.getPlayerCount());
+
+        game.coindropmode.credits = 1;
+        game.ball = 2;
+        h.hit(startButton);
+        h.ticks(26);
+        Assert.Equal(2, game.getPlayerCount());
+        Assert.Equal(1, game.coindropmode.credits);
+    }
+
+    [Fact]
+    public void holding_start_on_ball_1_removes_the_last_player_then_restarts_for_the_current_one()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        startAndServe(h);
+        // The press adds player 2; held 5 s, the last player goes again.
+        h.send("close " + startButton);
+        Assert.True(h.ticksUntil(() => game.getPlayerCount() == 2, 30), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("PLAYER 2 REMOVED"), 50 * 5), h.report());
+        Assert.True(sfx("wrong_path"), h.report());
+        Assert.Equal(1, game.getPlayerCount());
+        // Held on: player 1 is the one up, so the game restarts.
+        Assert.True(h.ticksUntil(() => h.shows("GAME RESTARTED"), 50 * 5 + 5), h.report());
+        Assert.True(h.ticksUntil(() => game.gameStarted && game.getPlayerCount() == 1 && game.ball == 1, 50), h.report());
+    }
+
+    [Fact]
+    public void holding_start_restarts_from_ball_2_and_with_the_left_flipper_ends_the_game()
+    {
+        using Harness h = attract();
+        pinballController game = h.game;
+        startAndServe(h);
+        game.ball = 2;
+        // Let go too soon: nothing.
+        h.send("close " + startButton);
+        h.ticks(50 * 4);
+        h.send("open " + startButton);
+        h.ticks(50 * 2);
+        Assert.False(h.shows("GAME RESTARTED"), h.report());
+        h.send("close " + startButton);
+        h.ticks(50 * 5);
+        h.send("open " + startButton);
+        Assert.True(h.shows("GAME RESTARTED"), h.report());
+        Assert.True(h.ticksUntil(() => game.gameStarted && game.ball == 1, 50), h.report());
+
+        Assert.True(h.ticksUntil(() => game.bbqMode.skillShotActive, 100), h.report());
+        h.send("close " + leftFlipper);
+        h.send("close " + startButton);
+        h.ticks(50 * 5 + 2);
+        Assert.False(game.gameStarted);
+        Assert.True(game.attractmode.modestarted);
+    }
 }
