@@ -125,6 +125,68 @@ public class AttractStartTests
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("led=96 count=1 r=255 g=0 b=0") && h.cabinetSaid("led=77 count=1 r=255 g=0 b=0"), 5), h.report());
     }
 
+    // Attract without the board: the machine counts as ready, the screens are stepped by hand.
+    static Harness attractAlone()
+    {
+        File.Delete("/game/game_settings/highscores.json");
+        Harness h = Harness.Start(false);
+        Assert.True(h.ticksUntil(() => h.logged("AUDIO LOADED"), 50 * 30), h.report());
+        h.game.machine_ready = true;
+        return h;
+    }
+
+    [Fact]
+    public void the_dialog_takes_the_short_last_game_slot_on_the_first_and_every_55th_visit()
+    {
+        using Harness h = attractAlone();
+        attractMode a = h.game.attractmode;
+        h.game.AV_settings.attract_mode_dialog.value = true;
+        h.game.callEvent("start_attract");
+        h.ticks(1);
+        List<int> dialogs = new List<int>();
+        for (int visit = 1; visit <= 56; visit++)
+        {
+            while (a.which_vid != 4)
+            {
+                a.next_vid(1);
+                h.ticks(1);
+            }
+            if (delaySystem.getRemainingTime("next_attract_screen", a.Name) > 40)
+            {
+                dialogs.Add(visit);
+                Assert.Equal("attract_dialog", audioHelper.soundManager.voice_channel.clip.name);
+            }
+            else
+            {
+                Assert.True(h.ticksUntil(() => h.shows("LAST GAME"), 2), h.report());
+            }
+            a.next_vid(1);
+        }
+        Assert.Equal(new List<int> { 1, 56 }, dialogs);
+    }
+
+    [Fact]
+    public void after_a_game_attract_opens_on_the_long_last_game_and_a_new_game_ends_attract()
+    {
+        using Harness h = attractAlone();
+        pinballController game = h.game;
+        highscoreHandler.last_scores.Clear();
+        highscoreHandler.last_scores.AddRange(new long[] { 1234, 0, 5678 });
+        game.gameJustEnded = true;
+        game.callEvent("start_attract");
+        Assert.True(h.ticksUntil(() => h.shows("LAST GAME"), 3), h.report());
+        Assert.Equal(5, game.attractmode.which_vid);
+        // Only players who scored are listed, each on their own row.
+        Assert.True(h.shows("1,234") && h.shows("PLAYER 3") && h.shows("5,678") && !h.shows("PLAYER 2"), h.report());
+
+        game.callEvent("game_started");
+        h.ticks(2);
+        Assert.False(game.attractmode.modestarted);
+        h.ticks(50 * 30);
+        Assert.Equal(5, game.attractmode.which_vid);
+        Assert.Equal(0, delaySystem.getRemainingTime("next_ls", game.attractmode.Name));
+    }
+
     [Fact]
     public void the_flippers_browse_the_attract_screens_and_both_jump_to_the_long_last_game()
     {
