@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 
@@ -15,6 +16,7 @@ public sealed class Harness : IDisposable
 	readonly List<string> log = new List<string>();
 	readonly List<string> cabinetOut = new List<string>();
 	Process cabinet;
+	readonly HashSet<int> closeWhenConfigured = new HashSet<int>();
 	const string setpriv = "/usr/bin/setpriv";
 
 	/// <summary>The object carrying vplayer; vp.game is the controller once Start has run.</summary>
@@ -23,8 +25,10 @@ public sealed class Harness : IDisposable
 
 	/// <summary>
 	/// Does the README's install step for this checkout, starts the cabinet stand-in (unless
-	/// withCabinet is false), waits for its READY and closes the given switches (balls resting
-	/// on them at power-on), then builds the host's scene. Nothing runs until the loop is stepped.
+	/// withCabinet is false) and waits for its READY, then builds the host's scene. Nothing runs
+	/// until the loop is stepped. The closed switches (balls resting on them at power-on) are closed
+	/// as soon as the game has configured each on the board: a switch closed before the board knows
+	/// its inversion would read open afterwards.
 	/// </summary>
 	public static Harness Start(bool withCabinet = true, params int[] closed)
 	{
@@ -34,13 +38,8 @@ public sealed class Harness : IDisposable
 			install();
 			if (withCabinet)
 			{
+				h.closeWhenConfigured.UnionWith(closed);
 				h.startCabinet();
-				foreach (int sw in closed)
-				{
-					h.cabinet.StandardInput.WriteLine("close " + sw);
-				}
-				h.cabinet.StandardInput.Flush();
-				h.waitCabinet(() => h.cabinetLines().Count(l => l.StartsWith("SWITCH ")) >= closed.Length, "closing " + string.Join(" ", closed));
 			}
 			Engine.consoleLog = Environment.GetEnvironmentVariable("HARNESS_LOG") == "1";
 			Application.logMessageReceived += h.onLog;
@@ -121,7 +120,22 @@ public sealed class Harness : IDisposable
 		{
 			throw failed;
 		}
-		cabinet.OutputDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add(e.Data); };
+		cabinet.OutputDataReceived += (s, e) =>
+		{
+			if (e.Data == null)
+			{
+				return;
+			}
+			lock (cabinetOut)
+			{
+				cabinetOut.Add(e.Data);
+			}
+			Match configured = Regex.Match(e.Data, @"^WARDEN invert_switch switch=(\d+) ");
+			if (configured.Success && closeWhenConfigured.Remove(int.Parse(configured.Groups[1].Value)))
+			{
+				write("close " + configured.Groups[1].Value);
+			}
+		};
 		cabinet.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add("stderr: " + e.Data); };
 		cabinet.BeginOutputReadLine();
 		cabinet.BeginErrorReadLine();
@@ -201,14 +215,22 @@ public sealed class Harness : IDisposable
 	public void send(string line)
 	{
 		int before = cabinetLines().Count;
-		cabinet.StandardInput.WriteLine(line);
-		cabinet.StandardInput.Flush();
+		write(line);
 		string[] word = line.Split(' ');
 		if (word[0] == "close" || word[0] == "open" || word[0] == "hit")
 		{
 			string ack = "SWITCH " + word[1] + (word[0] == "close" ? " closed" : " opened");
 			realTimeUntil(() => cabinetLines().Skip(before).Any(l => l == ack), 5);
 			realTime(0.1);
+		}
+	}
+
+	void write(string line)
+	{
+		lock (cabinet)
+		{
+			cabinet.StandardInput.WriteLine(line);
+			cabinet.StandardInput.Flush();
 		}
 	}
 

@@ -2,7 +2,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -12,26 +14,32 @@ public class StartTests
 {
 	// trough1 .. trough7 (SwitchConfig.initializeSwitches2024production).
 	static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-	const int coin = 90, startButton = 87;
+	const int shooter = 7, coin = 90, startButton = 87;
 
 	[Fact]
 	public void boots_into_attract_and_a_coin_and_start_begin_a_game()
 	{
-		using Harness h = Harness.Start(true, trough[0], trough[1], trough[2], trough[3]);
+		// All the machine's balls (pinballController.num_balls_total) rest in the trough at power-on.
+		using Harness h = Harness.Start(true, trough);
 
 		// Boot: the board answers, the loading screen shows, the boot ball search runs, attract starts.
 		Assert.True(h.realTimeUntil(() => h.shows("LOADING AUDIO"), 10), h.report());
-		Assert.True(h.realTimeUntil(() => h.game.basegamemode.LCDstate == basegameMode.gameStates.attract, 60), h.report());
+		Assert.True(h.realTimeUntil(() => h.logged("Starting ATTRACT MODE"), 60), h.report());
 		Assert.False(h.shows("HARDWARE CONNECTION ISSUE"), h.report());
 		// Attract turns its screens: the grand champion follows the 12 s opening video.
 		Assert.True(h.ticksUntil(() => h.shows("GRAND CHAMPION"), 50 * 20), h.report());
 
 		h.hit(coin);
+		int before = h.cabinetLines().Count;
 		h.hit(startButton);
-		Assert.True(h.realTimeUntil(() => h.game.gameStarted == true, 5), h.report());
-		// The ball is served from the trough to the shooter lane and the score screen shows player 1.
-		Assert.True(h.realTimeUntil(() => h.cabinetSaid("trough"), 5), h.report());
-		Assert.True(h.ticksUntil(() => h.game.basegamemode.LCDstate != basegameMode.gameStates.attract, 50), h.report());
+		Assert.True(h.realTimeUntil(() => h.game.gameStarted, 5), h.report());
+		// The trough coil serves the ball; it leaves trough1 and lands in the shooter lane, where the
+		// skill shot waits for the launch.
+		string troughPulse = @"pulse\S* (coil|which)=" + coilControl.coils["trough"].index + "( |$)";
+		Assert.True(h.realTimeUntil(() => h.cabinetLines().Skip(before).Any(l => Regex.IsMatch(l, troughPulse)), 5), h.report());
+		h.send("open " + trough[0]);
+		h.send("close " + shooter);
+		Assert.True(h.ticksUntil(() => h.shows("SKILL SHOT"), 100), h.report());
 	}
 
 	[Fact]
