@@ -16,6 +16,8 @@ public sealed class Harness : IDisposable
 	readonly List<string> log = new List<string>();
 	readonly List<string> cabinetOut = new List<string>();
 	Process cabinet;
+	static Harness current;
+	bool disposed;
 	readonly HashSet<int> closeWhenConfigured = new HashSet<int>();
 	const string setpriv = "/usr/bin/setpriv";
 
@@ -32,7 +34,9 @@ public sealed class Harness : IDisposable
 	/// </summary>
 	public static Harness Start(bool withCabinet = true, params int[] closed)
 	{
-		Harness h = new Harness();
+		// One at a time: a harness that a failed test left undisposed ends here.
+		current?.Dispose();
+		Harness h = current = new Harness();
 		try
 		{
 			install();
@@ -56,9 +60,11 @@ public sealed class Harness : IDisposable
 	/// <summary>The repository's root: the folder above src/ (Application.dataPath).</summary>
 	public static string root => Path.GetDirectoryName(Path.GetFullPath(Application.dataPath).TrimEnd('/'));
 
-	// The README's install step: the folders under /game and the assets link (left alone when it
-	// is a real folder, which an installed cabinet has).
-	static void install()
+	/// <summary>
+	/// The README's install step: the folders under /game and the assets link to this checkout (left
+	/// alone when it is a real folder, which an installed cabinet has).
+	/// </summary>
+	public static void install()
 	{
 		foreach (string dir in new[] { "/game/code", "/game/game_settings", "/game/audits", "/game/logs", "/game/media" })
 		{
@@ -302,6 +308,15 @@ public sealed class Harness : IDisposable
 	/// <summary>Runs the quit sequence (OnApplicationQuit, OnDisable), clears the scene and ends the cabinet.</summary>
 	public void Dispose()
 	{
+		if (disposed)
+		{
+			return;
+		}
+		disposed = true;
+		if (current == this)
+		{
+			current = null;
+		}
 		Application.logMessageReceived -= onLog;
 		Engine.Shutdown();
 		Engine.consoleLog = true;

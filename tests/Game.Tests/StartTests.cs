@@ -46,6 +46,7 @@ public class StartTests
 	public void without_the_cabinet_the_boot_screen_says_hardware_connection_issue()
 	{
 		Assert.False(File.Exists("/dev/WARDEN"), "a cabinet stand-in is running");
+		Harness.install();
 		// The host program itself, as the README starts it, asked for its screen once a second.
 		ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
