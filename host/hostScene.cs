@@ -102,25 +102,23 @@ public static class hostScene
 
 	/// <summary>
 	/// Every text now shown, as "text name: value" (a line break written \n), and every image, as
-	/// "image name", sorted. Shown means active and not
-	/// on a parked layer or the hidden debug curtain (those sit at z above 0, behind the visible
-	/// base layer).
+	/// "image name", sorted. Shown means active, in the time the display gives it (a blinking text
+	/// counts as shown), and not on a parked layer or the hidden debug curtain (those sit at z above
+	/// 0, behind the visible base layer).
 	/// </summary>
 	public static List<string> screen()
 	{
 		List<string> shown = new List<string>();
+		foreach (appendTextX text in Object.FindObjectsOfType<appendTextX>())
+		{
+			if (showing(text))
+			{
+				shown.Add("text " + text.gameObject.name + ": " + textOf(text).Replace("\n", "\\n"));
+			}
+		}
 		foreach (GameObject go in Object.FindObjectsOfType<GameObject>())
 		{
-			if (hidden(go))
-			{
-				continue;
-			}
-			appendTextX text = go.GetComponent<appendTextX>();
-			if (text != null)
-			{
-				shown.Add("text " + go.name + ": " + textOf(text).Replace("\n", "\\n"));
-			}
-			else if (go.GetComponent<appendImage>() != null || go.GetComponent<fadeImage>() != null)
+			if (!hidden(go) && (go.GetComponent<appendImage>() != null || go.GetComponent<fadeImage>() != null))
 			{
 				shown.Add("image " + go.name);
 			}
@@ -132,14 +130,20 @@ public static class hostScene
 	/// <summary>The texts now shown, without their names.</summary>
 	public static List<string> texts()
 	{
-		return Object.FindObjectsOfType<appendTextX>().Where(t => !hidden(t.gameObject)).Select(textOf).ToList();
+		return Object.FindObjectsOfType<appendTextX>().Where(showing).Select(textOf).ToList();
 	}
 
+	// TODO(host): read appendTextX's text, shown and isBlinking directly once the display lands.
 	static string textOf(appendTextX text)
 	{
-		// TODO(host): read the display's text field directly once appendTextX lands.
-		object value = typeof(appendTextX).GetField("text")?.GetValue(text) ?? typeof(appendTextX).GetProperty("text")?.GetValue(text);
-		return value?.ToString() ?? "";
+		return typeof(appendTextX).GetField("text")?.GetValue(text)?.ToString() ?? "";
+	}
+
+	static bool showing(appendTextX text)
+	{
+		object shown = typeof(appendTextX).GetField("shown")?.GetValue(text);
+		object blinking = typeof(appendTextX).GetField("isBlinking")?.GetValue(text);
+		return !hidden(text.gameObject) && (!(shown is false) || blinking is true);
 	}
 
 	static bool hidden(GameObject go)
