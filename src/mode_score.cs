@@ -1,9 +1,21 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class mode_score // SKELETON
+/// <summary>
+/// One named record: a mode's top score ("TOP DINNER"), or a place in the high score table. It is
+/// saved as part of the high score file.
+/// </summary>
+public class mode_score
 {
-    public dynamic modeName; // SKELETON
+    public string modeName;
+    public string playerName;
+    public long score;
+
+    public mode_score()
+    {
+    }
+
+    public mode_score(string modeName, string playerName, long score)
+    {
+        this.modeName = modeName;
+        this.playerName = playerName;
+        this.score = score;
+    }
 }

@@ -1,9 +1,6 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class textObject // SKELETON
+/// <summary>
+/// Entry type of vplayer.textObjects; nothing reads or fills the list, so it holds no members.
+/// </summary>
+public class textObject
 {
-
 }

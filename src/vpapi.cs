@@ -1,9 +1,8 @@
-// SKELETON: replaced by the real class
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-
-public class vpapi // SKELETON
+/// <summary>
+/// The link staticVars uses to parse its asset table entries; the display front end sets it when
+/// it is created, as the controller sets pinAPI.game.
+/// </summary>
+public static class vpapi
 {
-    public static dynamic game; // SKELETON
+	public static displayAPI game;
 }
