@@ -133,17 +133,14 @@ public static class hostScene
 		return Object.FindObjectsOfType<appendTextX>().Where(showing).Select(textOf).ToList();
 	}
 
-	// TODO(host): read appendTextX's text, shown and isBlinking directly once the display lands.
 	static string textOf(appendTextX text)
 	{
-		return typeof(appendTextX).GetField("text")?.GetValue(text)?.ToString() ?? "";
+		return text.text ?? "";
 	}
 
 	static bool showing(appendTextX text)
 	{
-		object shown = typeof(appendTextX).GetField("shown")?.GetValue(text);
-		object blinking = typeof(appendTextX).GetField("isBlinking")?.GetValue(text);
-		return !hidden(text.gameObject) && (!(shown is false) || blinking is true);
+		return (text.shown || text.isBlinking) && !hidden(text.gameObject);
 	}
 
 	static bool hidden(GameObject go)
