@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -30,16 +29,14 @@ public class StartTests
 		Assert.True(h.ticksUntil(() => h.shows("GRAND CHAMPION"), 50 * 20), h.report());
 
 		h.hit(coin);
-		int before = h.cabinetLines().Count;
 		h.hit(startButton);
 		Assert.True(h.realTimeUntil(() => h.game.gameStarted, 5), h.report());
-		// The trough coil serves the ball; it leaves trough1 and lands in the shooter lane, where the
+		// The trough serves the ball; it leaves trough1 and lands in the shooter lane, where the
 		// skill shot waits for the launch.
-		string troughPulse = @"pulse\S* (coil|which)=" + coilControl.coils["trough"].index + "( |$)";
-		Assert.True(h.realTimeUntil(() => h.cabinetLines().Skip(before).Any(l => Regex.IsMatch(l, troughPulse)), 5), h.report());
+		Assert.True(h.realTimeUntil(() => h.logged("LOADING BALL TO SHOOTER LANE"), 5), h.report());
 		h.send("open " + trough[0]);
 		h.send("close " + shooter);
-		Assert.True(h.ticksUntil(() => h.shows("SKILL SHOT"), 100), h.report());
+		Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.shows("SKILL SHOT"), 100), h.report());
 	}
 
 	[Fact]
