@@ -102,9 +102,9 @@ public static class hostScene
 
 	/// <summary>
 	/// Every text now shown, as "text name: value" (a line break written \n), and every image, as
-	/// "image name", sorted. Shown means active, in the time the display gives it (a blinking text
-	/// counts as shown), and not on a parked layer or the hidden debug curtain (those sit at z above
-	/// 0, behind the visible base layer).
+	/// "image name", sorted. Shown means active and not on a parked layer or the hidden debug
+	/// curtain (those sit at z above 0, behind the visible base layer); a blinking text counts as
+	/// shown.
 	/// </summary>
 	public static List<string> screen()
 	{
@@ -140,7 +140,7 @@ public static class hostScene
 
 	static bool showing(appendTextX text)
 	{
-		return (text.shown || text.isBlinking) && !hidden(text.gameObject);
+		return !hidden(text.gameObject);
 	}
 
 	static bool hidden(GameObject go)
