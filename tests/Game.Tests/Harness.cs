@@ -27,8 +27,8 @@ public sealed class Harness : IDisposable
 
 	/// <summary>
 	/// Does the README's install step for this checkout, starts the cabinet stand-in (unless
-	/// withCabinet is false) and waits for its READY, then builds the host's scene and runs its first
-	/// frame, in which vplayer.Start creates the controller (game). The closed switches (balls resting on them at power-on) are closed
+	/// withCabinet is false) and waits for its READY, then builds the host's scene. Nothing runs until
+	/// the loop is stepped; the first frame's vplayer.Start creates the controller (game). The closed switches (balls resting on them at power-on) are closed
 	/// as soon as the game has configured each on the board: a switch closed before the board knows
 	/// its inversion would read open afterwards.
 	/// </summary>
@@ -48,7 +48,6 @@ public sealed class Harness : IDisposable
 			Engine.consoleLog = Environment.GetEnvironmentVariable("HARNESS_LOG") == "1";
 			Application.logMessageReceived += h.onLog;
 			h.vp = hostScene.build();
-			Engine.Frame();
 		}
 		catch
 		{
