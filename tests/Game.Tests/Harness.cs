@@ -28,9 +28,9 @@ public sealed class Harness : IDisposable
 	/// <summary>
 	/// Does the README's install step for this checkout, starts the cabinet stand-in (unless
 	/// withCabinet is false) and waits for its READY, then builds the host's scene. Nothing runs until
-	/// the loop is stepped; the first frame's vplayer.Start creates the controller (game). The closed switches (balls resting on them at power-on) are closed
-	/// as soon as the game has configured each on the board: a switch closed before the board knows
-	/// its inversion would read open afterwards.
+	/// the loop is stepped; the first frame's vplayer.Start creates the controller (game). The closed
+	/// switches (balls resting on them at power-on) are closed as soon as the game has configured
+	/// each on the board: a switch closed before the board knows its inversion would read open.
 	/// </summary>
 	public static Harness Start(bool withCabinet = true, params int[] closed)
 	{
