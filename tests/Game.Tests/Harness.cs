@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 
@@ -15,6 +16,9 @@ public sealed class Harness : IDisposable
 	readonly List<string> log = new List<string>();
 	readonly List<string> cabinetOut = new List<string>();
 	Process cabinet;
+	static Harness current;
+	bool disposed;
+	readonly HashSet<int> closeWhenConfigured = new HashSet<int>();
 	const string setpriv = "/usr/bin/setpriv";
 
 	/// <summary>The object carrying vplayer; vp.game is the controller once Start has run.</summary>
@@ -23,24 +27,23 @@ public sealed class Harness : IDisposable
 
 	/// <summary>
 	/// Does the README's install step for this checkout, starts the cabinet stand-in (unless
-	/// withCabinet is false), waits for its READY and closes the given switches (balls resting
-	/// on them at power-on), then builds the host's scene. Nothing runs until the loop is stepped.
+	/// withCabinet is false) and waits for its READY, then builds the host's scene. Nothing runs until
+	/// the loop is stepped; the first frame's vplayer.Start creates the controller (game). The closed
+	/// switches (balls resting on them at power-on) are closed as soon as the game has configured
+	/// each on the board: a switch closed before the board knows its inversion would read open.
 	/// </summary>
 	public static Harness Start(bool withCabinet = true, params int[] closed)
 	{
-		Harness h = new Harness();
+		// One at a time: a harness that a failed test left undisposed ends here.
+		current?.Dispose();
+		Harness h = current = new Harness();
 		try
 		{
 			install();
 			if (withCabinet)
 			{
+				h.closeWhenConfigured.UnionWith(closed);
 				h.startCabinet();
-				foreach (int sw in closed)
-				{
-					h.cabinet.StandardInput.WriteLine("close " + sw);
-				}
-				h.cabinet.StandardInput.Flush();
-				h.waitCabinet(() => h.cabinetLines().Count(l => l.StartsWith("SWITCH ")) >= closed.Length, "closing " + string.Join(" ", closed));
 			}
 			Engine.consoleLog = Environment.GetEnvironmentVariable("HARNESS_LOG") == "1";
 			Application.logMessageReceived += h.onLog;
@@ -57,9 +60,11 @@ public sealed class Harness : IDisposable
 	/// <summary>The repository's root: the folder above src/ (Application.dataPath).</summary>
 	public static string root => Path.GetDirectoryName(Path.GetFullPath(Application.dataPath).TrimEnd('/'));
 
-	// The README's install step: the folders under /game and the assets link (left alone when it
-	// is a real folder, which an installed cabinet has).
-	static void install()
+	/// <summary>
+	/// The README's install step: the folders under /game and the assets link to this checkout (left
+	/// alone when it is a real folder, which an installed cabinet has).
+	/// </summary>
+	public static void install()
 	{
 		foreach (string dir in new[] { "/game/code", "/game/game_settings", "/game/audits", "/game/logs", "/game/media" })
 		{
@@ -121,7 +126,22 @@ public sealed class Harness : IDisposable
 		{
 			throw failed;
 		}
-		cabinet.OutputDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add(e.Data); };
+		cabinet.OutputDataReceived += (s, e) =>
+		{
+			if (e.Data == null)
+			{
+				return;
+			}
+			lock (cabinetOut)
+			{
+				cabinetOut.Add(e.Data);
+			}
+			Match configured = Regex.Match(e.Data, @"^WARDEN invert_switch switch=(\d+) ");
+			if (configured.Success && closeWhenConfigured.Remove(int.Parse(configured.Groups[1].Value)))
+			{
+				write("close " + configured.Groups[1].Value);
+			}
+		};
 		cabinet.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (cabinetOut) cabinetOut.Add("stderr: " + e.Data); };
 		cabinet.BeginOutputReadLine();
 		cabinet.BeginErrorReadLine();
@@ -201,14 +221,22 @@ public sealed class Harness : IDisposable
 	public void send(string line)
 	{
 		int before = cabinetLines().Count;
-		cabinet.StandardInput.WriteLine(line);
-		cabinet.StandardInput.Flush();
+		write(line);
 		string[] word = line.Split(' ');
 		if (word[0] == "close" || word[0] == "open" || word[0] == "hit")
 		{
 			string ack = "SWITCH " + word[1] + (word[0] == "close" ? " closed" : " opened");
 			realTimeUntil(() => cabinetLines().Skip(before).Any(l => l == ack), 5);
 			realTime(0.1);
+		}
+	}
+
+	void write(string line)
+	{
+		lock (cabinet)
+		{
+			cabinet.StandardInput.WriteLine(line);
+			cabinet.StandardInput.Flush();
 		}
 	}
 
@@ -280,6 +308,15 @@ public sealed class Harness : IDisposable
 	/// <summary>Runs the quit sequence (OnApplicationQuit, OnDisable), clears the scene and ends the cabinet.</summary>
 	public void Dispose()
 	{
+		if (disposed)
+		{
+			return;
+		}
+		disposed = true;
+		if (current == this)
+		{
+			current = null;
+		}
 		Application.logMessageReceived -= onLog;
 		Engine.Shutdown();
 		Engine.consoleLog = true;
