@@ -16,31 +16,19 @@ public class AttractStartTests
     const int rightFlipper = 80, leftFlipper = 86, startButton = 87, backButton = 94;
 
     // Boots until attract starts: the board's scans in real time, the rest in game ticks.
-    static Harness boot()
+    static Harness boot(params int[] closed)
     {
         File.Delete("/game/game_settings/highscores.json");
-        Harness h = Harness.Start(true);
-        try
-        {
-            Assert.True(h.realTimeUntil(() => h.game != null && h.game.switchStatusCreatesEdges, 20), h.report());
-            Assert.True(h.ticksUntil(() => h.game.attractmode.modestarted, 50 * 30), h.report());
-        }
-        catch
-        {
-            h.Dispose();
-            throw;
-        }
+        Harness h = Harness.Start(true, closed);
+        Assert.True(h.realTimeUntil(() => h.game != null && h.game.switchStatusCreatesEdges, 20), h.report());
+        Assert.True(h.ticksUntil(() => h.game.attractmode.modestarted, 50 * 30), h.report());
         return h;
     }
 
-    // Boots, then the balls rest in the trough and the orbit diverter rests down; the boot sweep ends.
+    // Boots with the balls at rest in the trough and the orbit diverter down; the boot sweep ends.
     static Harness attract(bool freePlay = true)
     {
-        Harness h = boot();
-        foreach (int sw in trough.Append(diverterDown))
-        {
-            h.send("close " + sw);
-        }
+        Harness h = boot(trough.Append(diverterDown).ToArray());
         Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 8), h.report());
         h.game.machine_pricing.free_play.value = freePlay;
         h.game.updateSettings();
