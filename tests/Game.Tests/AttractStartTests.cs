@@ -331,6 +331,11 @@ public class AttractStartTests
         }
         Assert.Equal(4, game.getPlayerCount());
         Assert.Equal("playerAdd_4", game.display.video_splash_get_current_name());
+        // A fifth is refused.
+        h.hit(startButton);
+        h.ticks(26);
+        Assert.Equal(4, game.getPlayerCount());
+        Assert.NotEqual("playerAdd_5", game.display.video_splash_get_current_name());
     }
 
     [Fact]
@@ -340,6 +345,7 @@ public class AttractStartTests
         pinballController game = h.game;
         game.coindropmode.credits = 2;
         h.hit(startButton);
+        Assert.True(h.ticksUntil(() => game.getPlayerCount() == 1, 50), h.report());
         h.hit(startButton);
         h.ticks(26);
         Assert.Equal(2, game.getPlayerCount());
