@@ -1518,7 +1518,7 @@ public class hookLock : Mode {
     {
       diverterNeedsToDrop = true;
     });
-    delaySystem.delay("checkdiverterdrop2", this.Name, theTime * 2, delegate ()
+    delaySystem.delay("checkDiverterDrop2", this.Name, theTime * 2, delegate ()
     {
       checkDiverter();
     });
