@@ -283,7 +283,7 @@ public static class staticVars
 		case "kirk_MB_prompt_B": case "kirk_slice_done": case "kirk_slice_left": case "kirk_slice_right":
 		case "kirkChainsawStart": case "kirkEnterDoor_A": case "kirkEnterDoor_B": case "kirkEnterDoor_C":
 		case "kirkJackpotPlusHurryUp": case "kirkJackpotPlusOver": case "kirkMBstart": case "kirkSearch_A":
-		case "kirkSearch_B": case "laneSaveBuild": case "laneSaveCollected": case "lastShot_A":
+		case "kirkSearch_B": case "kirkModeStart": case "laneSaveBuild": case "laneSaveCollected": case "lastShot_A":
 		case "lastShot_B": case "leatherface_phase_1_A": case "leatherface_phase_1_B":
 		case "leatherface_phase_1_C": case "leatherface_phase_2_A": case "leatherface_phase_2_B":
 		case "leatherface_wait_1": case "leatherface_wait_2": case "leatherface_wait_3":
@@ -296,7 +296,7 @@ public static class staticVars
 		case "newCookValueLeft": case "newCookValueRight": case "pam_freezer_release": case "pamAdvance":
 		case "pamBuild": case "pamDoorPrompt": case "pamDoubleBonus": case "pamDoublePrompt":
 		case "pamFreezerLocked": case "pamGrinderLoad": case "pamJackpot": case "pamJackpotGotAll":
-		case "pamMBprompt_A": case "pamMBprompt_B": case "pamMBstartX": case "pamShutdownWait":
+		case "pamMBprompt_A": case "pamMBprompt_B": case "pamMBstartX": case "pamModeStart": case "pamShutdownWait":
 		case "pamTormented": case "pamTormentSwitches": case "pfMuxEnd": case "pfMuxStart": case "plateA":
 		case "plateB": case "playerAdd_1": case "red_map_BG": case "right_orbit_MB_prompt":
 		case "sallyBallLost": case "sallyBuildJackpot": case "sallyChase_P2_A": case "sallyChase_P2_B":
@@ -320,7 +320,7 @@ public static class staticVars
 			"dig_progress_", "hitchhiker_build_", "hitchRideAdvance", "hitchJackpot", "captive_ball_",
 			"hook_lock_lit_", "door_", "jerry_hunt_", "jerryKIRK_", "kirkChoppedJackpot", "correctPath",
 			"leatherfaceChop", "leatherfaceKill", "franklin_prog_", "playerAdd_", "match", "beef_",
-			"meat_", "sallyHammer" }, whichVideo.StartsWith):
+			"meat_", "sallyHammer", "pam_bone_" }, whichVideo.StartsWith):
 			return "/game/code/assets/video/blank.mp4";
 
 		// Callers get "off" for unknown keys, which is also the idle value stored in
