@@ -438,13 +438,14 @@ public partial class StoryModeTests2
         using Harness h = inPlay();
         pinballController game = h.game;
         doorStart<kirkMode>(h, "subS_kirk");
+        Assert.Equal("kirk_env_m", audioHelper.soundManager.music.source.clip?.name);
         Assert.True(h.ticksUntil(() => h.shows("PATHS LEFT: 3"), 50 * 6), h.report());
-        for (int i = 0; i < 4 && !h.shows("PATHS LEFT: 2"); i++)
+        // One of the four white shots is the right path.
+        for (int i = 0; i < 4 && !h.ticksUntil(() => h.shows("CORRECT PATH!"), 50 * 2); i++)
         {
             shootLit(h, 0, 1, 2, 3);
-            h.ticks(50 * 2);
         }
-        Assert.True(h.shows("PATHS LEFT: 2"), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("PATHS LEFT: 2"), 50 * 4), h.report());
 
         drainLastBall(h);
         totals(h, "KIRK", "WHITE SHOTS FIND GENERATOR");
@@ -508,6 +509,7 @@ public partial class StoryModeTests2
         lightPam(h);
         shoot(h, 10);
         Assert.NotNull(running<pamMode>(h));
+        Assert.Equal("pam_env_m", audioHelper.soundManager.music.source.clip?.name);
         Assert.True(h.ticksUntil(() => h.shows("TORMENT PAM") && h.shows("NEXT SWITCH: 1,100"), 50 * 6), h.report());
         h.hit(shotSwitch[0]);
         Assert.True(h.ticksUntil(() => h.shows("NEXT SWITCH: 2,200"), 50), h.report());
