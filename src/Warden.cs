@@ -1364,6 +1364,7 @@ public static class Warden
             byte[] message = serialManager.ReceiveMessage();
             if (showQueuedMessage)
                 Debug.Log("THREAD->UNITY: " + BitConverter.ToString(message));
+            game.logScript.WardenLog(message);
 
             int index = 0;
 
