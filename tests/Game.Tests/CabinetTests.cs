@@ -45,6 +45,7 @@ public sealed class CabinetFixture : IDisposable
         game = (pinballController)RuntimeHelpers.GetUninitializedObject(typeof(pinballController));
         game.hardware_connected = true;
         game.switchStatusCreatesEdges = true; // as after the two boot scans
+        game.logScript = new GameObject("loggerX").AddComponent<logoutput>(); // the WARDEN->UNITY panel
         Assert.True(Warden.Connect(game));
         if (!Warden.threadHexDebugToggle())
             Warden.threadHexDebugToggle();

@@ -149,6 +149,11 @@ public class OperatorTests : IClassFixture<OperatorFixture>
             Assert.True(h.shows(categories[i]), h.report());
         }
         Assert.True(h.shows("BURN-IN TESTS"), h.report());
+        // The menu button selects too; back from the screen lands on the same category.
+        h.hit(menuButton);
+        Assert.NotNull(mode<menuBurnIn>());
+        h.hit(backButton);
+        Assert.True(h.shows("MENU SYSTEM") && h.shows("BURN-IN TESTS"), h.report());
 
         h.hit(backButton);
         Assert.True(h.ticksUntil(() => !game.menuActive && game.attractmode.modestarted, 50), h.report());
