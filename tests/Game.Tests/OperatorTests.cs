@@ -64,10 +64,25 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         h = fixture.h;
         for (int i = 0; i < 5 && game.menuActive; i++)
         {
-            h.hit(backButton);
+            hit(backButton);
         }
         Assert.False(game.menuActive, h.report());
         h.ticks(10);
+    }
+
+    // Closes or opens a switch on the cabinet and runs the loop until the game has read the edge
+    // (the board's line is read in real time).
+    void set(int sw, bool closed)
+    {
+        h.send((closed ? "close " : "open ") + sw);
+        Assert.True(h.realTimeUntil(() => Warden.keystates[sw] == (closed ? 1 : 0), 5), h.report());
+    }
+
+    void hit(int sw)
+    {
+        set(sw, true);
+        h.ticks(5);
+        set(sw, false);
     }
 
     T mode<T>() where T : Mode
@@ -79,15 +94,15 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     // round the ring) and selects it with start.
     void enter(string category)
     {
-        h.hit(menuButton);
+        hit(menuButton);
         Assert.True(h.ticksUntil(() => mode<menuSystem>() != null && h.shows("MENU SYSTEM"), 10), h.report());
         int at = Array.IndexOf(categories, category);
         for (int i = 0; i < Math.Min(at, 13 - at); i++)
         {
-            h.hit(at <= 6 ? rightFlipper : leftFlipper);
+            hit(at <= 6 ? rightFlipper : leftFlipper);
         }
         Assert.True(h.shows(category), h.report());
-        h.hit(startButton);
+        hit(startButton);
         h.ticks(2);
     }
 
@@ -105,7 +120,7 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     {
         for (int i = 0; i < 4 && game.menuActive; i++)
         {
-            h.hit(backButton);
+            hit(backButton);
             h.ticks(2);
         }
         Assert.False(game.menuActive, h.report());
@@ -136,26 +151,26 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     [Fact]
     public void the_menu_button_opens_the_menu_the_flippers_turn_the_13_categories_and_back_returns_to_attract()
     {
-        h.hit(menuButton);
+        hit(menuButton);
         Assert.True(h.ticksUntil(() => h.shows("MENU SYSTEM"), 10), h.report());
         Assert.True(game.menuActive);
         Assert.True(h.shows("SWITCH TEST") && h.shows("TCM VERSION") && h.shows("GHOSTLIGHT GAMES CO"), h.report());
-        h.hit(leftFlipper);
+        hit(leftFlipper);
         Assert.True(h.shows("BURN-IN TESTS"), h.report());
         // Thirteen steps go once round the ring.
         for (int i = 0; i < 13; i++)
         {
-            h.hit(rightFlipper);
+            hit(rightFlipper);
             Assert.True(h.shows(categories[i]), h.report());
         }
         Assert.True(h.shows("BURN-IN TESTS"), h.report());
         // The menu button selects too; back from the screen lands on the same category.
-        h.hit(menuButton);
+        hit(menuButton);
         Assert.NotNull(mode<menuBurnIn>());
-        h.hit(backButton);
+        hit(backButton);
         Assert.True(h.shows("MENU SYSTEM") && h.shows("BURN-IN TESTS"), h.report());
 
-        h.hit(backButton);
+        hit(backButton);
         Assert.True(h.ticksUntil(() => !game.menuActive && game.attractmode.modestarted, 50), h.report());
         Assert.False(h.shows("MENU SYSTEM"), h.report());
     }
@@ -165,10 +180,10 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     {
         enter("SWITCH TEST");
         Assert.NotNull(mode<menuSwitchTest>());
-        h.send("close 13");
+        set(13, true);
         Assert.True(h.ticksUntil(() => h.shows("SW 13 :LOWER RIGHT FLIPPER EOS_ON"), 5), h.report());
         Assert.Contains("image image_crosshair_13:base_layer_A", h.screen());
-        h.send("open 13");
+        set(13, false);
         Assert.True(h.ticksUntil(() => h.shows("SW 13 :LOWER RIGHT FLIPPER EOS_OFF"), 5), h.report());
         Assert.DoesNotContain("image image_crosshair_13:base_layer_A", h.screen());
         leave();
@@ -204,18 +219,18 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     [Fact]
     public void stuck_switch_test_lists_the_active_switches_less_the_excluded_group()
     {
-        h.send("close 13");
+        set(13, true);
         enter("STUCK SWITCH TEST");
         Assert.True(h.shows("LOWER RIGHT FLIPPER EOS") && h.shows("TROUGH1") && h.shows("NONE"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.shows("OPTOS") && h.shows("LOWER RIGHT FLIPPER EOS") && !h.shows("TROUGH1"), h.report());
         for (int i = 0; i < 3; i++)
         {
-            h.hit(startButton);
+            hit(startButton);
         }
         Assert.True(h.shows("NON-OPTOS") && !h.shows("LOWER RIGHT FLIPPER EOS") && h.shows("TROUGH1"), h.report());
-        h.hit(startButton);
-        h.send("open 13");
+        hit(startButton);
+        set(13, false);
         Assert.True(h.shows("NONE") && !h.shows("LOWER RIGHT FLIPPER EOS"), h.report());
         leave();
     }
@@ -226,21 +241,21 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         enter("LIGHT TEST");
         Assert.True(h.shows("ALL INSERTS ON") && h.shows("RED"), h.report());
         int before = said("set_all_leds rgb=192,0,0");
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => said("set_all_leds rgb=192,0,0") >= before + 2, 5), h.report());
         Assert.True(h.shows("RED"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => said("set_all_leds rgb=0,224,0") >= 2, 5), h.report());
         Assert.True(h.shows("GREEN"), h.report());
 
-        h.hit(rightFlipper);
-        h.hit(rightFlipper);
+        hit(rightFlipper);
+        hit(rightFlipper);
         Assert.True(h.shows("INSERT TEST"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("led_color_send led=15 count=1 r=0 g=0 b=255"), 5), h.report());
-        h.hit(rightFlipper);
+        hit(rightFlipper);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("led_color_send led=15 count=1 r=0 g=0 b=0") && h.cabinetSaid("led_color_send led=16 count=1 r=0 g=0 b=255"), 5), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("led_color_send led=16 count=1 r=128 g=128 b=128"), 5), h.report());
         leave();
     }
@@ -251,11 +266,11 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         int balls = game.gameplay_settings.balls_per_game.value;
         enter("GAMEPLAY SETTINGS");
         Assert.True(h.shows("BALLS PER GAME"), h.report());
-        h.hit(startButton);
-        h.hit(leftFlipper);
+        hit(startButton);
+        hit(leftFlipper);
         Assert.True(h.shows((balls - 1).ToString()), h.report());
-        h.hit(backButton);
-        h.hit(backButton);
+        hit(backButton);
+        hit(backButton);
         Assert.NotNull(mode<menuSystem>());
         Assert.Equal(balls - 1, (int)saved("gameplay_settings.json", "balls_per_game"));
         Assert.Equal(balls - 1, game.balls_per_game);
@@ -270,18 +285,18 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         enter("GAMEPLAY SETTINGS");
         scroll(12);
         Assert.True(h.shows("DOOR SLING ADJUST"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("set_servo_degrees servo=46") && h.cabinetSaid("blink_led"), 5), h.report());
-        h.send("close 55");
+        set(55, true);
         Assert.True(h.ticksUntil(() => h.logged("MAGNET SLING TEST BEGIN"), 5), h.report());
         string magnet = "coil=" + coilControl.coils["magnet"].index;
         Assert.True(h.realTimeUntil(() => h.cabinetLines().Any(l => l.Contains("set_pwm " + magnet)), 5), h.report());
-        h.send("open 55");
-        h.send("close 24");
+        set(55, false);
+        set(24, true);
         int kicks = pulsed("rear_door_scoop");
         h.ticks(50 * 2 + 5);
         Assert.True(h.realTimeUntil(() => pulsed("rear_door_scoop") > kicks, 5), h.report());
-        h.send("open 24");
+        set(24, false);
         leave();
     }
 
@@ -291,21 +306,21 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         enter("AUDIO/VIDEO SETTINGS");
         scroll(13);
         Assert.True(h.shows("SPEAK 'N SWITCH"), h.report());
-        h.hit(startButton);
-        h.hit(rightFlipper);
+        hit(startButton);
+        hit(rightFlipper);
         Assert.Equal("speak_on", audioHelper.soundManager.voice_channel.clip.name);
-        h.hit(backButton);
-        h.hit(backButton);
+        hit(backButton);
+        hit(backButton);
         Assert.Equal(1, (int)saved("AV_settings.json", "speakNswitch"));
         Assert.True(game.speakNswitchEnable);
         leave();
 
         enter("SWITCH TEST");
-        h.send("close 13");
+        set(13, true);
         List<string> spoken = new List<string>();
         h.ticksUntil(() => { string c = audioHelper.soundManager.voice_channel.clip?.name; if (spoken.LastOrDefault() != c) spoken.Add(c); return spoken.Count == 3; }, 50 * 10);
         Assert.Equal(new[] { "X1A", "XB3", "ben_on" }, spoken);
-        h.send("open 13");
+        set(13, false);
         leave();
         game.AV_settings.speakNswitch.value = false;
         game.updateSettings();
@@ -318,10 +333,10 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         scroll(14);
         Assert.True(h.shows("CAMERA X POSITION"), h.report());
         float x = Camera.main.transform.position.x;
-        h.hit(startButton);
-        h.hit(rightFlipper);
+        hit(startButton);
+        hit(rightFlipper);
         Assert.True(Camera.main.transform.position.x > x);
-        h.hit(leftFlipper);
+        hit(leftFlipper);
         Assert.Equal(x, Camera.main.transform.position.x, 3);
         leave();
     }
@@ -334,11 +349,11 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         enter("COIL SETTINGS");
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("enable_48V") && h.cabinetSaid("disable_flippers"), 5), h.report());
         Assert.True(h.shows("LOWER LEFT FLIPPER"), h.report());
-        h.hit(startButton);
-        h.hit(rightFlipper);
-        h.hit(backButton);
+        hit(startButton);
+        hit(rightFlipper);
+        hit(backButton);
         Assert.False(h.cabinetSaid("configure_coil coil=" + coil + " pulse_ms=" + (power + 5)));
-        h.hit(backButton);
+        hit(backButton);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("configure_coil coil=" + coil + " pulse_ms=" + (power + 5)), 5), h.report());
         Assert.Equal(power + 5, (int)saved("_machine_coil_settings.json", "leftflipperhigh"));
         leave();
@@ -350,11 +365,11 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         game.coil_settings.leftflipperhigh.value = 60;
         game.coil_settings.Save();
         enter("COIL SETTINGS");
-        h.hit(leftFlipper);
+        hit(leftFlipper);
         Assert.True(h.shows("COIL DEFAULTS"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.shows("CONFIRM"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.Equal(80, game.coil_settings.leftflipperhigh.value);
         Assert.Equal(80, (int)saved("_machine_coil_settings.json", "leftflipperhigh"));
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("configure_coil coil=" + coilControl.coils["leftflipperhigh"].index + " pulse_ms=80"), 5), h.report());
@@ -366,9 +381,9 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     {
         enter("COIL TEST");
         string first = coilControl.coils.Keys.First(), second = coilControl.coils.Keys.ElementAt(1);
-        h.hit(rightFlipper);
+        hit(rightFlipper);
         Assert.True(h.shows(second.Replace("_", " ").ToUpper()), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => pulsed(second) > 0, 5), h.report());
         Assert.True(h.shows("PULSED"), h.report());
         leave();
@@ -380,12 +395,12 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         int release = game.servo_settings.indexRelease.value;
         enter("SERVO SETTINGS");
         Assert.True(h.shows("HOOK BALL RELEASE"), h.report());
-        h.hit(startButton);
-        h.hit(rightFlipper);
-        h.hit(startButton);
+        hit(startButton);
+        hit(rightFlipper);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("set_servo_degrees servo=44 angle=" + (release + 1)), 5), h.report());
-        h.hit(backButton);
-        h.hit(backButton);
+        hit(backButton);
+        hit(backButton);
         Assert.Equal(release + 1, (int)saved("_machine_servos.json", "indexRelease"));
         Assert.Equal(release + 1, game.indexDegreesStored[0]);
         leave();
@@ -398,10 +413,10 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     {
         enter("PRICING/REPLAY");
         Assert.True(h.shows("FREE PLAY"), h.report());
-        h.hit(startButton);
-        h.hit(rightFlipper);
-        h.hit(backButton);
-        h.hit(backButton);
+        hit(startButton);
+        hit(rightFlipper);
+        hit(backButton);
+        hit(backButton);
         Assert.Equal(1, (int)saved("_machine_pricing.json", "free_play"));
         leave();
         Assert.False(game.coindropmode.freeplay);
@@ -415,9 +430,9 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     {
         File.Delete("/game/game_settings/_machine_pricing.json");
         enter("PRICING/REPLAY");
-        h.hit(startButton);
-        h.hit(backButton);
-        h.hit(backButton);
+        hit(startButton);
+        hit(backButton);
+        hit(backButton);
         Assert.NotNull(mode<menuSystem>());
         Assert.False(File.Exists("/game/game_settings/_machine_pricing.json"));
         leave();
@@ -431,14 +446,14 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         string csv = "/game/media/TCM_audit_" + DateTime.Now.ToString("MM-dd-yy") + ".csv";
         enter("AUDITS");
         Assert.True(h.shows("TOTAL TIME PLAYED") && h.shows("1:02:05") && !h.shows("EXPORT TO USB"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.False(File.Exists(csv));
         leave();
         mounted("/game/media", () =>
         {
             enter("AUDITS");
             Assert.True(h.shows("EXPORT TO USB"), h.report());
-            h.hit(startButton);
+            hit(startButton);
             Assert.Contains("TOTAL TIME PLAYED,3725", File.ReadAllLines(csv));
             leave();
         });
@@ -451,12 +466,12 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         standup.risingEdges = 100000;
         enter("SWITCH REPORTS");
         Assert.True(h.shows("SWITCH INDEX"), h.report());
-        h.hit(startButton);
-        h.hit(startButton);
+        hit(startButton);
+        hit(startButton);
         Assert.True(h.shows("RISING HIGH"), h.report());
         // The top row: column 1 the name, column 2 the rising edges.
         Assert.True(row("1_name_180 0", "MIDDLE SCOOP STANDUP BOTTOM") && row("2_name_180 0", "100000"), h.report());
-        h.hit(rightFlipper);
+        hit(rightFlipper);
         Assert.False(row("1_name_180 1", "MIDDLE SCOOP STANDUP BOTTOM"), h.report());
         standup.risingEdges = 0;
         leave();
@@ -469,9 +484,9 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     {
         enter("UTILITIES");
         Assert.True(h.shows("READ ERROR LOG") && h.shows("NO USB MEDIA"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.Equal(1, showLog);
-        h.hit(backButton);
+        hit(backButton);
         Assert.Equal(0, showLog);
         Assert.NotNull(mode<menuUtilities>());
         leave();
@@ -485,9 +500,9 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         mounted("/media", () => mounted("/game/media", () =>
         {
             enter("UTILITIES");
-            h.hit(rightFlipper);
+            hit(rightFlipper);
             Assert.True(h.shows("EXPORT LOGS TO USB"), h.report());
-            h.hit(startButton);
+            hit(startButton);
             Assert.True(h.shows("LOGS EXPORTED"), h.report());
             Assert.Empty(Directory.GetFiles("/game/logs"));
             Assert.Single(Directory.GetFiles(stick, "logs-*.tar.gz"));
@@ -508,9 +523,9 @@ public class OperatorTests : IClassFixture<OperatorFixture>
             Directory.CreateDirectory("/game/media/TCM/update");
             File.WriteAllText("/game/media/TCM/update/update_test.txt", "new version");
             enter("UTILITIES");
-            h.hit(leftFlipper);
+            hit(leftFlipper);
             Assert.True(h.shows("UPDATE SOFTWARE FROM USB"), h.report());
-            h.hit(startButton);
+            hit(startButton);
             Assert.True(game.machinemode.game_updating);
             Assert.True(h.realTimeUntil(() => h.cabinetSaid("breathe_led led=0"), 5), h.report());
             Assert.True(h.realTimeUntil(() => h.shows("RESTART GAME TO UPDATE"), 10), h.report());
@@ -518,7 +533,7 @@ public class OperatorTests : IClassFixture<OperatorFixture>
             Assert.Equal("new version", File.ReadAllText("/game/code/update_test.txt"));
             Assert.True(game.gameupdated);
             leave();
-            h.hit(startButton);
+            hit(startButton);
             Assert.False(game.gameStarted);
         });
         File.Delete("/game/code/update_test.txt");
@@ -534,12 +549,12 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         int first = pulses(0), second = pulses(1);
         enter("BURN-IN TESTS");
         Assert.True(h.shows("COIL BURN-IN"), h.report());
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.realTimeUntil(() => pulses(0) > first, 5), h.report());
         h.ticks(50 * game.coil_settings.cycleTestGap.value / 1000 + 5);
         Assert.True(h.realTimeUntil(() => pulses(1) > second, 5), h.report());
         Assert.True(h.shows("ROUND 1"), h.report());
-        h.hit(backButton);
+        hit(backButton);
         Assert.True(h.logged("BURN-IN STOP: COIL BURN-IN"), h.report());
         int third = pulses(2);
         h.ticks(50 * 3);
@@ -552,7 +567,7 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     public void the_volume_buttons_show_and_apply_the_volume_and_save_it_3_s_after_the_last_press()
     {
         int volume = game.volume;
-        h.hit(volumeDown);
+        hit(volumeDown);
         Assert.True(h.shows("VOLUME: " + (volume - 1) + "/20"), h.report());
         Assert.Equal((volume - 1) / 20f, audioHelper.soundManager.masterVolume);
         h.ticks(50 * 2);
@@ -560,7 +575,7 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         h.ticks(50 * 1 + 5);
         Assert.Equal(volume - 1, (int)saved("AV_settings.json", "main_volume"));
         Assert.False(h.shows("VOLUME:"), h.report());
-        h.hit(volumeUp);
+        hit(volumeUp);
         h.ticks(50 * 3 + 5);
         Assert.Equal(volume, (int)saved("AV_settings.json", "main_volume"));
     }
@@ -568,14 +583,14 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     [Fact]
     public void holding_back_for_3_s_shows_the_debug_overlay_with_the_last_switch_and_d_hides_it()
     {
-        h.send("close " + backButton);
+        set(backButton, true);
         h.ticks(50 * 3 + 5);
-        h.send("open " + backButton);
+        set(backButton, false);
         // The last switch event is the button's release.
         Assert.True(h.shows("SW 94 BACKBUTTON_OFF") && h.shows("TROUGH TOTAL:") && h.shows("HOLD TOTAL:") && h.shows("LEATHERFACE"), h.report());
-        h.send("close 13");
+        set(13, true);
         Assert.True(h.shows("SW 13 LOWER RIGHT FLIPPER EOS_ON"), h.report());
-        h.send("open 13");
+        set(13, false);
         h.key(KeyCode.D);
         Assert.False(h.shows("TROUGH TOTAL:"), h.report());
     }
@@ -584,9 +599,9 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     public void back_with_volume_up_held_opens_the_log_window_and_l_cycles_its_layouts()
     {
         int volume = game.volume;
-        h.send("close " + volumeUp);
-        h.hit(backButton);
-        h.send("open " + volumeUp);
+        set(volumeUp, true);
+        hit(backButton);
+        set(volumeUp, false);
         Assert.Equal(2, showLog);
         foreach (int layout in new[] { 3, 4, 5, 0 })
         {
@@ -595,11 +610,11 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         }
         // W shows the bytes the board sends: a switch closing is 01 and its number.
         h.key(KeyCode.W);
-        h.send("close 13");
-        h.send("open 13");
+        set(13, true);
+        set(13, false);
         h.key(KeyCode.W);
         Assert.Contains("01 0D", (string)typeof(logoutput).GetField("warden_string", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
-        h.hit(volumeDown);
+        hit(volumeDown);
         Assert.Equal(volume, game.volume);
     }
 
@@ -624,15 +639,15 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     [Fact]
     public void the_menu_button_during_a_game_ends_it_and_the_launch_button_leaves_the_menu()
     {
-        h.hit(startButton);
+        hit(startButton);
         Assert.True(h.ticksUntil(() => game.gameStarted, 50), h.report());
-        h.hit(menuButton);
+        hit(menuButton);
         Assert.True(h.shows("MENU SYSTEM"), h.report());
         Assert.False(game.gameStarted);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("set_all_leds rgb=0,0,0"), 5), h.report());
-        h.hit(volumeUp);
+        hit(volumeUp);
         Assert.True(h.shows("STUCK SWITCH TEST"), h.report());
-        h.hit(launch);
+        hit(launch);
         Assert.True(h.ticksUntil(() => !game.menuActive && game.attractmode.modestarted, 50), h.report());
     }
 
@@ -643,10 +658,10 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         scroll(14);
         Assert.True(h.shows("APRON BRIGHTNESS"), h.report());
         int percent = game.gameplay_settings.apron_brightness.value;
-        h.hit(startButton);
-        h.hit(leftFlipper);
+        hit(startButton);
+        hit(leftFlipper);
         Assert.True(h.realTimeUntil(() => h.cabinetSaid("set_pwm coil=24 pwm=" + (percent - 10) * 128 / 100), 5), h.report());
-        h.hit(rightFlipper);
+        hit(rightFlipper);
         leave();
     }
 
@@ -694,14 +709,14 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         faulty m = new faulty(game);
         game.add_mode(m);
         int cuts = said("disable_48V");
-        h.send("close 13");
-        h.send("open 13");
+        set(13, true);
+        set(13, false);
         game.modes.Remove(m);
         Assert.True(h.logged("<CRITCAL ERROR>"), h.report());
         Assert.Equal(1, showLog);
         Assert.True(h.realTimeUntil(() => said("disable_48V") > cuts, 5), h.report());
         game.logScript.guiState(0);
-        h.hit(menuButton);
+        hit(menuButton);
         Assert.True(h.shows("ERRORS LOGGED - SEE UTILITIES/READ ERROR LOG"), h.report());
         leave();
         av.showErrorLog.value = av.disable48VonError.value = av.showCreditDot.value = false;
