@@ -442,6 +442,7 @@ public class OperatorTests : IClassFixture<OperatorFixture>
     [Fact]
     public void audits_show_the_counters_and_export_them_to_usb_media_mounted_on_entry()
     {
+        int played = game.game_audits.total_seconds_played.value;
         game.game_audits.total_seconds_played.value = 3725;
         string csv = "/game/media/TCM_audit_" + DateTime.Now.ToString("MM-dd-yy") + ".csv";
         enter("AUDITS");
@@ -457,6 +458,7 @@ public class OperatorTests : IClassFixture<OperatorFixture>
             Assert.Contains("TOTAL TIME PLAYED,3725", File.ReadAllLines(csv));
             leave();
         });
+        game.game_audits.total_seconds_played.value = played;
     }
 
     [Fact]
