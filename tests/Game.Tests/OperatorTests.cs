@@ -616,6 +616,13 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         set(13, false);
         h.key(KeyCode.W);
         Assert.Contains("01 0D", (string)typeof(logoutput).GetField("warden_string", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
+        // T opens the log beside it and logs each frame the game takes from the board's thread.
+        h.key(KeyCode.T);
+        Assert.Equal(4, showLog);
+        hit(13);
+        h.key(KeyCode.T);
+        game.logScript.guiState(0);
+        Assert.True(h.logged("THREAD->UNITY: 01-0D"), h.report());
         hit(volumeDown);
         Assert.Equal(volume, game.volume);
     }
