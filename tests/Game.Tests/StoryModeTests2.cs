@@ -1,12 +1,13 @@
 // The later story modes (Grandpa, Night Chase, Dinner, Kirk, PAM, Jerry, Franklin and Sally), lit
 // the way the game lights them, started from their shot and played against the cabinet stand-in.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
 
 [Collection("cabinet")]
-public partial class StoryModeTests2
+public class StoryModeTests2
 {
     // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
@@ -51,11 +52,11 @@ public partial class StoryModeTests2
         Assert.True(h.ticksUntil(() => h.game.logicMode.modeProgress, 50 * 10), h.report());
     }
 
-    // The switch of each shot arrow (logicMode.standardShotCheck): the door is its scoop, open.
-    static readonly System.Collections.Generic.Dictionary<int, int> shotSwitch = new()
+    // The switch of each shot arrow (logicMode.standardShotCheck); the door (10) is in shoot.
+    static readonly Dictionary<int, int> shotSwitch = new()
     {
         { 0, 25 }, { 1, 45 }, { 2, 52 }, { 3, 33 }, { 4, 28 }, { 5, 29 }, { 6, 30 }, { 7, 17 }, { 8, 54 },
-        { 9, 46 }, { 10, 24 }, { 11, 41 }, { 12, 50 }, { 14, 8 }, { 15, 11 }, { 16, 10 }, { 17, 26 }, { 18, 34 }, { 20, 32 },
+        { 9, 46 }, { 11, 41 }, { 12, 50 },
     };
 
     // Shoots the first of these arrows to have a handler lit (waiting for one), through the cabinet.
@@ -107,10 +108,11 @@ public partial class StoryModeTests2
         Assert.True(playUntil(h, () => running<T>(h) == null, maxSeconds), h.report());
     }
 
-    // The mode-totals screen comes up with this title and status line.
+    // The mode-totals screen comes up with this title and status line; nothing the mode ran threw.
     static void totals(Harness h, string title, string status)
     {
         Assert.True(h.ticksUntil(() => h.shows(title) && h.shows(status) && h.shows("MODE TOTAL"), 50 * 5), h.report());
+        Assert.False(h.logged("TargetInvocationException"), h.report());
     }
 
     // trough i's switch: trough7 is 1 .. trough2 is 6, trough1 is 49.
@@ -137,6 +139,23 @@ public partial class StoryModeTests2
     {
         h.send("close " + troughSwitch(h.game.trough.drainSwitch_number));
         h.ticks(60);
+    }
+
+    // The ball drains with no save left: the ball ends.
+    static void drainLastBall(Harness h)
+    {
+        Assert.True(playUntil(h, () => !h.game.ballsavemode.standardSaveActive && !h.game.ballsavemode.multiballSaveActive, 40), h.report());
+        drain(h);
+    }
+
+    // The balls drain down to one once the multiball save has run out.
+    static void endMultiball(Harness h)
+    {
+        Assert.True(playUntil(h, () => !h.game.ballsavemode.multiballSaveActive, 40), h.report());
+        while (h.game.trough.activeBalls > 1)
+        {
+            drain(h);
+        }
     }
 
     // The game tilts (no warnings allowed).
@@ -314,8 +333,7 @@ public partial class StoryModeTests2
 
         // The eternal multiball runs out, then the balls drain down to one.
         Assert.True(playUntil(h, () => h.shows("DOUBLE JACKPOTS ACTIVE"), 60), h.report());
-        drain(h);
-        drain(h);
+        endMultiball(h);
         totals(h, "NIGHT CHASE", "MODE COMPLETE");
         Assert.Null(running<gasChaseMode>(h));
         Assert.Equal(1, game.logicMode.gasChaseWins);
@@ -387,9 +405,7 @@ public partial class StoryModeTests2
             shootLit(h, column);
         }
         Assert.True(h.ticksUntil(() => h.shows("PLATE CLEANED!"), 50 * 5), h.report());
-        Assert.True(playUntil(h, () => !game.ballsavemode.multiballSaveActive, 30), h.report());
-        drain(h);
-        drain(h);
+        endMultiball(h);
         totals(h, "DINNER", "MODE COMPLETE");
         Assert.Null(running<dinnerMode>(h));
         Assert.Equal(1, game.logicMode.dinnerWins);
@@ -399,23 +415,6 @@ public partial class StoryModeTests2
     // ---------------------------------------------------------------- Kirk
 
     static readonly int[] meatShots = { 0, 1, 9, 10, 11, 2, 3 };
-
-    // The ball drains with no save left: the ball ends.
-    static void drainLastBall(Harness h)
-    {
-        Assert.True(playUntil(h, () => !h.game.ballsavemode.standardSaveActive && !h.game.ballsavemode.multiballSaveActive, 40), h.report());
-        drain(h);
-    }
-
-    // The balls drain down to one once the multiball save has run out.
-    static void endMultiball(Harness h)
-    {
-        Assert.True(playUntil(h, () => !h.game.ballsavemode.multiballSaveActive, 40), h.report());
-        while (h.game.trough.activeBalls > 1)
-        {
-            drain(h);
-        }
-    }
 
     // Slicing the middle standing column drops the smaller side with it: the slab goes in three.
     static void sliceSlab(Harness h)
