@@ -534,7 +534,7 @@ public class mystery : Mode
 		switch (slotAward[slot])
 		{
 		case 0:
-			game.logicMode.cashMoney = slotMoney[slot];
+			game.logicMode.cashMoney += slotMoney[slot];
 			break;
 		case 1:
 			game.addScore(slotPoints[slot]);
