@@ -1734,7 +1734,7 @@ public class logicMode : Mode
                if (spinnerAdvanceCount > 1) //every other hit advances
                {
                     spinnerAdvanceCount = 0;
-                    game.callEvent("spinadvanced", 0);
+                    game.callEvent("spinAdvanced", 0);
                }
                 
             }
