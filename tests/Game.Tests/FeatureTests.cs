@@ -430,4 +430,174 @@ public class FeatureTests
         h.hit(rightSelect);
         Assert.Equal(first, game.doorMode.doorModeGetCurrent());
     }
+
+    [Fact]
+    public void right_select_rotates_the_front_scoop_features_and_the_scoop_serves_the_first()
+    {
+        using Harness h = playing();
+        pinballController game = h.game;
+        // Character select is lit at every ball; the lanes light the mystery in front of it.
+        foreach (int lane in new[] { leftOutlane, leftInlane, rightInlane, rightOutlane, rightOutlane }) h.hit(lane);
+        Assert.Equal(new List<string> { "MYSTERY", "CHARACTER" }, game.logicMode.featureAtScoop);
+        h.hit(rightSelect);
+        Assert.True(h.ticksUntil(() => h.shows("LEFT SCOOP") && h.shows("CHARACTER"), 5), h.report());
+        Assert.Equal("CHARACTER", game.logicMode.featureAtScoop[0]);
+        holdFrontScoop(h);
+        Assert.True(h.ticksUntil(() => h.shows("CHOOSE CHARACTER"), 40), h.report());
+        Assert.Equal(new List<string> { "MYSTERY" }, game.logicMode.featureAtScoop);
+        Assert.True(game.rolloverMode.mysteryLit);
+    }
+
+    [Fact]
+    public void character_select_slides_the_cards_with_the_flippers_and_action_picks_one()
+    {
+        using Harness h = playing();
+        pinballController game = h.game;
+        holdFrontScoop(h);
+        Assert.True(h.ticksUntil(() => h.shows("CHOOSE CHARACTER") && h.shows("15"), 40), h.report());
+        characterSelectMode select = (characterSelectMode)game.modes.First(m => m is characterSelectMode);
+        int card = select.currentCard % 4 + 1;
+        h.hit(rightFlipper);
+        h.ticks(20);
+        int mark = h.cabinetLines().Count;
+        h.hit(action);
+        h.ticks(15);
+        Assert.Equal(card, game.logicMode.whichCharacter);
+        Assert.Equal(new[] { "lf_select", "hitch_select", "cook_select", "grandpa_select" }[card - 1], game.display.video_splash_get_current_name());
+        Assert.True(h.realTimeUntil(() => saidSince(h, mark, "coil=" + coilControl.getNumber("left_front_scoop")), 5), h.report());
+        h.send("open " + frontScoop);
+        Assert.True(h.ticksUntil(() => !game.logicMode.characterSelectActive, 100), h.report());
+
+        // With nothing left lit, the scoop scores 10,200 and ejects.
+        h.ticks(30);
+        long before = score(h);
+        mark = h.cabinetLines().Count;
+        holdFrontScoop(h);
+        Assert.Equal(10200, score(h) - before);
+        Assert.True(h.realTimeUntil(() => saidSince(h, mark, "coil=" + coilControl.getNumber("left_front_scoop")), 5), h.report());
+    }
+
+    [Fact]
+    public void the_store_sells_upgrades_for_cash_and_the_exit_ejects_the_ball()
+    {
+        using Harness h = playing();
+        pinballController game = h.game;
+        // A Gas Station win lights the store and banks its sales as cash.
+        game.logicMode.storeIsLit = 1;
+        game.logicMode.addScoopFeature("STORE");
+        game.logicMode.cashMoney = 5;
+        holdFrontScoop(h);
+        Assert.True(h.ticksUntil(() => h.shows("COMBO EXTENDER") && h.shows("YOUR CASH: $") && h.shows("5.00"), 120), h.report());
+        h.hit(action);
+        Assert.True(h.shows("SOLD OUT") && h.shows("2.00"), h.report());
+        Assert.Equal(1, game.logicMode.modComboWindow);
+
+        // $2 does not buy the $4 clock timer.
+        h.hit(rightFlipper);
+        Assert.True(h.shows("CLOCK TIMER"), h.report());
+        h.hit(action);
+        Assert.Equal(2.0, game.logicMode.cashMoney);
+        Assert.Equal(0, game.logicMode.modClockTimer);
+
+        int mark = h.cabinetLines().Count;
+        h.hit(leftFlipper);
+        h.hit(leftFlipper);
+        h.hit(launch);
+        Assert.Equal(0, game.logicMode.storeIsLit);
+        Assert.True(h.realTimeUntil(() => saidSince(h, mark, "coil=" + coilControl.getNumber("left_front_scoop")), 5), h.report());
+    }
+
+    [Fact]
+    public void the_mystery_saw_stops_on_action_and_a_cash_prize_adds_to_the_cash()
+    {
+        using Harness h = playing(g => g.gameplay_settings.tournamentModeSetting.value = true);
+        pinballController game = h.game;
+        foreach (int lane in new[] { leftOutlane, leftInlane, rightInlane, rightOutlane, rightOutlane }) h.hit(lane);
+        game.logicMode.cashMoney = 3;
+        holdFrontScoop(h);
+        Assert.True(h.ticksUntil(() => game.display.video_splash_get_current_name() == "mystery_meat_start", 20), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("ACTION STOPS SAW"), 150), h.report());
+        // The tournament wheel is fixed: twelve turns of 30 degrees bring slot 0, $1.00, round.
+        h.ticks(12);
+        Assert.True(h.shows("$1.00") && h.shows("$2.25"), h.report());
+        int mark = h.cabinetLines().Count;
+        press(game, "actionButton");
+        Assert.True(h.ticksUntil(() => !game.logicMode.mysteryModeActive, 400), h.report());
+        Assert.Equal(4.0, game.logicMode.cashMoney);
+        Assert.True(h.realTimeUntil(() => saidSince(h, mark, "coil=" + coilControl.getNumber("left_front_scoop")), 5), h.report());
+    }
+
+    [Fact]
+    public void the_third_mystery_visit_starts_video_mode_which_adds_its_points()
+    {
+        using Harness h = playing(g => g.AV_settings.video_mode_misses.value = 1);
+        pinballController game = h.game;
+        game.players[0].videoModeEntryCount = 2;
+        foreach (int lane in new[] { leftOutlane, leftInlane, rightInlane, rightOutlane, rightOutlane }) h.hit(lane);
+        holdFrontScoop(h);
+        Assert.True(game.logicMode.videoModeActive);
+        Assert.True(game.players[0].videoModeStarted);
+        // The first press starts the obstacles; with one miss allowed the first one ends it.
+        h.ticks(220);
+        h.hit(action);
+        Assert.True(h.ticksUntil(() => h.shows("VIDEO MODE COMPLETE"), 50 * 40), h.report());
+        Assert.True(h.shows(" X 10,000"), h.report());
+        long before = score(h);
+        Assert.True(h.ticksUntil(() => !game.logicMode.videoModeActive && game.modes.All(m => !(m is videoMode)), 50 * 8), h.report());
+        Assert.True(score(h) > before, h.report());
+    }
+
+    [Fact]
+    public void captive_hits_light_the_hook_lock_a_locked_ball_is_replaced_and_action_quick_starts_hook_multiball()
+    {
+        using Harness h = playing();
+        pinballController game = h.game;
+        h.hit(captive);
+        Assert.True(h.ticksUntil(() => h.shows("HOOK LOCK PROGRESS") && h.shows("KEEP HITTING CAPTIVE BALL"), 5), h.report());
+        Assert.Equal(4 * 75000, score(h));
+        h.hit(captive);
+        Assert.True(h.ticksUntil(() => h.shows("HOOK SLOT 1 LIT"), 40), h.report());
+        Assert.True(game.hookLockMode.hookLockEnable);
+
+        // The right orbit opens the diverter into the VUK, which kicks the ball up to hook 1.
+        quiet(h);
+        int mark = h.cabinetLines().Count;
+        h.hit(rightOrbit);
+        h.send("close " + vuk);
+        Assert.True(h.ticksUntil(() => game.display.video_splash_get_current_name() == "hook_ball_VUK_pre", 10), h.report());
+        h.ticks(80);
+        Assert.True(h.realTimeUntil(() => saidSince(h, mark, "coil=" + coilControl.getNumber("diverter")) && saidSince(h, mark, "coil=" + coilControl.getNumber("upper_PF_VUK")), 5), h.report());
+        h.send("open " + vuk);
+        h.hit(vukGood);
+        long before = score(h);
+        h.send("close " + hook1);
+        Assert.True(h.ticksUntil(() => h.shows("BALL 1 HOOK LOCKED") && h.shows("PRESS ACTION BUTTON"), 20), h.report());
+        Assert.True(h.ticksUntil(() => score(h) - before == game.hookLockMode.nextHookLockValue, 20), h.report());
+
+        h.hit(action);
+        Assert.True(h.ticksUntil(() => h.shows("COLLECT RED JACKPOTS") && h.shows("BASE VALUE"), 50 * 8), h.report());
+        Assert.True(game.trough.multiballActive, h.report());
+        // The red shots light 3 s later; one pays a jackpot.
+        var shots = new Dictionary<int, int> { { 11, rightRamp1 }, { 9, 46 }, { 2, 52 }, { 0, leftOrbit }, { 8, leftLoop } };
+        Assert.True(h.ticksUntil(() => shots.Keys.Any(a => game.arrows[a].doesArrowHaveHandler()), 50 * 4), h.report());
+        int lit = shots.Keys.First(a => game.arrows[a].doesArrowHaveHandler());
+        quiet(h);
+        h.hit(shots[lit]);
+        Assert.True(h.ticksUntil(() => h.shows("JACKPOT"), 5), h.report());
+    }
+
+    [Fact]
+    public void freezer_passes_qualify_pam_at_the_door_and_a_pass_while_it_moves_counts_double()
+    {
+        using Harness h = playing();
+        pinballController game = h.game;
+        h.hit(freezerPost);
+        Assert.True(h.ticksUntil(() => h.shows("1/3"), 5), h.report());
+        Assert.Equal(75000, score(h));
+        h.ticks(110);
+        h.hit(freezerPost);
+        Assert.True(h.ticksUntil(() => h.shows("DOUBLE PROGRESS") && h.shows("READY"), 5), h.report());
+        Assert.Equal(99, game.logicMode.pamProgress);
+        Assert.Equal("PAM", game.doorMode.doorModeGetCurrent());
+    }
 }
