@@ -128,6 +128,9 @@ public class FeatureTests
         for (int i = 0; i < 3; i++) bbqInOrder(h);
         Assert.True(game.logicMode.playfieldModifierShotLit);
         Assert.True(h.shows("PLAYFIELD MODIFIER") && h.shows("IS LIT"), h.report());
+        // Another in-order set while it is lit makes it last 5 s longer.
+        bbqInOrder(h);
+        Assert.Equal(25, game.playfieldMultiplierTimerStart);
 
         // The loop starts the modifier instead of Franklin's story, lit by the letters too.
         h.hit(rightLoop);
@@ -559,8 +562,13 @@ public class FeatureTests
         Assert.True(h.ticksUntil(() => h.shows("HOOK SLOT 1 LIT"), 40), h.report());
         Assert.True(game.hookLockMode.hookLockEnable);
 
-        // The right orbit opens the diverter into the VUK, which kicks the ball up to hook 1.
+        // Lit, a captive hit raises the lock's value.
         quiet(h);
+        long value = game.hookLockMode.nextHookLockValue;
+        h.hit(captive);
+        Assert.True(h.ticksUntil(() => h.shows("NEXT LOCK VALUE") && h.shows(game.convertScore(value + 75000)), 5), h.report());
+
+        // The right orbit opens the diverter into the VUK, which kicks the ball up to hook 1.
         int mark = h.cabinetLines().Count;
         h.hit(rightOrbit);
         h.send("close " + vuk);
@@ -572,7 +580,7 @@ public class FeatureTests
         long before = score(h);
         h.send("close " + hook1);
         Assert.True(h.ticksUntil(() => h.shows("BALL 1 HOOK LOCKED") && h.shows("PRESS ACTION BUTTON"), 20), h.report());
-        Assert.True(h.ticksUntil(() => score(h) - before == game.hookLockMode.nextHookLockValue, 20), h.report());
+        Assert.True(h.ticksUntil(() => score(h) - before == value + 75000, 20), h.report());
 
         h.hit(action);
         Assert.True(h.ticksUntil(() => h.shows("COLLECT RED JACKPOTS") && h.shows("BASE VALUE"), 50 * 8), h.report());
