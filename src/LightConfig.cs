@@ -67,6 +67,9 @@ public static class LightConfig
         { "the_cook", 57 },
         { "the_family", 58 },
         { "x_loop_arrow", 59 },
+        // the cook's fire along the loops (cookMode.loopLights)
+        { "loop_1", 60 }, { "loop_2", 61 }, { "loop_3", 62 }, { "loop_4", 63 }, { "loop_5", 64 }, { "loop_6", 65 },
+        { "loop_7", 66 }, { "loop_8", 67 }, { "loop_9", 68 }, { "loop_10", 69 }, { "loop_11", 70 }, { "loop_12", 71 },
     };
 
     /// <summary>

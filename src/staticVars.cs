@@ -154,7 +154,7 @@ public static class staticVars
 		case "tempBottom": case "tempNeedle": case "tempTop": case "upper_left_slip":
 		case "upper_right_slip": case "whiteArrow": case "woods_thumb": case "x_out": case "yellowArrow":
 		case string _ when Array.Exists(new[] { "hook_", "progress_bar_", "build_arrow_", "freeze_arrow_",
-			"meat_slice_", "item_" }, key.StartsWith):
+			"meat_slice_", "item_", "temp_" }, key.StartsWith):
 			i = 0; data = vpapi.game.parserData(key + ":images/blank.png", i++);
 			break;
 
@@ -308,7 +308,7 @@ public static class staticVars
 		case "skillshot_get": case "skillshot_get_super": case "skillshot_missed": case "statusBG":
 		case "storeBG": case "storeModeEnd": case "storeModeStart": case "suckStartX":
 		case "superDinnerEyeball": case "superSpinner": case "superSpinnerMux": case "theCookProgress1":
-		case "theCookProgress2": case "theCookProgress3": case "theEndA": case "theEndB": case "tilted":
+		case "theCookProgress2": case "theCookProgress3": case "cookModeStart": case "theEndA": case "theEndB": case "tilted":
 		case "tiltWarning": case "wait4customer": case "woods_combo_active_BG":
 		case "woods_combo_chain_BG": case "woods_combo_lit": case "woods_combo_made":
 		case "woods_combo_promptA": case "woods_combo_promptB": case "woods_combo_timeout":
@@ -320,7 +320,7 @@ public static class staticVars
 			"dig_progress_", "hitchhiker_build_", "hitchRideAdvance", "hitchJackpot", "captive_ball_",
 			"hook_lock_lit_", "door_", "jerry_hunt_", "jerryKIRK_", "kirkChoppedJackpot", "correctPath",
 			"leatherfaceChop", "leatherfaceKill", "franklin_prog_", "playerAdd_", "match", "beef_",
-			"meat_", "sallyHammer" }, whichVideo.StartsWith):
+			"meat_", "sallyHammer", "grave_complete_" }, whichVideo.StartsWith):
 			return "/game/code/assets/video/blank.mp4";
 
 		// Callers get "off" for unknown keys, which is also the idle value stored in
