@@ -105,6 +105,10 @@ public class StoryModeTests1
     {
         return h.ticksUntil(() =>
         {
+            if (!h.game.showTotalsMode.modestarted)
+            {
+                return false;
+            }
             List<string> s = h.screen();
             return s.Any(l => l.StartsWith("text text_total_title") && l.EndsWith(": " + mode))
                 && s.Any(l => l.StartsWith("text text_total_status") && l.EndsWith(": " + status));
