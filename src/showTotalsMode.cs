@@ -134,6 +134,12 @@ public class showTotalsMode : Mode
 		}
 		else
 		{
+			// A mode that ended (LCDstate ending) hands the screen back to the base game now.
+			if (game.basegamemode.LCDstate == basegameMode.gameStates.ending)
+			{
+				game.basegamemode.LCDstate = basegameMode.gameStates.standard;
+				game.basegamemode.evt_update_display();
+			}
 			runNextLit();
 		}
 	}
