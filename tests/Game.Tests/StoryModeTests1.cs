@@ -213,6 +213,9 @@ public class StoryModeTests1
         Assert.True(totals(h, "GRAVE ROBBING", "AVOID POLICE"), h.report());
         Assert.False(running(game, m));
         Assert.Equal(99, game.logicMode.graveProgress);
+        // The totals go and the base screen comes back, with the grave still at the door.
+        Assert.True(h.ticksUntil(() => h.shows("DOOR STARTS"), 50 * 6), h.report());
+        Assert.False(h.shows("YELLOW SHOT DIGS"), h.report());
 
         h.ticks(50 * 5);
         m = startAtDoor<graveMode>(h);
@@ -426,6 +429,8 @@ public class StoryModeTests1
         Assert.True(game.logicMode.familyEnable);
         Assert.True(game.doorMode.doorModeCheckFor("subV_franklin"));
         Assert.True(game.doorMode.doorModeCheckFor("subI_dinner"));
+        // After the totals each newly lit mode is announced.
+        Assert.True(h.ticksUntil(() => h.screen().Any(l => l.Contains("next_lit_title") && l.EndsWith(": THE FAMILY")), 50 * 8), h.report());
     }
 
     // ---- The Cook (item 48) ----
