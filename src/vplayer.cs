@@ -1432,6 +1432,12 @@ public class vplayer : MonoBehaviour
 			case 1:
 				return found[0];
 			default:
+				// A longer name that starts the same (holdTimerZ for holdTimer) is found too; the exact name wins.
+				GameObject exact = found.FirstOrDefault(go => go.name == startsWith + "_" + currentBaseParentName || go.name == startsWith + "_" + currentSplashParentName);
+				if (exact != null)
+				{
+					return exact;
+				}
 				if (found[0] == null)
 				{
 					Text("Could not find text object: " + name + " active base layer: " + currentBaseParentName);
