@@ -1,0 +1,96 @@
+// The ball's way through a game: serve, plunge, skill shots, ball save, ball search, tilt, the
+// end-of-ball bonus, extra and bonus balls, the game's end and the match, played against the
+// cabinet stand-in from the start.
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+[Collection("cabinet")]
+public class BallFlowTests
+{
+    // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
+    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
+    const int shooter = 7, launch = 85, leftFlipper = 86, startButton = 87, tilt = 84, troughjam = 48,
+        dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30;
+
+    // Boots into attract with the seven balls resting in the trough, on free play.
+    static Harness attract()
+    {
+        File.Delete("/game/game_settings/highscores.json");
+        Harness h = Harness.Start(true);
+        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
+        foreach (int sw in trough)
+        {
+            h.send("close " + sw);
+        }
+        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+        h.game.machine_pricing.free_play.value = true;
+        h.game.updateSettings();
+        return h;
+    }
+
+    static Harness started()
+    {
+        Harness h = attract();
+        h.hit(startButton);
+        return h;
+    }
+
+    // The value of the text object the game named name ("text text_<name>_<layer>: value"), or null.
+    static string text(Harness h, string name)
+    {
+        string shown = h.screen().Find(l => l.StartsWith("text text_" + name + "_") && l.Contains("_layer_"));
+        return shown?.Substring(shown.IndexOf(": ") + 2);
+    }
+
+    // The board commands that pulse a coil ("WARDEN pulse coil=N", "WARDEN pulse_for_ms coil=N ms=P", ...).
+    static List<string> pulses(Harness h, string coil)
+    {
+        string n = "coil=" + coilControl.getNumber(coil);
+        return h.cabinetLines().FindAll(l => l.StartsWith("WARDEN pulse") && (l.EndsWith(n) || l.Contains(n + " ")));
+    }
+
+    // The trough's kick moves the top ball of the stack into the shooter lane.
+    static void serve(Harness h)
+    {
+        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
+        h.send("open " + trough[6]);
+        h.send("close " + shooter);
+        Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.bbqMode.skillShotActive, 100), h.report());
+    }
+
+    // Launch pressed and released: the autofire throws the ball out of the lane.
+    static void plunge(Harness h)
+    {
+        h.send("close " + launch);
+        h.ticks(10);
+        h.send("open " + launch);
+        h.send("open " + shooter);
+        Assert.True(h.ticksUntil(() => h.game.trough.canDrain, 50), h.report());
+    }
+
+    [Fact]
+    public void a_served_ball_is_plunged_on_the_launch_release_and_its_first_launch_starts_the_save_and_the_search()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        Assert.True(h.realTimeUntil(() => pulses(h, "trough").Count == 1, 5), h.report());
+        serve(h);
+        Assert.True(h.shows("SKILL SHOT") && h.shows("HOLD LAUNCH"), h.report());
+
+        h.send("close " + launch);
+        Assert.True(h.shows("RELEASE"), h.report());
+        Assert.Equal("5", text(h, "holdTimer"));
+        h.ticks(55);
+        Assert.Equal("4", text(h, "holdTimer"));
+        Assert.False(game.ballsavemode.standardSaveActive);
+        h.send("open " + launch);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        Assert.StartsWith("WARDEN pulse_for_ms", pulses(h, "autofire")[0]);
+        h.send("open " + shooter);
+        h.ticks(15);
+        Assert.True(game.ballsavemode.standardSaveActive);
+        Assert.True(game.ballsearch.searchEnabled);
+        Assert.True(game.trough.canDrain);
+    }
+}
