@@ -93,4 +93,79 @@ public class BallFlowTests
         Assert.True(game.ballsearch.searchEnabled);
         Assert.True(game.trough.canDrain);
     }
+
+    // The power of each timed trough pulse the board received ("... ms=P").
+    static List<string> troughPowers(Harness h)
+    {
+        return pulses(h, "trough").FindAll(l => l.Contains(" ms=")).ConvertAll(l => l.Substring(l.IndexOf(" ms=") + 4));
+    }
+
+    [Fact]
+    public void a_load_that_never_reaches_the_shooter_is_retried_harder_and_the_fifth_try_shows_the_load_or_the_jam_error()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        int power = game.coil_settings.trough.value;
+        Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("TROUGH LOAD ERROR"), 50 * 12), h.report());
+        Assert.True(h.realTimeUntil(() => troughPowers(h).Count == 3, 5), h.report());
+        Assert.Equal(new List<string> { "" + (power + 1), "" + (power + 2), "" + (power + 3) }, troughPowers(h));
+
+        // The next round waits longer; a ball on the jam switch raises the power by 3 a try.
+        h.send("close " + troughjam);
+        Assert.True(h.ticksUntil(() => h.shows("TROUGH BALL JAM ERROR"), 50 * 90), h.report());
+        Assert.True(h.realTimeUntil(() => troughPowers(h).Count == 6, 5), h.report());
+        Assert.Equal(new List<string> { "" + (power + 3), "" + (power + 6), "" + (power + 9) }, troughPowers(h).GetRange(3, 3));
+    }
+
+    [Fact]
+    public void a_ball_on_the_jam_switch_between_loads_gets_kicks_of_rising_power_then_the_clear_error()
+    {
+        using Harness h = started();
+        serve(h);
+        plunge(h);
+        int power = h.game.coil_settings.trough.value;
+        h.send("close " + troughjam);
+        Assert.True(h.ticksUntil(() => h.shows("TROUGH BALL JAM CLEAR ERROR"), 50 * 20), h.report());
+        Assert.True(h.realTimeUntil(() => troughPowers(h).Count == 4, 5), h.report());
+        Assert.Equal(new List<string> { "" + power, "" + (power + 2), "" + (power + 4), "" + (power + 6) }, troughPowers(h));
+    }
+
+    [Fact]
+    public void a_ball_that_rolls_back_into_the_shooter_during_play_is_fired_out()
+    {
+        using Harness h = started();
+        serve(h);
+        plunge(h);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        h.send("close " + shooter);
+        h.ticks(40);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+    }
+
+    [Fact]
+    public void a_held_launch_fires_when_its_countdown_runs_out_and_the_launch_time_out_presses_for_the_player()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        // Held on: the ball goes by itself once the BALL LAUNCH HOLD countdown passes zero.
+        h.send("close " + launch);
+        h.ticks(50 * ((int)game.ball_launch_SS_holdTime + 1) - 40);
+        Assert.False(game.bbqMode.skillShotLaunched);
+        h.ticks(45);
+        Assert.True(game.bbqMode.skillShotLaunched);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+
+        // With BALL LAUNCH TIME OUT set, no press at all: a press and release come after that many seconds.
+        h.send("open " + launch);
+        game.ballLaunchTimeoutSeconds = 3;
+        game.bbqMode.startSkillShot();
+        game.bbqMode.shooterIsLoaded = true;
+        h.ticks(50 * 3 - 5);
+        Assert.False(game.bbqMode.skillShotLaunched);
+        h.ticks(10);
+        Assert.True(game.bbqMode.skillShotLaunched);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+    }
 }
