@@ -168,4 +168,43 @@ public class BallFlowTests
         Assert.True(game.bbqMode.skillShotLaunched);
         Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
     }
+
+    [Fact]
+    public void the_drop_target_after_the_launch_scores_the_locked_skill_shot_value_and_the_target_is_raised_again()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        h.send("close " + launch);
+        long value = long.Parse(text(h, "value_SS").Replace(",", ""));
+        h.send("open " + launch);
+        h.send("open " + shooter);
+        Assert.False(game.logicMode.modeProgress);
+        h.send("close " + dropTarget);
+        h.ticks(20);
+        Assert.Equal("skillshot_get", game.display.video_splash_get_current_name());
+        Assert.Equal(value, game.getPlayerScore(1));
+        Assert.Equal(400000, game.players[0].skillShotBaseValue);
+        Assert.True(game.logicMode.modeProgress);
+        Assert.True(h.realTimeUntil(() => pulses(h, "drop_reset_up").Count == 1, 5), h.report());
+    }
+
+    [Fact]
+    public void a_standup_hit_in_the_skill_shot_window_is_absorbed_and_the_window_closing_is_a_miss()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        h.hit(standupB);
+        Assert.True(game.bbqMode.skillShotActive);
+        long absorbed = game.getPlayerScore(1);
+        Assert.True(h.ticksUntil(() => !game.bbqMode.skillShotActive, 100), h.report());
+        Assert.Equal("skillshot_missed", game.display.video_splash_get_current_name());
+        Assert.Equal(200000, game.players[0].skillShotBaseValue);
+        Assert.True(game.logicMode.modeProgress);
+        // Now the standup collects its BBQ letter.
+        h.hit(standupB);
+        Assert.Equal(absorbed + 25000, game.getPlayerScore(1));
+    }
 }
