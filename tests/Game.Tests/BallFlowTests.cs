@@ -207,4 +207,69 @@ public class BallFlowTests
         h.hit(standupB);
         Assert.Equal(absorbed + 25000, game.getPlayerScore(1));
     }
+
+    [Fact]
+    public void holding_left_lights_the_red_super_shots_the_ball_goes_soft_and_a_red_shot_scores_the_super()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        h.send("close " + leftFlipper);
+        Assert.Equal("RED SHOTS", text(h, "launch_do1"));
+        Assert.Equal("SCORE SUPER", text(h, "launch_do2"));
+        Assert.Equal("500,000", text(h, "value_SS"));
+        plunge(h);
+        h.send("open " + leftFlipper);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        Assert.EndsWith("ms=" + coilControl.launchLowest, pulses(h, "autofire")[0]);
+
+        h.hit(leftOrbit);
+        h.ticks(40);
+        Assert.Equal("skillshot_get_super", game.display.video_splash_get_current_name());
+        Assert.True(game.getPlayerScore(1) >= 500000, "" + game.getPlayerScore(1));
+        Assert.Equal(750000, game.players[0].skillShotSuperBaseValue);
+        Assert.False(game.bbqMode.skillShotActive);
+    }
+
+    // The ball held in the front scoop for 15 ticks.
+    static void frontScoopCapture(Harness h)
+    {
+        h.send("close " + frontScoop);
+        h.ticks(20);
+        h.send("open " + frontScoop);
+    }
+
+    [Fact]
+    public void the_blinking_front_scoop_pays_twice_the_super_but_a_right_flip_puts_it_out_and_with_the_super_lit_it_is_a_miss()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        Assert.True(game.bbqMode.frontScoopSkillShotActive);
+        frontScoopCapture(h);
+        h.ticks(30);
+        Assert.Equal("skillshot_get_super", game.display.video_splash_get_current_name());
+        Assert.Equal(1000000, game.getPlayerScore(1));
+
+        // The next ball's shot: the right flipper after the launch puts the scoop out, and the
+        // scoop then only ejects.
+        game.bbqMode.startSkillShot();
+        game.bbqMode.shooterIsLoaded = true;
+        plunge(h);
+        h.hit(80);
+        frontScoopCapture(h);
+        Assert.True(game.bbqMode.skillShotActive);
+        Assert.Equal(1000000, game.getPlayerScore(1));
+
+        // With the super shots lit the scoop ends the skill shot as a miss worth 5,000.
+        game.bbqMode.startSkillShot();
+        game.bbqMode.shooterIsLoaded = true;
+        h.send("close " + leftFlipper);
+        plunge(h);
+        frontScoopCapture(h);
+        Assert.False(game.bbqMode.skillShotActive);
+        Assert.Equal(1005000, game.getPlayerScore(1));
+        Assert.Equal("skillshot_missed", game.display.video_splash_get_current_name());
+    }
 }
