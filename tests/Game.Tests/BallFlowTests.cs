@@ -51,11 +51,17 @@ public class BallFlowTests
     }
 
     // The trough's kick moves the top ball of the stack into the shooter lane.
-    static void serve(Harness h)
+    static void load(Harness h)
     {
         Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
         h.send("open " + trough[6]);
         h.send("close " + shooter);
+    }
+
+    // A new ball: loaded, with the skill shot up.
+    static void serve(Harness h)
+    {
+        load(h);
         Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.bbqMode.skillShotActive, 100), h.report());
     }
 
@@ -271,5 +277,70 @@ public class BallFlowTests
         Assert.False(game.bbqMode.skillShotActive);
         Assert.Equal(1005000, game.getPlayerScore(1));
         Assert.Equal("skillshot_missed", game.display.video_splash_get_current_name());
+    }
+
+    // The served ball drains: it lands on the trough switch it was served from.
+    static void drain(Harness h)
+    {
+        h.send("close " + trough[6]);
+    }
+
+    [Fact]
+    public void a_drain_during_the_ball_save_is_saved_and_the_new_ball_is_fired_without_a_second_save()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        Assert.True(h.realTimeUntil(() => h.cabinetSaid("WARDEN blink_led led=53"), 5), h.report());
+        drain(h);
+        Assert.True(h.ticksUntil(() => game.display.video_splash_get_current_name() == "ball_saved_m", 80), h.report());
+        Assert.False(game.ballsavemode.standardSaveActive);
+        Assert.True(h.realTimeUntil(() => pulses(h, "trough").Count == 2, 5), h.report());
+
+        // The new ball reaches the shooter and is fired at once, no launch press.
+        load(h);
+        h.ticks(30);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        h.send("open " + shooter);
+        h.ticks(15);
+        Assert.Equal(1, game.ball);
+        Assert.True(game.trough.canDrain);
+        Assert.False(game.ballsavemode.standardSaveActive);
+    }
+
+    // The last command the board received for the save_light insert (LED 53).
+    static string saveLight(Harness h)
+    {
+        return h.cabinetLines().FindLast(l => l.Contains(" led=53 "));
+    }
+
+    [Fact]
+    public void the_save_runs_its_time_and_grace_then_shows_a_pending_extra_ball_and_a_lit_outlane_save_catches_the_drain_once()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        game.players[0].extra_balls = 1;
+        int frames = (int)((game.standard_ballsave_time + (int)game.lightGapGrace) * 50);
+        h.ticks(frames - 40);
+        Assert.True(game.ballsavemode.standardSaveActive);
+        h.ticks(45);
+        Assert.False(game.ballsavemode.standardSaveActive);
+        Assert.True(h.realTimeUntil(() => saveLight(h).StartsWith("WARDEN led_color_send") && !saveLight(h).Contains("r=0 g=0 b=0"), 5), h.report());
+
+        // The right outlane with its save lit: 4 s of save, and the ball is saved on its way down.
+        game.rolloverMode.outlaneSave = true;
+        h.hit(15);
+        Assert.True(h.realTimeUntil(() => pulses(h, "trough").Count == 2, 5), h.report());
+        drain(h);
+        h.ticks(60);
+        load(h);
+        h.ticks(30);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        Assert.Equal(1, game.ball);
+        Assert.False(game.trough.ballDrained);
+        Assert.Equal(1, game.trough.activeBalls);
     }
 }
