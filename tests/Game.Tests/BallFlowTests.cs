@@ -43,18 +43,19 @@ public class BallFlowTests
         return shown?.Substring(shown.IndexOf(": ") + 2);
     }
 
-    // The board commands that pulse a coil ("WARDEN pulse coil=N", "WARDEN pulse_for_ms coil=N ms=P", ...).
+    // The board commands that pulse a coil ("WARDEN pulse coil=N", "WARDEN pulse_for_ms coil=N ms=P",
+    // "WARDEN pulse_and_hold_extended... which=N value=H", ...).
     static List<string> pulses(Harness h, string coil)
     {
-        string n = "coil=" + coilControl.getNumber(coil);
-        return h.cabinetLines().FindAll(l => l.StartsWith("WARDEN pulse") && (l.EndsWith(n) || l.Contains(n + " ")));
+        string n = "=" + coilControl.getNumber(coil);
+        return h.cabinetLines().FindAll(l => l.StartsWith("WARDEN pulse") && (l.Contains(" coil" + n) || l.Contains(" which" + n)) && (l.EndsWith(n) || l.Contains(n + " ")));
     }
 
     // The trough's kick moves the top ball of the stack into the shooter lane.
-    static void load(Harness h)
+    static void load(Harness h, int top = 1)
     {
         Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
-        h.send("open " + trough[6]);
+        h.send("open " + top);
         h.send("close " + shooter);
     }
 
@@ -280,9 +281,9 @@ public class BallFlowTests
     }
 
     // The served ball drains: it lands on the trough switch it was served from.
-    static void drain(Harness h)
+    static void drain(Harness h, int slot = 1)
     {
-        h.send("close " + trough[6]);
+        h.send("close " + slot);
     }
 
     [Fact]
@@ -342,5 +343,59 @@ public class BallFlowTests
         Assert.Equal(1, game.ball);
         Assert.False(game.trough.ballDrained);
         Assert.Equal(1, game.trough.activeBalls);
+    }
+
+    [Fact]
+    public void quiet_play_starts_the_ball_search_a_hit_during_it_is_shown_and_holding_action_searches_at_once()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        h.ticks(50 * game.standardBallSearchStartAfter - 40);
+        Assert.False(game.ballsearch.searchStarted);
+        h.ticks(60);
+        Assert.True(game.ballsearch.searchStarted);
+        h.hit(18);
+        Assert.True(h.shows("BALL SEARCH FOUND\nleft_spinner"), h.report());
+        Assert.True(h.realTimeUntil(() => pulses(h, "meat_grinder_divert").Count == 1, 5), h.report());
+        // The phase runs to its end, then the count starts again from nothing.
+        h.ticks(50 * 4);
+        Assert.False(game.myballsearch.searching);
+        h.ticks(50 * (game.standardBallSearchStartAfter - 6));
+        Assert.False(game.ballsearch.searchStarted);
+
+        // Holding the action button 3 s searches now.
+        h.send("close 81");
+        h.ticks(50 * 3 + 5);
+        Assert.True(game.ballsearch.searchStarted);
+        Assert.True(h.realTimeUntil(() => pulses(h, "meat_grinder_divert").Count == 2, 5), h.report());
+    }
+
+    [Fact]
+    public void three_fruitless_search_phases_send_a_chase_ball_whose_drain_waits_for_the_stuck_ball_until_a_hit_recovers_it()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        Assert.True(h.ticksUntil(() => game.trough.launch_lifecycle == 1 || game.trough.launch_lifecycle == 4, 50 * 60), h.report());
+        Assert.True(game.chaseBall);
+        // The chase ball comes from the stack's new top, trough6, and is fired at once.
+        load(h, trough[5]);
+        h.ticks(30);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        h.send("open " + shooter);
+        h.ticks(15);
+        Assert.Equal(2, game.trough.activeBalls);
+
+        drain(h, trough[5]);
+        Assert.True(h.ticksUntil(() => h.shows("WAITING FOR STUCK BALL"), 80), h.report());
+        h.hit(18);
+        Assert.True(h.shows("STUCK BALL RECOVERED"), h.report());
+        Assert.False(game.chaseBall);
+        h.ticks(50 * 5);
+        Assert.Equal(1, game.ball);
+        Assert.False(game.trough.ballDrained);
     }
 }
