@@ -13,17 +13,14 @@ public class BallFlowTests
     const int shooter = 7, launch = 85, leftFlipper = 86, startButton = 87, tilt = 84, troughjam = 48,
         dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30;
 
-    // Boots into attract with the seven balls resting in the trough, on free play.
+    // Boots into attract with the seven balls at rest in the trough and the orbit diverter down
+    // (diverter_down 43), on free play, once the boot sweep is over.
     static Harness attract()
     {
         File.Delete("/game/game_settings/highscores.json");
-        Harness h = Harness.Start(true);
-        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
-        foreach (int sw in trough)
-        {
-            h.send("close " + sw);
-        }
-        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+        Harness h = Harness.Start(true, 49, 6, 5, 4, 3, 2, 1, 43);
+        Assert.True(h.realTimeUntil(() => h.game != null && h.game.switchStatusCreatesEdges, 20), h.report());
+        Assert.True(h.ticksUntil(() => h.game.attractmode.modestarted && h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 40), h.report());
         h.game.machine_pricing.free_play.value = true;
         h.game.updateSettings();
         return h;
