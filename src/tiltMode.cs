@@ -39,9 +39,13 @@ public class tiltMode : Mode
         return tiltSuppress;
     }
 
+    /// <summary>
+    /// Only a ball in play counts (launched, trough.canDrain): a ball tilted before its launch
+    /// would be fired by myTiltMode and never be taken as drained.
+    /// </summary>
     public bool sw_tilt_active()
     {
-        if (!game.gameStarted || tilted || game.menuActive || !game.scoring_enabled)
+        if (!game.gameStarted || tilted || game.menuActive || !game.scoring_enabled || !game.trough.canDrain)
         {
             return true;
         }

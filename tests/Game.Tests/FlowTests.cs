@@ -205,6 +205,7 @@ public class FlowTests
         pinballController game = h.game;
         game.gameStarted = true;
         game.scoring_enabled = true;
+        game.trough.canDrain = true;
 
         game.tiltmode.setTiltSuppress(true);
         press(game, "tilt");
