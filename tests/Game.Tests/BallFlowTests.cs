@@ -3,6 +3,7 @@
 // cabinet stand-in from the start.
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 [Collection("cabinet")]
@@ -394,5 +395,44 @@ public class BallFlowTests
         h.ticks(50 * 5);
         Assert.Equal(1, game.ball);
         Assert.False(game.trough.ballDrained);
+    }
+
+    [Fact]
+    public void the_bob_counts_once_the_ball_is_in_play_and_a_tilt_fires_a_ball_in_the_shooter_and_ends_the_ball_with_only_tilt()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        Assert.True(h.ticksUntil(() => !game.display.isSplashPlaying(), 50 * 10), h.report());
+        game.tilt_warnings = 0;
+        h.hit(tilt);
+        Assert.False(game.tiltmode.tilted);
+        plunge(h);
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        game.eobmode.addComboBonus(50000);
+
+        // A ball back in the shooter when the tilt comes is fired, and again every 2 s while it stays.
+        h.send("close " + shooter);
+        h.hit(tilt);
+        Assert.True(game.tiltmode.tilted);
+        Assert.Equal("tilted", game.display.video_splash_get_current_name());
+        Assert.True(h.shows("TILT"), h.report());
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        h.ticks(110);
+        // The lane's own return kick at 0.75 s, then the tilt's at 2 s.
+        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 4, 5), h.report());
+        h.send("open " + shooter);
+        Thread.Sleep(500);
+        int fired = pulses(h, "autofire").Count;
+        h.ticks(110);
+        Thread.Sleep(500);
+        Assert.Equal(fired, pulses(h, "autofire").Count);
+
+        drain(h);
+        Assert.True(h.ticksUntil(() => h.shows("END OF BALL"), 50 * 5), h.report());
+        Assert.True(h.shows("TILT"), h.report());
+        Assert.False(h.shows("COMBO BONUS"), h.report());
+        Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 20), h.report());
+        Assert.Equal(0, game.getPlayerScore(1));
     }
 }
