@@ -435,4 +435,30 @@ public class BallFlowTests
         Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 20), h.report());
         Assert.Equal(0, game.getPlayerScore(1));
     }
+
+    [Fact]
+    public void a_drain_ends_the_ball_with_the_bonus_raised_by_the_bonus_modifier_and_the_next_ball_is_served()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        Assert.True(h.ticksUntil(() => !game.bbqMode.skillShotActive, 150), h.report());
+        h.ticks(60);
+        // A lane shot of the lit mode (mode progress), then B-B-Q in order: a 20% bonus modifier.
+        h.hit(rightRamp2);
+        h.hit(standupB);
+        h.hit(dropTarget);
+        h.hit(28);
+        Assert.Equal(20, game.bonusMultiplier);
+        h.ticks(50 * 15);
+        long before = game.getPlayerScore(1);
+        drain(h);
+        Assert.True(h.ticksUntil(() => h.shows("TOTAL BONUS +20%"), 50 * 5), h.report());
+        Assert.True(h.shows("END OF BALL") && h.shows("MODE PROGRESS") && h.shows("COMBO BONUS"), h.report());
+        long bonus = long.Parse(text(h, "total_value_2").Replace(",", ""));
+        Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 20), h.report());
+        Assert.Equal(before + bonus * 120 / 100, game.getPlayerScore(1));
+        Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
+    }
 }
