@@ -403,7 +403,7 @@ public class BallFlowTests
         using Harness h = started();
         pinballController game = h.game;
         serve(h);
-        Assert.True(h.ticksUntil(() => !game.display.isSplashPlaying(), 50 * 10), h.report());
+        Assert.True(h.ticksUntil(() => game.display.video_splash_get_current_name() == "off", 50 * 10), h.report());
         game.tilt_warnings = 0;
         h.hit(tilt);
         Assert.False(game.tiltmode.tilted);
@@ -460,5 +460,45 @@ public class BallFlowTests
         Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 20), h.report());
         Assert.Equal(before + bonus * 120 / 100, game.getPlayerScore(1));
         Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
+    }
+
+    [Fact]
+    public void the_third_completed_mode_lights_the_extra_ball_the_right_ramp_collects_it_and_the_player_shoots_again()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        Assert.True(h.ticksUntil(() => !game.bbqMode.skillShotActive, 150), h.report());
+        // With EXTRA BALLS ENABLED off the modes light nothing.
+        game.extra_balls_enabled = false;
+        for (int i = 1; i <= game.modesToLightExtraBall; i++)
+        {
+            game.logicMode.modeCompletedCheck();
+        }
+        Assert.Equal(0, game.players[0].extra_ball_lit);
+        game.extra_balls_enabled = true;
+        for (int i = 1; i <= game.modesToLightExtraBall; i++)
+        {
+            Assert.Equal(0, game.players[0].extra_ball_lit);
+            game.logicMode.modeCompletedCheck();
+        }
+        Assert.Equal(1, game.players[0].extra_ball_lit);
+        Assert.True(h.ticksUntil(() => game.display.video_splash_get_current_name() == "off", 50 * 10), h.report());
+
+        h.hit(rightRamp2);
+        Assert.Equal("extra_ball_collected", game.display.video_splash_get_current_name());
+        Assert.Equal(1, game.players[0].extra_balls);
+        // The shot that collects it advances no mode.
+        Assert.Equal(0, game.logicMode.leatherfaceProgress + game.logicMode.familyProgress);
+
+        h.ticks(50 * 15);
+        drain(h);
+        Assert.True(h.ticksUntil(() => game.players[0].shootagain == 1, 50 * 20), h.report());
+        Assert.Equal(1, game.ball);
+        Assert.Equal(0, game.players[0].extra_balls);
+        Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
+        load(h);
+        Assert.True(h.ticksUntil(() => game.bbqMode.skillShotActive && game.bbqMode.shooterIsLoaded, 50), h.report());
     }
 }
