@@ -111,15 +111,31 @@ public class displayList : Mode
 			counting = true;
 			resetTimer();
 		}
+		if (!drawPage(page))
+		{
+			// A mode whose constructor runs its update_display (bonusBallMode, ...) is not in the
+			// mode list until add_mode: its page is drawn once it is, at the delays' dispatch.
+			delaySystem.delay("drawPage", Name, 0d, delegate ()
+			{
+				if (currentPage == index && pages[index] == page && !drawPage(page))
+				{
+					Debug.Log("displayList: no mode has dis_" + page);
+				}
+			});
+		}
+	}
+
+	private bool drawPage(string page)
+	{
 		foreach (Mode mode in game.modes)
 		{
 			MethodInfo method = mode.GetType().GetMethod("dis_" + page, BindingFlags.Public | BindingFlags.Instance);
 			if (method != null)
 			{
 				method.Invoke(mode, null);
-				return;
+				return true;
 			}
 		}
-		Debug.Log("displayList: no mode has dis_" + page);
+		return false;
 	}
 }
