@@ -3,6 +3,7 @@
 // cabinet stand-in from the start.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Xunit;
 
@@ -27,11 +28,30 @@ public class BallFlowTests
         return h;
     }
 
-    static Harness started()
+    // The first board line of the game: the boot sweep's coil pulses before it are not counted.
+    static int from;
+
+    static Harness started(System.Action<pinballController> setup = null)
     {
         Harness h = attract();
+        setup?.Invoke(h.game);
+        from = 0;
         h.hit(startButton);
+        // The game's first coil pulse is the trough's kick of ball 1.
+        Assert.True(h.ticksUntil(() => h.game.trough.launch_lifecycle == 4, 50 * 5), h.report());
+        Assert.True(arrived(() => pulses(h, "trough").Count > 0), h.report());
+        from = h.cabinetLines().IndexOf(pulses(h, "trough")[0]);
         return h;
+    }
+
+    // Waits, without running the game, for the board commands already sent to reach the cabinet.
+    static bool arrived(System.Func<bool> done)
+    {
+        for (int i = 0; i < 250 && !done(); i++)
+        {
+            Thread.Sleep(20);
+        }
+        return done();
     }
 
     // The value of the text object the game named name ("text text_<name>_<layer>: value"), or null.
@@ -46,13 +66,13 @@ public class BallFlowTests
     static List<string> pulses(Harness h, string coil)
     {
         string n = "=" + coilControl.getNumber(coil);
-        return h.cabinetLines().FindAll(l => l.StartsWith("WARDEN pulse") && (l.Contains(" coil" + n) || l.Contains(" which" + n)) && (l.EndsWith(n) || l.Contains(n + " ")));
+        return h.cabinetLines().Skip(from).ToList().FindAll(l => l.StartsWith("WARDEN pulse") && (l.Contains(" coil" + n) || l.Contains(" which" + n)) && (l.EndsWith(n) || l.Contains(n + " ")));
     }
 
     // The trough's kick moves the top ball of the stack into the shooter lane.
     static void load(Harness h, int top = 1)
     {
-        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
+        Assert.True(h.ticksUntil(() => h.game.trough.launch_lifecycle == 4, 50 * 10), h.report());
         h.send("open " + top);
         h.send("close " + shooter);
     }
@@ -79,7 +99,7 @@ public class BallFlowTests
     {
         using Harness h = started();
         pinballController game = h.game;
-        Assert.True(h.realTimeUntil(() => pulses(h, "trough").Count == 1, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "trough").Count == 1), h.report());
         serve(h);
         Assert.True(h.shows("SKILL SHOT") && h.shows("HOLD LAUNCH"), h.report());
 
@@ -90,11 +110,12 @@ public class BallFlowTests
         Assert.Equal("4", text(h, "holdTimer"));
         Assert.False(game.ballsavemode.standardSaveActive);
         h.send("open " + launch);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 1), h.report());
         Assert.StartsWith("WARDEN pulse_for_ms", pulses(h, "autofire")[0]);
         h.send("open " + shooter);
         h.ticks(15);
         Assert.True(game.ballsavemode.standardSaveActive);
+        Assert.True(h.shows("CHAIN BLUE COMBOS TO LITE LOCKS"), h.report());
         Assert.True(game.ballsearch.searchEnabled);
         Assert.True(game.trough.canDrain);
     }
@@ -111,15 +132,15 @@ public class BallFlowTests
         using Harness h = started();
         pinballController game = h.game;
         int power = game.coil_settings.trough.value;
-        Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
+        Assert.True(h.ticksUntil(() => game.trough.launch_lifecycle == 4, 50 * 10), h.report());
         Assert.True(h.ticksUntil(() => h.shows("TROUGH LOAD ERROR"), 50 * 12), h.report());
-        Assert.True(h.realTimeUntil(() => troughPowers(h).Count == 3, 5), h.report());
+        Assert.True(arrived(() => troughPowers(h).Count == 3), h.report());
         Assert.Equal(new List<string> { "" + (power + 1), "" + (power + 2), "" + (power + 3) }, troughPowers(h));
 
         // The next round waits longer; a ball on the jam switch raises the power by 3 a try.
         h.send("close " + troughjam);
         Assert.True(h.ticksUntil(() => h.shows("TROUGH BALL JAM ERROR"), 50 * 90), h.report());
-        Assert.True(h.realTimeUntil(() => troughPowers(h).Count == 6, 5), h.report());
+        Assert.True(arrived(() => troughPowers(h).Count == 6), h.report());
         Assert.Equal(new List<string> { "" + (power + 3), "" + (power + 6), "" + (power + 9) }, troughPowers(h).GetRange(3, 3));
     }
 
@@ -132,7 +153,7 @@ public class BallFlowTests
         int power = h.game.coil_settings.trough.value;
         h.send("close " + troughjam);
         Assert.True(h.ticksUntil(() => h.shows("TROUGH BALL JAM CLEAR ERROR"), 50 * 20), h.report());
-        Assert.True(h.realTimeUntil(() => troughPowers(h).Count == 4, 5), h.report());
+        Assert.True(arrived(() => troughPowers(h).Count == 4), h.report());
         Assert.Equal(new List<string> { "" + power, "" + (power + 2), "" + (power + 4), "" + (power + 6) }, troughPowers(h));
     }
 
@@ -142,10 +163,10 @@ public class BallFlowTests
         using Harness h = started();
         serve(h);
         plunge(h);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 1), h.report());
         h.send("close " + shooter);
         h.ticks(40);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 2), h.report());
     }
 
     [Fact]
@@ -160,7 +181,7 @@ public class BallFlowTests
         Assert.False(game.bbqMode.skillShotLaunched);
         h.ticks(45);
         Assert.True(game.bbqMode.skillShotLaunched);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 1), h.report());
 
         // With BALL LAUNCH TIME OUT set, no press at all: a press and release come after that many seconds.
         h.send("open " + launch);
@@ -171,7 +192,7 @@ public class BallFlowTests
         Assert.False(game.bbqMode.skillShotLaunched);
         h.ticks(10);
         Assert.True(game.bbqMode.skillShotLaunched);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 2), h.report());
     }
 
     [Fact]
@@ -191,7 +212,8 @@ public class BallFlowTests
         Assert.Equal(value, game.getPlayerScore(1));
         Assert.Equal(400000, game.players[0].skillShotBaseValue);
         Assert.True(game.logicMode.modeProgress);
-        Assert.True(h.realTimeUntil(() => pulses(h, "drop_reset_up").Count == 1, 5), h.report());
+        h.ticks(60);
+        Assert.True(arrived(() => pulses(h, "drop_reset_up").Count == 1), h.report());
     }
 
     [Fact]
@@ -225,7 +247,7 @@ public class BallFlowTests
         Assert.Equal("500,000", text(h, "value_SS"));
         plunge(h);
         h.send("open " + leftFlipper);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 1), h.report());
         Assert.EndsWith("ms=" + coilControl.launchLowest, pulses(h, "autofire")[0]);
 
         h.hit(leftOrbit);
@@ -291,16 +313,16 @@ public class BallFlowTests
         pinballController game = h.game;
         serve(h);
         plunge(h);
-        Assert.True(h.realTimeUntil(() => h.cabinetSaid("WARDEN blink_led led=53"), 5), h.report());
+        Assert.True(arrived(() => h.cabinetSaid("WARDEN blink_led led=53")), h.report());
         drain(h);
         Assert.True(h.ticksUntil(() => game.display.video_splash_get_current_name() == "ball_saved_m", 80), h.report());
         Assert.False(game.ballsavemode.standardSaveActive);
-        Assert.True(h.realTimeUntil(() => pulses(h, "trough").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "trough").Count == 2), h.report());
 
         // The new ball reaches the shooter and is fired at once, no launch press.
         load(h);
         h.ticks(30);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 2), h.report());
         h.send("open " + shooter);
         h.ticks(15);
         Assert.Equal(1, game.ball);
@@ -327,17 +349,17 @@ public class BallFlowTests
         Assert.True(game.ballsavemode.standardSaveActive);
         h.ticks(45);
         Assert.False(game.ballsavemode.standardSaveActive);
-        Assert.True(h.realTimeUntil(() => saveLight(h).StartsWith("WARDEN led_color_send") && !saveLight(h).Contains("r=0 g=0 b=0"), 5), h.report());
+        Assert.True(arrived(() => saveLight(h).StartsWith("WARDEN led_color_send") && !saveLight(h).Contains("r=0 g=0 b=0")), h.report());
 
         // The right outlane with its save lit: 4 s of save, and the ball is saved on its way down.
         game.rolloverMode.outlaneSave = true;
         h.hit(15);
-        Assert.True(h.realTimeUntil(() => pulses(h, "trough").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "trough").Count == 2), h.report());
         drain(h);
         h.ticks(60);
         load(h);
         h.ticks(30);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 2), h.report());
         Assert.Equal(1, game.ball);
         Assert.False(game.trough.ballDrained);
         Assert.Equal(1, game.trough.activeBalls);
@@ -356,7 +378,7 @@ public class BallFlowTests
         Assert.True(game.ballsearch.searchStarted);
         h.hit(18);
         Assert.True(h.shows("BALL SEARCH FOUND\nleft_spinner"), h.report());
-        Assert.True(h.realTimeUntil(() => pulses(h, "meat_grinder_divert").Count == 1, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "meat_grinder_divert").Count == 1), h.report());
         // The phase runs to its end, then the count starts again from nothing.
         h.ticks(50 * 4);
         Assert.False(game.myballsearch.searching);
@@ -367,7 +389,7 @@ public class BallFlowTests
         h.send("close 81");
         h.ticks(50 * 3 + 5);
         Assert.True(game.ballsearch.searchStarted);
-        Assert.True(h.realTimeUntil(() => pulses(h, "meat_grinder_divert").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "meat_grinder_divert").Count == 2), h.report());
     }
 
     [Fact]
@@ -382,7 +404,7 @@ public class BallFlowTests
         // The chase ball comes from the stack's new top, trough6, and is fired at once.
         load(h, trough[5]);
         h.ticks(30);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 2), h.report());
         h.send("open " + shooter);
         h.ticks(15);
         Assert.Equal(2, game.trough.activeBalls);
@@ -408,7 +430,7 @@ public class BallFlowTests
         h.hit(tilt);
         Assert.False(game.tiltmode.tilted);
         plunge(h);
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 1, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 1), h.report());
         game.eobmode.addComboBonus(50000);
 
         // A ball back in the shooter when the tilt comes is fired, and again every 2 s while it stays.
@@ -417,10 +439,10 @@ public class BallFlowTests
         Assert.True(game.tiltmode.tilted);
         Assert.Equal("tilted", game.display.video_splash_get_current_name());
         Assert.True(h.shows("TILT"), h.report());
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 2, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 2), h.report());
         h.ticks(110);
         // The lane's own return kick at 0.75 s, then the tilt's at 2 s.
-        Assert.True(h.realTimeUntil(() => pulses(h, "autofire").Count == 4, 5), h.report());
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 4), h.report());
         h.send("open " + shooter);
         Thread.Sleep(500);
         int fired = pulses(h, "autofire").Count;
@@ -459,7 +481,7 @@ public class BallFlowTests
         long bonus = long.Parse(text(h, "total_value_2").Replace(",", ""));
         Assert.True(h.ticksUntil(() => game.ball == 2, 50 * 20), h.report());
         Assert.Equal(before + bonus * 120 / 100, game.getPlayerScore(1));
-        Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
+        Assert.True(h.ticksUntil(() => game.trough.launch_lifecycle == 4, 50 * 10), h.report());
     }
 
     [Fact]
@@ -497,8 +519,64 @@ public class BallFlowTests
         Assert.True(h.ticksUntil(() => game.players[0].shootagain == 1, 50 * 20), h.report());
         Assert.Equal(1, game.ball);
         Assert.Equal(0, game.players[0].extra_balls);
-        Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
+        Assert.True(h.ticksUntil(() => game.trough.launch_lifecycle == 4, 50 * 10), h.report());
         load(h);
         Assert.True(h.ticksUntil(() => game.bbqMode.skillShotActive && game.bbqMode.shooterIsLoaded, 50), h.report());
+    }
+
+    // A game of one ball per player.
+    static Harness oneBallGame()
+    {
+        Harness h = started(game =>
+        {
+            game.gameplay_settings.balls_per_game.value = 1;
+            game.updateSettings();
+        });
+        serve(h);
+        plunge(h);
+        return h;
+    }
+
+    // Drains the ball once its save is over.
+    static void drainUnsaved(Harness h, int slot = 1)
+    {
+        Assert.True(h.ticksUntil(() => !h.game.ballsavemode.standardSaveActive, 50 * 15), h.report());
+        drain(h, slot);
+    }
+
+    [Fact]
+    public void a_player_owed_a_bonus_ball_gets_it_after_the_last_ball_with_extra_time_for_extra_muxes_and_its_timer_ends_the_game()
+    {
+        using Harness h = oneBallGame();
+        pinballController game = h.game;
+        Player p = game.players[0];
+        p.hurryUpBonusBallEnabled = true;
+        p.hurryUpMuxCount = p.hurryUpMuxTargetForBonusBall + 2;
+        drainUnsaved(h);
+
+        Assert.True(h.ticksUntil(() => game.machinemode.bonusBallActive, 50 * 20), h.report());
+        Assert.True(h.ticksUntil(() => text(h, "bonus_ball") != null, 50), h.report());
+        Assert.Equal("PLAYER 1 BONUS BALL", System.Text.RegularExpressions.Regex.Replace(text(h, "bonus_ball"), "<[^>]*>", ""));
+        int seconds = game.gameplay_settings.bonusBallSeconds.value + 2 * game.gameplay_settings.bonusBallSecondsPerExtraMux.value;
+        Assert.Equal("" + seconds, text(h, "bonus_seconds"));
+        Assert.True(h.shows("LAUNCH\nTO START\nTIMER"), h.report());
+        Assert.False(game.machinemode.gameEnded);
+
+        load(h);
+        h.ticks(30);
+        h.hit(launch);
+        Assert.True(arrived(() => pulses(h, "autofire").Count == 2), h.report());
+        int mid = (coilControl.launchHighest - coilControl.launchLowest) / 2 + coilControl.launchLowest;
+        Assert.EndsWith("ms=" + mid, pulses(h, "autofire")[1]);
+        h.send("open " + shooter);
+        h.ticks(15);
+        Assert.True(game.ballsavemode.standardSaveActive);
+        Assert.True(h.shows("CHAIN BLUE COMBOS TO LITE LOCKS"), h.report());
+
+        // The timer runs out: 2 s later flippers and save go, the ball drains and the game ends.
+        Assert.True(h.ticksUntil(() => !game.ballsavemode.standardSaveActive, 50 * (seconds + 15)), h.report());
+        drain(h);
+        Assert.True(h.ticksUntil(() => game.machinemode.gameEnded, 50 * 30), h.report());
+        Assert.False(p.hurryUpBonusBallEnabled);
     }
 }
