@@ -221,7 +221,9 @@ public class matchMode : Mode
         nameBuilder.Append(playerNumber.ToString());
         game.display.baseTextChunky(nameBuilder.ToString(), game.TCMyellow, game.TCMblack, -5, 0f, 7, nameBuilder.ToString(), x, y, 0, "TCM_1", "center", 0f);
         nameBuilder.Append("_score");
-        StringBuilder scoreBuilder = new StringBuilder(game.convertScore((long)game.getPlayerScore(playerNumber)));
+        // A zero score is drawn as "00", as get_false_number reads it, so it has a tens digit to split off.
+        long score = game.getPlayerScore(playerNumber);
+        StringBuilder scoreBuilder = new StringBuilder(score == 0 ? "00" : game.convertScore(score));
         int dotPlace = scoreBuilder.Length;
         // Drops the last character of the formatted score. Writing n for the original length, the
         // tens digit is then read at n-2. For example "1,230" becomes "1,23", and "3" is read,
