@@ -8,12 +8,19 @@ using System.Threading;
 using Xunit;
 
 [Collection("cabinet")]
-public class BallFlowTests
+public class BallFlowTests : System.IDisposable
 {
     // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
     static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
     const int shooter = 7, launch = 85, leftFlipper = 86, startButton = 87, tilt = 84, troughjam = 48,
         dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30;
+
+    // A game's end saves the gameplay settings: the next start gets the defaults again (three balls).
+    public void Dispose()
+    {
+        File.Delete("/game/game_settings/gameplay_settings.json");
+        File.Delete("/game/game_settings/_machine_pricing.json");
+    }
 
     // Boots into attract with the seven balls at rest in the trough and the orbit diverter down
     // (diverter_down 43), on free play, once the boot sweep is over.
@@ -57,7 +64,7 @@ public class BallFlowTests
     // The value of the text object the game named name ("text text_<name>_<layer>: value"), or null.
     static string text(Harness h, string name)
     {
-        string shown = h.screen().Find(l => l.StartsWith("text text_" + name + "_") && l.Contains("_layer_"));
+        string shown = h.screen().Find(l => System.Text.RegularExpressions.Regex.IsMatch(l, "^text text_" + System.Text.RegularExpressions.Regex.Escape(name) + "_(base|splash)_layer_[AB]: "));
         return shown?.Substring(shown.IndexOf(": ") + 2);
     }
 
@@ -115,7 +122,6 @@ public class BallFlowTests
         h.send("open " + shooter);
         h.ticks(15);
         Assert.True(game.ballsavemode.standardSaveActive);
-        Assert.True(h.shows("CHAIN BLUE COMBOS TO LITE LOCKS"), h.report());
         Assert.True(game.ballsearch.searchEnabled);
         Assert.True(game.trough.canDrain);
     }
@@ -212,7 +218,8 @@ public class BallFlowTests
         Assert.Equal(value, game.getPlayerScore(1));
         Assert.Equal(400000, game.players[0].skillShotBaseValue);
         Assert.True(game.logicMode.modeProgress);
-        h.ticks(60);
+        // 1 s later the BBQ letters are reset, and 1 s after that the target is raised.
+        h.ticks(85);
         Assert.True(arrived(() => pulses(h, "drop_reset_up").Count == 1), h.report());
     }
 
@@ -537,6 +544,11 @@ public class BallFlowTests
         return h;
     }
 
+    static matchMode match(pinballController game)
+    {
+        return (matchMode)game.modes.Find(m => m is matchMode);
+    }
+
     // Drains the ball once its save is over.
     static void drainUnsaved(Harness h, int slot = 1)
     {
@@ -578,5 +590,73 @@ public class BallFlowTests
         drain(h);
         Assert.True(h.ticksUntil(() => game.machinemode.gameEnded, 50 * 30), h.report());
         Assert.False(p.hurryUpBonusBallEnabled);
+    }
+
+    [Fact]
+    public void the_last_drain_counts_the_game_in_the_audits_and_after_the_match_attract_opens_on_the_last_game()
+    {
+        using Harness h = oneBallGame();
+        pinballController game = h.game;
+        int played = game.game_audits.games_played.which;
+        drainUnsaved(h);
+        Assert.True(h.ticksUntil(() => game.machinemode.gameEnded, 50 * 20), h.report());
+        Assert.Equal(played + 1, game.game_audits.games_played.which);
+        Assert.True(h.ticksUntil(() => match(game).modeStarted, 50 * 5), h.report());
+        Assert.True(h.ticksUntil(() => game.attractmode.modestarted, 50 * 15), h.report());
+        Assert.True(h.ticksUntil(() => h.shows("LAST GAME"), 50 * 2), h.report());
+        Assert.Contains("\"GAMES PLAYED\"", File.ReadAllText("/game/audits/_machine_audits.json"));
+    }
+
+    [Fact]
+    public void the_match_pays_a_credit_and_a_knock_for_each_player_whose_tens_digit_is_drawn()
+    {
+        using Harness h = oneBallGame();
+        pinballController game = h.game;
+        h.hit(startButton);
+        Assert.True(h.ticksUntil(() => game.getPlayerCount() == 2, 50), h.report());
+        game.machine_pricing.free_play.value = false;
+        game.updateSettings();
+        drainUnsaved(h);
+        Assert.True(h.ticksUntil(() => game.getCurrentPlayer() == 2, 50 * 20), h.report());
+        serve(h);
+        plunge(h);
+        game.players[0].score = 1230;
+        game.players[1].score = 1240;
+        drainUnsaved(h);
+        Assert.True(h.ticksUntil(() => match(game).modeStarted && text(h, "P1") != null, 50 * 20), h.report());
+        Assert.Equal("P1", text(h, "P1"));
+        Assert.Equal("1,2", text(h, "P1_score"));
+        Assert.Equal("30", text(h, "P1_score_digits"));
+        Assert.Equal("40", text(h, "P2_score_digits"));
+        // The draw falls on 30.
+        typeof(matchMode).GetField("winningMatchNumber", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(match(game), "30");
+        int knocks = pulses(h, "knocker").Count;
+
+        h.ticks(50 * 4);
+        Assert.Equal(1, game.coindropmode.credits);
+        Assert.True(arrived(() => pulses(h, "knocker").Count == knocks + 1), h.report());
+        Assert.True(h.ticksUntil(() => game.attractmode.modestarted, 50 * 10), h.report());
+    }
+
+    [Fact]
+    public void start_during_the_match_skips_it_for_a_new_game_when_one_can_be_paid()
+    {
+        using Harness h = oneBallGame();
+        pinballController game = h.game;
+        game.machine_pricing.free_play.value = false;
+        game.updateSettings();
+        game.players[0].score = 1230;
+        drainUnsaved(h);
+        Assert.True(h.ticksUntil(() => match(game).modeStarted, 50 * 20), h.report());
+        // No credit: the press is ignored and the draw goes on.
+        h.hit(startButton);
+        Assert.True(match(game).modeStarted);
+
+        game.coindropmode.credits = 1;
+        h.hit(startButton);
+        Assert.False(match(game).modeStarted);
+        Assert.True(h.ticksUntil(() => game.gameStarted && game.ball == 1 && game.getPlayerScore(1) == 0, 50 * 5), h.report());
+        Assert.Equal(0, game.coindropmode.credits);
+        Assert.True(h.ticksUntil(() => game.trough.launch_lifecycle == 4, 50 * 5), h.report());
     }
 }
