@@ -372,6 +372,44 @@ public class BallFlowTests : System.IDisposable
         Assert.Equal(1, game.trough.activeBalls);
     }
 
+    // A ball the trough kicks from slot `top` reaches the shooter and is fired by itself.
+    static void relaunch(Harness h, int top, int fired)
+    {
+        load(h, top);
+        h.ticks(30);
+        Assert.True(arrived(() => pulses(h, "autofire").Count == fired), h.report());
+        h.send("open " + shooter);
+        h.ticks(15);
+    }
+
+    [Fact]
+    public void in_multiball_the_multiball_save_relaunches_a_drain_and_after_it_the_drain_to_one_ball_ends_the_multiball()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        // A second ball and the multiball save, as a mode starts its multiball.
+        game.trough.addMultiballs(1);
+        game.ballsavemode.startMBsave(game.standard_MBsave_time);
+        relaunch(h, trough[5], 2);
+        Assert.Equal(2, game.trough.activeBalls);
+
+        drain(h, trough[5]);
+        Assert.True(h.ticksUntil(() => game.trough.activeBalls == 1, 80), h.report());
+        relaunch(h, trough[5], 3);
+        Assert.Equal(2, game.trough.activeBalls);
+        Assert.True(game.trough.multiballActive);
+
+        Assert.True(h.ticksUntil(() => !game.ballsavemode.multiballSaveActive, 50 * 20), h.report());
+        drain(h, trough[5]);
+        Assert.True(h.ticksUntil(() => !game.trough.multiballActive, 80), h.report());
+        Assert.Equal(1, game.trough.activeBalls);
+        h.ticks(50 * 3);
+        Assert.False(game.trough.ballDrained);
+        Assert.Equal(3, pulses(h, "autofire").Count);
+    }
+
     [Fact]
     public void quiet_play_starts_the_ball_search_a_hit_during_it_is_shown_and_holding_action_searches_at_once()
     {
