@@ -10,8 +10,7 @@ using Xunit;
 [Collection("cabinet")]
 public class AttractStartTests
 {
-    // trough1 .. trough7 (SwitchConfig.initializeSwitches2024production).
-    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
+    static readonly int[] trough = Harness.trough;
     const int shooter = 7, rightTrapBall = 9, leftFrontScoop = 19, diverterDown = 43;
     const int rightFlipper = 80, leftFlipper = 86, startButton = 87, backButton = 94;
 

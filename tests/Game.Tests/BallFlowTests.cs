@@ -10,8 +10,7 @@ using Xunit;
 [Collection("cabinet")]
 public class BallFlowTests : System.IDisposable
 {
-    // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
-    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
+    static readonly int[] trough = Harness.trough;
     const int shooter = 7, launch = 85, leftFlipper = 86, startButton = 87, tilt = 84, troughjam = 48,
         dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30;
 

@@ -9,8 +9,7 @@ using Xunit;
 [Collection("cabinet")]
 public class FeatureTests
 {
-    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int shooter = 7, freezeTop = 8, freezerPost = 9, freezeBottom = 10, freezeMiddle = 11, rightInlane = 14,
+    const int freezeTop = 8, freezerPost = 9, freezeBottom = 10, freezeMiddle = 11, rightInlane = 14,
         rightOutlane = 15, middleScoop = 16, spinner = 18, frontScoop = 19, leftInlane = 22, leftOutlane = 23,
         doorScoop = 24, leftOrbit = 25, eyeLeft = 26, standupQ = 28, dropTarget = 29, standupB = 30, vuk = 32,
         rightOrbit = 33, eyeRight = 34, captive = 36, rightRamp1 = 41, scoopEntry = 42, rightLoop = 50,
@@ -31,22 +30,12 @@ public class FeatureTests
     static Harness playing(Action<pinballController> settings = null)
     {
         File.Delete("/game/game_settings/highscores.json");
-        Harness h = Harness.Start(true);
-        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
-        foreach (int sw in trough) h.send("close " + sw);
-        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+        Harness h = Harness.InAttract();
         h.game.machine_pricing.free_play.value = true;
         settings?.Invoke(h.game);
         h.game.updateSettings();
         h.hit(startButton);
-        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
-        h.send("open " + trough[6]);
-        h.send("close " + shooter);
-        Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.scoring_enabled, 100), h.report());
-        h.send("close " + launch);
-        h.ticks(10);
-        h.send("open " + launch);
-        h.send("open " + shooter);
+        h.serveAndPlunge();
         Assert.True(h.ticksUntil(() => !h.game.bbqMode.skillShotActive && h.game.logicMode.modeProgress, 50 * 10), h.report());
         quiet(h);
         return h;

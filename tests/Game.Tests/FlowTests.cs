@@ -7,9 +7,8 @@ using Xunit;
 [Collection("cabinet")]
 public class FlowTests
 {
-    // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
-    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int shooter = 7, tilt = 84, launch = 85, rightFlipper = 80, startButton = 87, coin = 90, menuButton = 91, backButton = 94;
+    static readonly int[] trough = Harness.trough;
+    const int tilt = 84, rightFlipper = 80, startButton = 87, coin = 90, menuButton = 91, backButton = 94;
 
     // A mode that notes the events the flow raises for the game's modes.
     class listener : Mode
@@ -32,14 +31,7 @@ public class FlowTests
     static Harness attract(bool freePlay = true)
     {
         File.Delete("/game/game_settings/highscores.json");
-        Harness h = Harness.Start(true);
-        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
-        foreach (int sw in trough)
-        {
-            h.send("close " + sw);
-        }
-        // Start is taken once the boot's ball search has swept the playfield.
-        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+        Harness h = Harness.InAttract();
         h.game.machine_pricing.free_play.value = freePlay;
         h.game.updateSettings();
         return h;
@@ -49,14 +41,7 @@ public class FlowTests
     // the shooter lane; the launch button plunges it onto the playfield.
     static void serveAndPlunge(Harness h)
     {
-        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
-        h.send("open " + trough[6]);
-        h.send("close " + shooter);
-        Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.scoring_enabled, 100), h.report());
-        h.send("close " + launch);
-        h.ticks(10);
-        h.send("open " + launch);
-        h.send("open " + shooter);
+        h.serveAndPlunge();
         Assert.True(h.ticksUntil(() => h.game.trough.canDrain, 50), h.report());
     }
 

@@ -57,6 +57,42 @@ public sealed class Harness : IDisposable
 		return h;
 	}
 
+	/// <summary>trough1 .. trough7, where the seven balls rest (SwitchConfig.initializeSwitches2024production).</summary>
+	public static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
+	const int shooter = 7, launch = 85;
+
+	/// <summary>
+	/// Start with the cabinet, booted into attract; then the seven balls come to rest in the trough
+	/// and the boot's ball search ends (start is taken after that sweep).
+	/// </summary>
+	public static Harness InAttract(params int[] closed)
+	{
+		Harness h = Start(true, closed);
+		Xunit.Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
+		foreach (int sw in trough)
+		{
+			h.send("close " + sw);
+		}
+		Xunit.Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+		return h;
+	}
+
+	/// <summary>
+	/// The trough kicks a ball: the top ball of the stack leaves its switch and lands in the shooter
+	/// lane; once it is loaded, the launch button plunges it and the lane's switch opens.
+	/// </summary>
+	public void serveAndPlunge()
+	{
+		Xunit.Assert.True(realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), report());
+		send("open " + trough[game.trough.drainSwitch_number - 2]);
+		send("close " + shooter);
+		Xunit.Assert.True(ticksUntil(() => game.bbqMode.shooterIsLoaded && game.scoring_enabled, 100), report());
+		send("close " + launch);
+		ticks(10);
+		send("open " + launch);
+		send("open " + shooter);
+	}
+
 	/// <summary>The repository's root: the folder above src/ (Application.dataPath).</summary>
 	public static string root => Path.GetDirectoryName(Path.GetFullPath(Application.dataPath).TrimEnd('/'));
 

@@ -25,13 +25,7 @@ public sealed class OperatorFixture : IDisposable
                 before[f] = File.ReadAllBytes(f);
             }
         }
-        h = Harness.Start(true);
-        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
-        foreach (int sw in OperatorTests.trough)
-        {
-            h.send("close " + sw);
-        }
-        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+        h = Harness.InAttract();
     }
 
     public void Dispose()
@@ -51,7 +45,6 @@ public sealed class OperatorFixture : IDisposable
 [Collection("cabinet")]
 public class OperatorTests : IClassFixture<OperatorFixture>
 {
-    public static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
     const int rightFlipper = 80, launch = 85, leftFlipper = 86, startButton = 87, menuButton = 91, volumeUp = 92, volumeDown = 93, backButton = 94;
     static readonly string[] categories = { "SWITCH TEST", "STUCK SWITCH TEST", "LIGHT TEST", "GAMEPLAY SETTINGS", "AUDIO/VIDEO SETTINGS",
         "COIL SETTINGS", "COIL TEST", "SERVO SETTINGS", "PRICING/REPLAY", "UTILITIES", "AUDITS", "SWITCH REPORTS", "BURN-IN TESTS" };

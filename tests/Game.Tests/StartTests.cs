@@ -11,8 +11,7 @@ using Xunit;
 [Collection("cabinet")]
 public class StartTests
 {
-	// trough1 .. trough7 (SwitchConfig.initializeSwitches2024production).
-	static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
+	static readonly int[] trough = Harness.trough;
 	const int shooter = 7, coin = 90, startButton = 87;
 
 	[Fact]

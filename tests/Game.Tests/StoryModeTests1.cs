@@ -10,9 +10,8 @@ using Xunit;
 [Collection("cabinet")]
 public class StoryModeTests1
 {
-    // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
-    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int shooter = 7, launch = 85, startButton = 87, tilt = 84, actionButton = 81, diverterDown = 43;
+    static readonly int[] trough = Harness.trough;
+    const int shooter = 7, startButton = 87, tilt = 84, actionButton = 81, diverterDown = 43;
     const int leftOrbit = 25, rightOrbit = 33, rightRamp2 = 52, doorScoop = 24, doorOpto = 51, magnet = 55;
     const int grinderLoaded = 53, grindExit = 47, frontScoop = 19, dropTarget = 29, captiveBall = 36;
     const int freezeMiddle = 11, freezeBottom = 10, backLeftStandup = 26;
@@ -27,25 +26,12 @@ public class StoryModeTests1
     // first ball; returns once the skill shot is over and mode progress is on.
     static Harness play()
     {
-        Harness h = Harness.Start(true, diverterDown);
-        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
+        Harness h = Harness.InAttract(diverterDown);
         pinballController game = h.game;
-        foreach (int sw in trough)
-        {
-            h.send("close " + sw);
-        }
-        Assert.True(h.ticksUntil(() => game.trough.countTroughBalls() == 7 && !game.myballsearch.bootSearchActive, 50 * 30), h.report());
         game.machine_pricing.free_play.value = true;
         game.updateSettings();
         h.hit(startButton);
-        Assert.True(h.realTimeUntil(() => game.trough.launch_lifecycle == 4, 10), h.report());
-        h.send("open " + trough[6]);
-        h.send("close " + shooter);
-        Assert.True(h.ticksUntil(() => game.bbqMode.shooterIsLoaded && game.scoring_enabled, 100), h.report());
-        h.send("close " + launch);
-        h.ticks(10);
-        h.send("open " + launch);
-        h.send("open " + shooter);
+        h.serveAndPlunge();
         Assert.True(h.ticksUntil(() => game.logicMode.modeProgress, 50 * 10), h.report());
         // The ball goes where the test puts it: no ball search.
         game.ballsearch.devMode = true;

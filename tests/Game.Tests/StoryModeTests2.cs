@@ -9,9 +9,7 @@ using Xunit;
 [Collection("cabinet")]
 public class StoryModeTests2
 {
-    // trough1 .. trough7 hold the seven balls (SwitchConfig.initializeSwitches2024production).
-    static readonly int[] trough = { 49, 6, 5, 4, 3, 2, 1 };
-    const int diverterDown = 43, rearVUK = 32, vukGood = 60, magnet = 55, trapBall = 9, shooter = 7, launch = 85, rightFlipper = 80, startButton = 87;
+    const int diverterDown = 43, rearVUK = 32, vukGood = 60, magnet = 55, trapBall = 9, shooter = 7, rightFlipper = 80, startButton = 87;
     const int leftRamp2 = 45, grinderLoaded = 53, grindExit = 47, frontScoop = 19, rearDoorScoop = 24, doorOpto = 51;
 
     // Boots into attract with the seven balls in the trough, starts a free game (holding a flipper
@@ -20,13 +18,7 @@ public class StoryModeTests2
     {
         File.Delete("/game/game_settings/highscores.json");
         // The orbit diverter rests down on its switch.
-        Harness h = Harness.Start(true, diverterDown);
-        Assert.True(h.realTimeUntil(() => h.game != null && h.game.attractmode.modestarted, 60), h.report());
-        foreach (int sw in trough)
-        {
-            h.send("close " + sw);
-        }
-        Assert.True(h.ticksUntil(() => h.game.trough.countTroughBalls() == 7 && !h.game.myballsearch.bootSearchActive, 50 * 30), h.report());
+        Harness h = Harness.InAttract(diverterDown);
         h.game.machine_pricing.free_play.value = true;
         settings?.Invoke(h.game);
         h.game.updateSettings();
@@ -41,14 +33,7 @@ public class StoryModeTests2
     // The ball served to the shooter lane is plunged, and the skill shot runs out.
     static void plunge(Harness h)
     {
-        Assert.True(h.realTimeUntil(() => h.game.trough.launch_lifecycle == 4, 10), h.report());
-        h.send("open " + troughSwitch(h.game.trough.drainSwitch_number - 1));
-        h.send("close " + shooter);
-        Assert.True(h.ticksUntil(() => h.game.bbqMode.shooterIsLoaded && h.game.scoring_enabled, 100), h.report());
-        h.send("close " + launch);
-        h.ticks(10);
-        h.send("open " + launch);
-        h.send("open " + shooter);
+        h.serveAndPlunge();
         Assert.True(h.ticksUntil(() => h.game.logicMode.modeProgress, 50 * 10), h.report());
     }
 
@@ -115,8 +100,8 @@ public class StoryModeTests2
         Assert.False(h.logged("TargetInvocationException"), h.report());
     }
 
-    // trough i's switch: trough7 is 1 .. trough2 is 6, trough1 is 49.
-    static int troughSwitch(int i) => i == 1 ? 49 : 8 - i;
+    // trough i's switch (trough1 .. trough7).
+    static int troughSwitch(int i) => Harness.trough[i - 1];
 
     // Serves every ball the trough kicks out: it leaves the trough, lands in the shooter lane and
     // is fired onto the playfield.
