@@ -1763,7 +1763,6 @@ public class cookMode : Mode {
 
         if (modeTotalScore > modeTopScore) {
 
-            modeTopScore = modeTotalScore;
 
             if (!modeScoreBeatFlag) {
                 if (canShowRecord) { game.logicMode.scoreModeBeat(modeScoreObject.modeName, modeTotalScore, modeTopName, modeTopScore); }
@@ -1773,6 +1772,7 @@ public class cookMode : Mode {
                 modeTopName = "YOU";
             }
 
+            modeTopScore = modeTotalScore;
         }
 
         game.addScore(scoreToAdd, theDelay, false);

@@ -1762,7 +1762,6 @@ using UnityEngine;
 			// is saved in endDinnerMode.
 			if (modeTotalScore > modeTopScore)
 			{
-				modeTopScore = modeTotalScore;
 				if (!modeScoreBeatFlag)
 				{
 					if (canShowRecord)
@@ -1773,6 +1772,7 @@ using UnityEngine;
 					// From now on the top name shows the current player.
 					modeTopName = "YOU";
 				}
+				modeTopScore = modeTotalScore;
 			}
 			game.addScore(s, theDelay, false);
 			return s;

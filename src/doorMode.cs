@@ -2425,7 +2425,6 @@ public class doorMode : Mode {
         // The top score follows the running total once it is passed. The record call and the "YOU"
         // name only happen the first time.
         if (modeTotalScore > modeTopScore) {
-            modeTopScore = modeTotalScore;
             if (modeScoreBeatFlag == false) {
                 if (canShowRecord) {
                     game.logicMode.scoreModeBeat(modeScoreObject.modeName, modeTotalScore, modeTopName, modeTopScore);
@@ -2434,6 +2433,7 @@ public class doorMode : Mode {
                 modeScoreBeatFlag = true;
                 modeTopName = "YOU";
             }
+            modeTopScore = modeTotalScore;
         }
         
         game.addScore(newIncrementValue, theDelay, false);

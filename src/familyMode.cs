@@ -1151,6 +1151,7 @@ public class familyMode : Mode {
                 {
                     game.players[playerIndex].hideShotArrowsPlayer[i] = false;
                 }
+                game.logicMode.modeCompletedCheck(true);
 			}
             else
             {
@@ -1336,7 +1337,6 @@ public class familyMode : Mode {
         // message only appears the first time.
         if(modeTotalScore>modeTopScore)
         {
-            modeTopScore = modeTotalScore;
             if(!modeScoreBeatFlag)
             {
                 if(canShowRecord)
@@ -1346,6 +1346,7 @@ public class familyMode : Mode {
                 modeScoreBeatFlag = true;
                 modeTopName = "YOU";
             }
+            modeTopScore = modeTotalScore;
         }
 
         game.addScore(bPoints,theDelay,false);

@@ -1698,7 +1698,6 @@ public class franklinMode : Mode
 
             if (modeTotalScore > modeTopScore)
                 {
-                    modeTopScore = modeTotalScore;
                     if (!modeScoreBeatFlag)
                         {
                             if (canShowRecord)
@@ -1707,6 +1706,7 @@ public class franklinMode : Mode
                             modeScoreBeatFlag = true;
                             modeTopName = "YOU";
                         }
+                    modeTopScore = modeTotalScore;
                 }
 
             game.addScore(reward, theDelay, false);

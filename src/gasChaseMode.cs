@@ -1886,7 +1886,6 @@ public class gasChaseMode : Mode
 		//
 		if (modeTotalScore > modeTopScore)
 		{
-			modeTopScore = modeTotalScore;
 			// The record splash fires once per mode. After it fires, modeTopName becomes "YOU" so
 			// later info screens credit the current player.
 			if (modeScoreBeatFlag == false)
@@ -1898,6 +1897,7 @@ public class gasChaseMode : Mode
 				modeScoreBeatFlag = true;
 				modeTopName = "YOU";
 			}
+			modeTopScore = modeTotalScore;
 		}
         // The game score is added unscaled and may be delayed. sendModeTotals uses the delay to
         // land the end bonuses with the totals screen.

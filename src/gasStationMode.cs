@@ -1020,7 +1020,6 @@ public class gasStationMode : Mode
 
       if(modeTotalScore > modeTopScore)
       {
-         modeTopScore = modeTotalScore;
          // The record message shows once per mode, and later calls only raise the top score.
          if(!modeScoreBeatFlag)
          {
@@ -1031,6 +1030,7 @@ public class gasStationMode : Mode
             modeScoreBeatFlag = true;
             modeTopName = "YOU";
          }         
+         modeTopScore = modeTotalScore;
       }
       game.addScore(multipliedPoints, theDelay, false);
       return multipliedPoints;

@@ -1871,7 +1871,6 @@ public class grandpaMode : Mode
         modeTotalScore += points;
         if (modeTotalScore > modeTopScore)
         {
-            modeTopScore = modeTotalScore;
             if (!modeScoreBeatFlag)
             {
                 if (canShowRecord)
@@ -1885,6 +1884,7 @@ public class grandpaMode : Mode
                 modeScoreBeatFlag = true;
                 modeTopName = "YOU";
             }
+            modeTopScore = modeTotalScore;
         }
         game.addScore(points, theDelay, false);
         return points;

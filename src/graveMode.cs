@@ -1022,7 +1022,6 @@ public class graveMode : Mode
 
         if(modeTotalScore > modeTopScore)
         {
-            modeTopScore = modeTotalScore;
 
             if (!modeScoreBeatFlag)
             {
@@ -1033,6 +1032,7 @@ public class graveMode : Mode
                 modeScoreBeatFlag = true;
                 modeTopName = "YOU";
             }
+            modeTopScore = modeTotalScore;
         }
 
         game.addScore(points,theDelay);

@@ -1344,7 +1344,6 @@ public class hitchhikerMode : Mode {
 		// Once passed, the top score follows the running total, and the record splash fires only
 		// the first time.
 		if (modeTotalScore > modeTopScore) {
-			modeTopScore = modeTotalScore;
 			if (!modeScoreBeatFlag) {
 				if (canShowRecord) {
 					game.logicMode.scoreModeBeat (modeScoreObject.modeName, modeTotalScore, modeTopName, modeTopScore);
@@ -1352,6 +1351,7 @@ public class hitchhikerMode : Mode {
 				modeScoreBeatFlag = true;
 				modeTopName = "YOU";
 			}
+			modeTopScore = modeTotalScore;
 		}
 		game.addScore (adjustedPoints, theDelay, false);
 		return adjustedPoints;

@@ -1212,13 +1212,13 @@ public class hookLockMB : Mode {
 		// total so later calls compare against the new best, and the banner fires once per run
 		// because of modeScoreBeatFlag.
 		if (!hookStackedMB && modeTotalScore > modeTopScore) {
-			modeTopScore = modeTotalScore;
 			//(top_name, top_score, who_name, who_score)
 			if (!modeScoreBeatFlag) {				
 				game.logicMode.scoreModeBeat(modeScoreObject.modeName, modeTotalScore, modeTopName, modeTopScore);
 				modeScoreBeatFlag = true;
 				modeTopName = "YOU";
 			}
+			modeTopScore = modeTotalScore;
 		}
 		
 		game.addScore (pointsCalc, theDelay, false);

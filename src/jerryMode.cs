@@ -1047,7 +1047,6 @@ public class jerryMode : Mode {
 		int modeScore = (int)(premux*leatherMux);
 		modeTotalScore += modeScore;
 		if (modeTotalScore > modeTopScore) {
-			modeTopScore = modeTotalScore;
 			// The record splash fires only once per mode. After that, modeTopScore just follows
 			// the total.
 			if (!modeScoreBeatFlag) {
@@ -1057,6 +1056,7 @@ public class jerryMode : Mode {
 				modeScoreBeatFlag = true;
 				modeTopName = "YOU";
 			}
+			modeTopScore = modeTotalScore;
 		}
 		game.addScore(modeScore,theDelay);
 		return modeScore;

@@ -1932,7 +1932,6 @@ public class kirkMode : Mode
         // the end.
         if (modeTotalScore > modeTopScore)
         {
-            modeTopScore = modeTotalScore;
 
             if (!modeScoreBeatFlag )
             {
@@ -1945,6 +1944,7 @@ public class kirkMode : Mode
                 modeTopName = "YOU"; // this player becomes the new top scorer
 
             }
+            modeTopScore = modeTotalScore;
         }
 
         game.addScore(realPoints, theDelay);

@@ -1403,7 +1403,6 @@ public class leatherfaceMode : Mode
         // live record. The record banner only fires the first time, guarded by modeScoreBeatFlag.
         if (modeTotalScore > modeTopScore)
         {
-            modeTopScore = modeTotalScore;
             if (!modeScoreBeatFlag)
             {
                 if (canShowRecord)
@@ -1415,6 +1414,7 @@ public class leatherfaceMode : Mode
                 // holder's name.
                 modeTopName = "YOU";
             }
+            modeTopScore = modeTotalScore;
         }
         // The value returned and the value sent to the game score are both the multiplied value,
         // not the raw points passed in.

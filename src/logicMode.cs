@@ -1790,6 +1790,18 @@ public class logicMode : Mode
     //TWO COMBO SHOT TEMPLATES----CHAIN SHOTS
     public bool standardShotCheck(int whichShot)
     {
+        // The next shot after a double tap cashes the meter at its multiplier level.
+        if (nextShotScores)
+        {
+            int theScore = 0;
+            for (byte x = 0; x < 18; x++) { theScore = theScore + killerCombosValue[x]; }
+            theScore = theScore * meterMuxLevel[meterMux];
+            comboShotCashed();
+            stopNextShotScores();
+            game.combomode.endSlice(false);
+            game.combomode.showShotCashedCombo(meterMuxLevel[meterMux], theScore);
+            game.addScore(theScore);
+        }
         if (!game.arrows[whichShot].arrowHandler())
         {
             if (game.arrows[whichShot].doesScoreBaseValueIfNoHandler())
@@ -3431,6 +3443,14 @@ public class logicMode : Mode
         {
             game.arrows[comboInsertArrow].modeSet(this, game.arrowColorJackpot, "pulsing", 1, false, false);
         }
+        return true;
+	}
+
+	public bool evt_combo_made()
+	{
+        // Each combo counts toward the bonus ball; the one that reaches the target earns it.
+        player.hurryUpMuxCount++;
+        if (player.hurryUpMuxCount == player.hurryUpMuxTargetForBonusBall) { game.setCurrentPlayerHaveBonusBall(); }
         return true;
 	}
 

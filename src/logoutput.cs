@@ -214,6 +214,7 @@ public class logoutput : MonoBehaviour
         if (logfile != null)
         {
             logfile.Close();
+            logfile = null;
         }
     }
 

@@ -367,12 +367,12 @@ public class machineMode : Mode
                             return;
                         }
 
-                        playerRemoveInfo(player);
                         audioHelper.playSFX("wrong_path");
                         // The hold check is set again, so holding start for another 5 s removes
                         // one more player.
                         delaySystem.delay("check_for_hold", Name, 5.0, delegate () { check_for_start_hold(); });
                         game.basegamemode.evt_update_display();
+                        playerRemoveInfo(player);
                     }
                 }
 

@@ -1821,7 +1821,6 @@ public class pamMode : Mode
 
 		if (modeTotalScore > modeTopScore)
 		{
-			modeTopScore = modeTotalScore;
 			if (!modeScoreBeatFlag)
 			{
                 if (canShowRecord)      //cheap trick to not show a beat when we have a final video
@@ -1831,6 +1830,7 @@ public class pamMode : Mode
 				modeScoreBeatFlag = true;
                 modeTopName = "YOU";
             }
+			modeTopScore = modeTotalScore;
         }
         game.addScore(finalScore,theDelay);
 		return finalScore;

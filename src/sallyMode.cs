@@ -2277,7 +2277,6 @@ public class sallyMode : Mode {
         if (modeTotalScore > modeTopScore)
         {
                         
-            modeTopScore = modeTotalScore;
 
             if (!modeScoreBeatFlag)
             {
@@ -2291,6 +2290,7 @@ public class sallyMode : Mode {
 
             }
 
+            modeTopScore = modeTotalScore;
         }
 
         game.addScore(points, theDelay);

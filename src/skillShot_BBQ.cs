@@ -889,7 +889,7 @@ public class skillShot_BBQ : Mode {
 				"PLAYFIELD MODIFIER", 862, 555, 0, 0.0, 1999, "center", -5);
 
 				game.display.splashTextChunky("mod_prompt4", game.TCMoffwhite, game.TCMblack, 0, 7,
-					"NOW " + game.playfieldMultiplierTimerStart + " SECONDS", 862, 625, 0, 0.0, 1999, "center", -5);
+					"NOW " + (game.playfieldMultiplierTimerStart < 60 ? game.playfieldMultiplierTimerStart + 5 : game.playfieldMultiplierTimerStart) + " SECONDS", 862, 625, 0, 0.0, 1999, "center", -5);
 		
 			} else if (BBQinOrderCount == 3) {
 				game.display.splashTextChunky("mod_prompt3", game.TCMoffwhite, game.TCMblack, 0, 8,

@@ -942,12 +942,12 @@ public class woodsChaseMode : Mode {
     // The first time the record is passed the banner shows once; afterwards the top score just
     // tracks the total.
     if (modeTotalScore > modeTopScore) {
-      modeTopScore = modeTotalScore;
       if (!modeScoreBeatFlag) {
         if (canShowRecord) game.logicMode.scoreModeBeat(modeScoreObject.modeName,modeTotalScore,modeTopName,modeTopScore);
         modeScoreBeatFlag = true;
         modeTopName = "YOU";
       }
+      modeTopScore = modeTotalScore;
     }
     game.addScore(computerizedPoints, theDelay);
     return computerizedPoints;

@@ -372,6 +372,8 @@ public class AttractStartTests
         Assert.True(h.ticksUntil(() => game.getPlayerCount() == 2, 30), h.report());
         Assert.True(h.ticksUntil(() => h.shows("PLAYER 2 REMOVED"), 50 * 5), h.report());
         Assert.True(sfx("wrong_path"), h.report());
+        h.ticks(50);
+        Assert.True(h.shows("PLAYER 2 REMOVED"), h.report());
         Assert.Equal(1, game.getPlayerCount());
         // Held on: player 1 is the one up, so the game restarts.
         Assert.True(h.ticksUntil(() => h.shows("GAME RESTARTED"), 50 * 5 + 5), h.report());

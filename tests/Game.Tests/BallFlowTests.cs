@@ -12,7 +12,8 @@ public class BallFlowTests : System.IDisposable
 {
     static readonly int[] trough = Harness.trough;
     const int shooter = 7, launch = 85, leftFlipper = 86, startButton = 87, tilt = 84, troughjam = 48,
-        dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30;
+        dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30, rightRamp1 = 41,
+        leftRamp1 = 46, doorScoop = 24;
 
     // A game's end saves the gameplay settings: the next start gets the defaults again (three balls).
     public void Dispose()
@@ -593,14 +594,29 @@ public class BallFlowTests : System.IDisposable
         drain(h, slot);
     }
 
+    // A combo: the lower right ramp lights the combo shots, the upper left ramp makes it.
+    static void combo(Harness h)
+    {
+        h.hit(rightRamp1);
+        Assert.True(h.ticksUntil(() => h.game.logicMode.countCombos() > 0, 25), h.report());
+        h.hit(leftRamp1);
+        h.ticks(50 * 2);
+    }
+
     [Fact]
-    public void a_player_owed_a_bonus_ball_gets_it_after_the_last_ball_with_extra_time_for_extra_muxes_and_its_timer_ends_the_game()
+    public void the_combo_that_reaches_the_target_earns_a_bonus_ball_after_the_last_ball_with_extra_time_for_extra_combos_and_its_timer_ends_the_game()
     {
         using Harness h = oneBallGame();
         pinballController game = h.game;
         Player p = game.players[0];
-        p.hurryUpBonusBallEnabled = true;
-        p.hurryUpMuxCount = p.hurryUpMuxTargetForBonusBall + 2;
+        Assert.True(h.ticksUntil(() => !game.bbqMode.skillShotActive, 150), h.report());
+        // COMBOS TO ENABLE BONUS BALL (8): the seventh combo earns nothing, the eighth the bonus ball.
+        for (int i = 1; i <= p.hurryUpMuxTargetForBonusBall + 2; i++)
+        {
+            combo(h);
+            Assert.Equal(i, p.hurryUpMuxCount);
+            Assert.Equal(i < p.hurryUpMuxTargetForBonusBall ? -1 : 0, game.getBonusBallStatus());
+        }
         drainUnsaved(h);
 
         Assert.True(h.ticksUntil(() => game.machinemode.bonusBallActive, 50 * 20), h.report());
@@ -621,9 +637,22 @@ public class BallFlowTests : System.IDisposable
         h.ticks(15);
         Assert.True(game.ballsavemode.standardSaveActive);
         Assert.True(h.shows("CHAIN BLUE COMBOS TO LITE LOCKS"), h.report());
+        // A combo lights the locks; the door scoop locks a ball.
+        h.ticks(50);
+        combo(h);
+        Assert.True(h.shows("MAKE GREEN SHOT"), h.report());
+        h.send("close " + doorScoop);
+        Assert.True(h.ticksUntil(() => h.shows("DOOR LOCKED"), 25), h.report());
+        load(h, trough[game.trough.countTroughBalls() - 1]);
+        h.ticks(40);
+        h.send("open " + shooter);
 
-        // The timer runs out: 2 s later flippers and save go, the ball drains and the game ends.
-        Assert.True(h.ticksUntil(() => !game.ballsavemode.standardSaveActive, 50 * (seconds + 15)), h.report());
+        // The timer runs out: the locked ball is thrown out, flippers and save go, both balls drain
+        // and the game ends.
+        Assert.True(h.ticksUntil(() => h.logged("Ejecting locked ball from DOOR"), 50 * (seconds + 60)), h.report());
+        h.send("open " + doorScoop);
+        Assert.True(h.ticksUntil(() => !game.ballsavemode.standardSaveActive, 50 * 5), h.report());
+        drain(h, 2);
         drain(h);
         Assert.True(h.ticksUntil(() => game.machinemode.gameEnded, 50 * 30), h.report());
         Assert.False(p.hurryUpBonusBallEnabled);
@@ -642,6 +671,8 @@ public class BallFlowTests : System.IDisposable
         Assert.True(h.ticksUntil(() => game.attractmode.modestarted, 50 * 15), h.report());
         Assert.True(h.ticksUntil(() => h.shows("LAST GAME"), 50 * 2), h.report());
         Assert.Contains("\"GAMES PLAYED\"", File.ReadAllText("/game/audits/_machine_audits.json"));
+        // The game's log file is closed at its end; nothing writes to it after.
+        Assert.False(h.logged("Unable to write to logfile"), h.report());
     }
 
     [Fact]

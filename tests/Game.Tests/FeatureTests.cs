@@ -120,6 +120,7 @@ public class FeatureTests
         // Another in-order set while it is lit makes it last 5 s longer.
         bbqInOrder(h);
         Assert.Equal(25, game.playfieldMultiplierTimerStart);
+        Assert.True(h.shows("NOW 25 SECONDS"), h.report());
 
         // The loop starts the modifier instead of Franklin's story, lit by the letters too.
         h.hit(rightLoop);
@@ -260,7 +261,7 @@ public class FeatureTests
     }
 
     [Fact]
-    public void a_double_tap_of_right_select_arms_next_shot_scores_which_holds_off_the_cash_in()
+    public void a_double_tap_of_right_select_arms_next_shot_scores_which_holds_off_the_cash_in_and_the_next_shot_cashes_the_meter_at_its_level()
     {
         using Harness h = playing();
         pinballController game = h.game;
@@ -280,6 +281,16 @@ public class FeatureTests
         h.hit(action);
         Assert.Equal(before, score(h));
         Assert.Equal(150000, game.logicMode.killerCombosTotal);
+
+        // The next shot cashes the meter at its level: 2 x 150,000 besides the shot's own 1,000.
+        Assert.True(h.ticksUntil(() => game.logicMode.countCombos() == 0, 50 * 10), h.report());
+        h.hit(leftOrbit);
+        Assert.False(game.logicMode.nextShotScores);
+        Assert.Equal(2 * 150000 + 1000, score(h) - before);
+        Assert.True(h.ticksUntil(() => h.shows("2X SCORE 300,000"), 50), h.report());
+        Assert.False(h.shows("NEXT SHOT 2X"), h.report());
+        h.ticks(55);
+        Assert.Equal(-1, game.logicMode.comboBarPointer);
     }
 
     [Fact]

@@ -271,9 +271,10 @@ public class StoryModeTests1
         pinballController game = h.game;
         game.logicMode.theCookWins = 1;
         hitchhikerMode m = startHitch(h);
-        // Past the default record (1,000,000) the record page comes up between two splashes.
+        // Past the default record (1,000,000) the record page comes up between two splashes, with
+        // that record as the previous top.
         bool record = false;
-        bool watch() { record |= h.shows("NEW TOP MODE SCORE!"); return false; }
+        bool watch() { record |= h.shows("NEW TOP MODE SCORE!") && h.screen().Any(l => l.Contains("oldhigh5") && l.EndsWith(": 1,000,000")); return false; }
         h.ticks(150);
         for (int i = 1; i <= 3; i++)
         {
@@ -524,6 +525,8 @@ public class StoryModeTests1
     {
         using Harness h = play();
         pinballController game = h.game;
+        // Two modes won before: the win is the third completed mode and lights the extra ball.
+        game.players[0].extra_balls_counter = game.modesToLightExtraBall - 1;
         // Three kills kept from an earlier attempt, as a lost attempt saves them.
         game.players[0].killCountContinuedPlayer = true;
         game.players[0].killCountPlayer = 3;
@@ -545,6 +548,7 @@ public class StoryModeTests1
         Assert.Equal(1, game.logicMode.familyWins);
         Assert.True(game.logicMode.leatherfaceEnable);
         Assert.False(game.players[0].killCountContinuedPlayer);
+        Assert.Equal(1, game.players[0].extra_ball_lit);
     }
 
     // ---- Gas Station (item 50) ----
