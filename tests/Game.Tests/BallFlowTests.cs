@@ -12,8 +12,7 @@ public class BallFlowTests : System.IDisposable
 {
     static readonly int[] trough = Harness.trough;
     const int shooter = 7, launch = 85, leftFlipper = 86, startButton = 87, tilt = 84, troughjam = 48,
-        dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30, rightRamp1 = 41,
-        leftRamp1 = 46, doorScoop = 24;
+        dropTarget = 29, leftOrbit = 25, frontScoop = 19, rightRamp2 = 52, standupB = 30, doorScoop = 24;
 
     // A game's end saves the gameplay settings: the next start gets the defaults again (three balls).
     public void Dispose()
@@ -594,15 +593,6 @@ public class BallFlowTests : System.IDisposable
         drain(h, slot);
     }
 
-    // A combo: the lower right ramp lights the combo shots, the upper left ramp makes it.
-    static void combo(Harness h)
-    {
-        h.hit(rightRamp1);
-        Assert.True(h.ticksUntil(() => h.game.logicMode.countCombos() > 0, 25), h.report());
-        h.hit(leftRamp1);
-        h.ticks(50 * 2);
-    }
-
     [Fact]
     public void the_combo_that_reaches_the_target_earns_a_bonus_ball_after_the_last_ball_with_extra_time_for_extra_combos_and_its_timer_ends_the_game()
     {
@@ -613,7 +603,7 @@ public class BallFlowTests : System.IDisposable
         // COMBOS TO ENABLE BONUS BALL (8): the seventh combo earns nothing, the eighth the bonus ball.
         for (int i = 1; i <= p.hurryUpMuxTargetForBonusBall + 2; i++)
         {
-            combo(h);
+            h.combo();
             Assert.Equal(i, p.hurryUpMuxCount);
             Assert.Equal(i < p.hurryUpMuxTargetForBonusBall ? -1 : 0, game.getBonusBallStatus());
         }
@@ -639,7 +629,7 @@ public class BallFlowTests : System.IDisposable
         Assert.True(h.shows("CHAIN BLUE COMBOS TO LITE LOCKS"), h.report());
         // A combo lights the locks; the door scoop locks a ball.
         h.ticks(50);
-        combo(h);
+        h.combo();
         Assert.True(h.shows("MAKE GREEN SHOT"), h.report());
         h.send("close " + doorScoop);
         Assert.True(h.ticksUntil(() => h.shows("DOOR LOCKED"), 25), h.report());

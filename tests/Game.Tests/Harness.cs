@@ -93,6 +93,15 @@ public sealed class Harness : IDisposable
 		send("open " + shooter);
 	}
 
+	/// <summary>A combo: the lower right ramp lights the combo shots, the upper left ramp makes it.</summary>
+	public void combo()
+	{
+		hit(41);
+		Xunit.Assert.True(ticksUntil(() => game.logicMode.countCombos() > 0, 25), report());
+		hit(46);
+		ticks(50 * 2);
+	}
+
 	/// <summary>The repository's root: the folder above src/ (Application.dataPath).</summary>
 	public static string root => Path.GetDirectoryName(Path.GetFullPath(Application.dataPath).TrimEnd('/'));
 

@@ -535,15 +535,6 @@ public class StoryModeTests2
 
     // ---------------------------------------------------------------- Jerry
 
-    // A combo: the lower right ramp lights the combo shots, the upper left ramp makes it.
-    static void combo(Harness h)
-    {
-        h.hit(shotSwitch[11]);
-        Assert.True(h.ticksUntil(() => h.game.logicMode.countCombos() > 0, 25), h.report());
-        h.hit(shotSwitch[9]);
-        h.ticks(50 * 2);
-    }
-
     [Fact]
     public void jerry_starts_at_the_door_makes_a_combo_and_times_out_staying_lit_until_a_tilt()
     {
@@ -551,7 +542,7 @@ public class StoryModeTests2
         pinballController game = h.game;
         doorStart<jerryMode>(h, "subU_jerry");
         Assert.True(h.ticksUntil(() => h.shows("COMBO PROGRESS 0/3"), 50 * 8), h.report());
-        combo(h);
+        h.combo();
         Assert.True(h.ticksUntil(() => h.shows("COMBO ADVANCE"), 50), h.report());
 
         timesOut<jerryMode>(h, 120);
@@ -577,7 +568,7 @@ public class StoryModeTests2
         Assert.True(h.ticksUntil(() => h.shows("COMBO PROGRESS 0/3"), 50 * 8), h.report());
         for (int i = 0; i < 3; i++)
         {
-            combo(h);
+            h.combo();
         }
         Assert.True(h.ticksUntil(() => h.shows("HOUSE FOUND"), 50 * 2), h.report());
         // A yellow shot builds the freezer value and lights the freezer; the held ball is a jackpot.
