@@ -46,10 +46,11 @@ public abstract class IOFeature
             }
         };
         process.Start();
-        // Output is read only after the process exits, so a command that writes more than the pipe
-        // buffer can hold may never exit.
+        // Output is read to the end before waiting for exit, so the pipe keeps draining while the
+        // command runs.
+        string output = process.StandardOutput.ReadToEnd();
         process.WaitForExit();
-        return process.StandardOutput.ReadToEnd();
+        return output;
     }
 
     /// <summary>
