@@ -168,6 +168,10 @@ public static class SwitchConfig
         timingData.Add(new timing_log_structure("loop_right-left", 38));
         timingData.Add(new timing_log_structure("right_ramp2-leftOrbit", 33));
         timingData.Add(new timing_log_structure("right_ramp1-rollover", 62));
+        foreach (timing_log_structure log in timingData)
+        {
+            timingLogDic[log.timerName] = log;
+        }
         SaveTimerData();
     }
 
@@ -311,8 +315,9 @@ public static class SwitchConfig
             // A successful load replaces the defaults built by createSwitch, so updateCounts
             // indexes the records in file order.
             string jfile = File.ReadAllText(_switchPath);
+            var loadedData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<switch_log_structure>>(jfile);
             switchData.Clear();
-            switchData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<switch_log_structure>>(jfile);
+            switchData = loadedData;
             Debug.Log("Switch reports json loaded");
         }
         catch (System.Exception e)

@@ -45,6 +45,23 @@ public class AttractStartTests
     static bool said(Harness h, string s, int from) => h.cabinetLines().Skip(from).Any(l => l.StartsWith(s));
 
     [Fact]
+    public void a_broken_switch_reports_file_is_written_again_from_the_switches()
+    {
+        string reports = "/game/audits/_switch_reports.json";
+        File.WriteAllText(reports, "[{");
+        try
+        {
+            using Harness h = boot();
+            Assert.Contains(SwitchConfig.switchData, s => s.switchName == "right_select");
+            Assert.Contains("right_select", File.ReadAllText(reports));
+        }
+        finally
+        {
+            File.Delete(reports);
+        }
+    }
+
+    [Fact]
     public void boot_loads_the_audio_sweeps_every_ejector_then_starts_attract()
     {
         using Harness h = Harness.Start(true);
