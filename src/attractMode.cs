@@ -182,6 +182,8 @@ public class attractMode : Mode {
 		if(game.machinemode.restarted_during_match) {
 			game.display.Text("________________________Skipping ATTRACT MODE after Match Abort, pressing START");
 			game.machinemode.sw_startButton_active();
+			// Attract is skipped only when the press began a game; a refused press still gets attract.
+			if (game.machinemode.gameActive) return true;
 		}
 		game.display.Text("________________________Starting ATTRACT MODE (base)");
 		game.basegamemode.LCDstate = basegameMode.gameStates.attract;
