@@ -252,9 +252,9 @@ public class characterSelectMode : Mode
     }
     public bool sw_right_select_active()
     {
-        // Both select switches share this guard, so a second press or a press after the game ends
-        // does nothing.
-        if (selectionMade || !modestarted || !game.gameStarted || game.machinemode.gameEnded)
+        // Both select switches share this guard, so a press before the cards are shown, a second
+        // press or a press after the game ends does nothing.
+        if (selectionMade || !timerActive || !modestarted || !game.gameStarted || game.machinemode.gameEnded)
         {
             return true;
         }
@@ -263,7 +263,7 @@ public class characterSelectMode : Mode
     }
     public bool sw_actionButton_active()
     {
-        if (selectionMade || !modestarted || !game.gameStarted || game.machinemode.gameEnded)
+        if (selectionMade || !timerActive || !modestarted || !game.gameStarted || game.machinemode.gameEnded)
         {
             return true;
         }
@@ -345,6 +345,7 @@ public class characterSelectMode : Mode
         game.logicMode.rgbKitMode0();
         game.ballsearch.enableSearch();
         game.tiltmode.setTiltSuppress(false);
+        game.basegamemode.suppressBaseUpdate = false;
         modestarted = false;
         game.addToTerminateList(Name, this);
     }
