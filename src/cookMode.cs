@@ -1091,7 +1091,7 @@ public class cookMode : Mode {
         game.display.update_chunky_color("tempatureCook", tempColors[currentTempIndex]);
 
         //overcooked
-        if (currentTempIndex > orderIndex) {
+        if (currentTempIndex > orderIndex && orderState != 30) {
             orderState = 35;
             orderTimer = 40;
         }
