@@ -221,14 +221,14 @@ public class doorMode : Mode {
                                 game.display.Text("Leatherface Sentry Points END");
                                 game.callEvent("leatherface_Sentry_Over");
                                 leatherfaceSentryStop();
+                                break;
                             }
                             else {
                                 sentryIndex = 0;
                             }
                         }
-                        // In the one-shot branch the list has just been cleared and the index
-                        // reset to 0, so this indexing only stays in range when the stop above has
-                        // not happened.
+                        // The one-shot branch has left the switch above, so the index here is
+                        // always in range.
                         leatherfaceSetAngle(sentryAngles[sentryIndex]);
                     }
                 }
@@ -461,7 +461,7 @@ public class doorMode : Mode {
             pinAPI.setServo(3, game.leatherfaceMoveMinCWStored - leatherfacePositionSpeed);
         }
         else {
-            pinAPI.setServo(3, game.leatherfaceMoveMinCWStored + leatherfacePositionSpeed);
+            pinAPI.setServo(3, game.leatherfaceMoveMinCCWStored + leatherfacePositionSpeed);
         }
 
         // 180 is the switch position. If the figure already sits there, laps are counted from the
@@ -632,6 +632,8 @@ public class doorMode : Mode {
 
         modeWasWonFlag = false;
         modeTotalScore = 0;
+        modeScoreBeatFlag = false;
+        doorMux = 1;
         jackpotTotal = 0;
         ballsWhacked = 0;
         superWhacks = 0;
@@ -651,8 +653,8 @@ public class doorMode : Mode {
         game.display.videoSplash("doorMagnaCaught", 100);
         if (game.logicMode.getCharacter() == "hitchhiker") {
             // The hitchhiker bonus adds 30 percent per hitchhiker win plus one. One win gives 0.6,
-            // so doorMux is 1.6 and the text shows +60%. doorMux keeps this value for all later
-            // addModeScore calls.
+            // so doorMux is 1.6 and the text shows +60%. doorMux keeps this value for the rest of
+            // this run.
             float dottedLine = 0.3f * (game.logicMode.hitchhikerWins + 1);
             doorMux = 1 + dottedLine;
             int strNum = (int)(dottedLine * 100);
@@ -1320,8 +1322,8 @@ public class doorMode : Mode {
     public void checkWinCondition() {
         
         if (modeWasWon()) {
-            setWinState();
             sendModeTotals("MODE COMPLETE");
+            setWinState();
             game.showTotalsMode.runModeTotals(false);
             endDoorModeBallThing(false);
         }
@@ -1979,7 +1981,7 @@ public class doorMode : Mode {
             }
         }
         
-        delaySystem.delay("eject_door_scoopy", Name, numSeconds, () => eject_scoop_rear());
+        delaySystem.delay("eject_door_scoopy", "doorScoopCheck", numSeconds, () => eject_scoop_rear());
     }
 
     public void eject_scoop_rear() {

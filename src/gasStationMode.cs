@@ -866,8 +866,8 @@ public class gasStationMode : Mode
 
       if(modeWasWon())
       {      
-         setWinState();
          sendModeTotals("MODE COMPLETE");
+         setWinState();
          game.showTotalsMode.runModeTotals(false);
          endGasStationMode();
       }
@@ -897,8 +897,8 @@ public class gasStationMode : Mode
       game.logicMode.cashMoney += saleValue;
       if(modeWasWon())
       {      
-         // Totals are sent before setWinState here, the reverse of checkWinCondition, so the items
-         // bonus uses the win count from before the increment.
+         // Totals are sent before setWinState, so the items bonus uses the win count from before the
+         // increment.
          sendModeTotals("MODE COMPLETE");
          setWinState();
       }

@@ -1167,10 +1167,8 @@ public class hitchhikerMode : Mode {
 	public void checkWinCondition () {
 		//this runs on timer expiration or on MB end.
 		if (modeWasWon ()) {
-			// setWinState increments the win count before the totals are sent, so the speed bonus
-			// multiplier uses the new count.
-			setWinState ();
 			sendModeTotals ("MODE COMPLETE");
+			setWinState ();
 			game.showTotalsMode.runModeTotals (false);
 			endHitchhikerMode ();
 			return;

@@ -153,6 +153,21 @@ public class StoryModeTests1
     }
 
     [Fact]
+    public void door_frenzy_hitting_the_held_ball_keeps_the_kick_of_a_ball_waiting_in_the_door_scoop()
+    {
+        using Harness h = play();
+        startFrenzy(h);
+        h.ticks(40);
+        h.send("close " + doorScoop);
+        h.ticks(20);
+        int mark = h.cabinetLines().Count;
+        h.send("open " + magnet);
+        Assert.True(sees(h, "BALL RELEASED!"), h.report());
+        string kick = "coil=" + coilControl.getNumber("rear_door_scoop");
+        Assert.True(h.realTimeUntil(() => h.cabinetLines().Skip(mark).Any(l => l.StartsWith("WARDEN pulse") && (l.EndsWith(kick) || l.Contains(kick + " "))), 3), h.report());
+    }
+
+    [Fact]
     public void door_frenzy_action_releases_the_held_ball_and_a_tilt_loses_it_but_keeps_it_lit()
     {
         using Harness h = play();
