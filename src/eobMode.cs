@@ -54,10 +54,14 @@ public class eobMode : Mode
       game.display.video_splash_priority_override(200);
       if (!game.showTotalsMode.canUpdate)
       {
-        // When another totals screen is running and can't take new lines, the bonus is awarded
-        // directly with no tally lines, and the ball ends here without calling runModeTotals.
-        var runnablePoints = totalBonus + totalBonus * game.bonusMultiplier / 100;
-        game.addScore(runnablePoints);
+        // When another totals screen is running and can't take new lines, the bonus (unless tilted
+        // or in a bonus ball) is awarded directly with no tally lines, and the ball ends here
+        // without calling runModeTotals.
+        if (!game.machinemode.bonusBallActive && !game.tiltmode.tilted)
+        {
+          var runnablePoints = totalBonus + totalBonus * game.bonusMultiplier / 100;
+          game.addScore(runnablePoints);
+        }
         audioHelper.fadeAmbienceChannelOut();
         audioHelper.fadeMusicChannelOut();
         game.callEvent("ball_ended");
