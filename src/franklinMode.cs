@@ -696,6 +696,7 @@ public class franklinMode : Mode
     public void correctFrankPath()
         {
             delaySystem.cancel_delayed_mode(Name);
+            sweepTimer = 0;
             audioHelper.stopSFX(8);
 
             rgbMode.setFlash("topper", 2, 30, game.kitBlue);
