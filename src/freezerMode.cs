@@ -94,7 +94,10 @@ public class freezerMode : Mode {
                 if (handleDoubleBalls) {
                    
                     game.addScore(150000, 0, false);
+                    frozenBall = false;
+                    game.trough.lockedToActive(1, "FREEZER");
                     freezer_post_down(1);
+                    update_lamps();
                 }
                 else {
                     game.callEvent("freezerDoubleLoaded");

@@ -9,7 +9,7 @@ using Xunit;
 [Collection("cabinet")]
 public class FeatureTests
 {
-    const int freezeTop = 8, freezerPost = 9, freezeBottom = 10, freezeMiddle = 11, rightInlane = 14,
+    const int freezeTop = 8, freezerPost = 9, freezerPreload = 40, freezeBottom = 10, freezeMiddle = 11, rightInlane = 14,
         rightOutlane = 15, middleScoop = 16, spinner = 18, frontScoop = 19, leftInlane = 22, leftOutlane = 23,
         doorScoop = 24, leftOrbit = 25, eyeLeft = 26, standupQ = 28, dropTarget = 29, standupB = 30, vuk = 32,
         rightOrbit = 33, eyeRight = 34, captive = 36, rightRamp1 = 41, scoopEntry = 42, rightLoop = 50,
@@ -592,6 +592,23 @@ public class FeatureTests
         quiet(h);
         h.hit(shots[lit]);
         Assert.True(h.ticksUntil(() => h.shows("JACKPOT"), 5), h.report());
+    }
+
+    [Fact]
+    public void a_ball_stacked_behind_the_held_freezer_ball_dumps_both_and_the_lock_can_light_again()
+    {
+        using Harness h = playing();
+        pinballController game = h.game;
+        game.freezerMode.enable_freezer_lock(game.arrowColorJackpot);
+        h.send("close " + freezerPost);
+        Assert.True(h.ticksUntil(() => game.freezerMode.frozenBall, 5), h.report());
+        Assert.Equal(0, game.trough.activeBalls);
+        h.send("close " + freezerPreload);
+        h.ticks(55);
+        Assert.False(game.freezerMode.frozenBall);
+        Assert.Equal(1, game.trough.activeBalls);
+        game.freezerMode.enable_freezer_lock(game.arrowColorJackpot);
+        Assert.True(game.freezerMode.isFreezerLockLit());
     }
 
     [Fact]
