@@ -576,9 +576,9 @@ public class gasChaseMode : Mode
 				{
 					update_display();
 				});
-				// The shown value is tieUpBonusValue, but the award added here is a fixed 150000
-				// before the character multiplier.
-				addModeScore(150000);
+				// The award added here is the shown tieUpBonusValue, before the character
+				// multiplier.
+				addModeScore(tieUpBonusValue);
 				//
 				tiedUpState[whichShot] = 10;
 			break;
