@@ -1534,9 +1534,9 @@ public class grandpaMode : Mode
     }
     public void sendModeTotals(string modeStatus = "MODE COMPLETE")
     {
-        // Speed bonus and sucked points are added to the score only here. canShowRecord is false
-        // so the record notice does not fire again from totals.
-        addModeScore(speedBonusPoints + bloodSuckedTotal, .3, false);
+        // Speed bonus points are added to the score only here; sucked points were scored per hit.
+        // canShowRecord is false so the record notice does not fire again from totals.
+        addModeScore(speedBonusPoints, .3, false);
         //level count
         game.showTotalsMode.addModeTotal("GRANDPA",
             "SPEED BONUS",
