@@ -841,9 +841,9 @@ public class hitchhikerMode : Mode {
 			game.display.splashTextChunky ("MULTIBALLGO", game.TCMred, game.TCMblack, 0, 16, "MULTIBALL", 640, 130, 2, 0, 1999, "center");
 		}
 		game.display.addAnimatedText (new textAnimate (game, "MULTIBALLGO", "chunky", 640, 130, 10, 10, "shake", "single"), "splash");
-		// The starting jackpot is driven only by seconds left on the ride clock. Any build from
-		// phase 1 is overwritten here.
-		hitch_JackpotValue = secondsCounter * 10000;
+		// The starting jackpot adds the seconds left on the ride clock to the base and any build
+		// from phase 1.
+		hitch_JackpotValue += secondsCounter * 10000;
 		StringBuilder SECONDSTEXT = new StringBuilder ("SPEED BONUS NOW: ");
 		SECONDSTEXT.Append (speedSecondsBonus);
 		if (speedSecondsBonus == 1) {
