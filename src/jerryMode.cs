@@ -360,6 +360,7 @@ public class jerryMode : Mode {
 		secondsCounter = secondsStart;
 		rgbMode.setFlash("speakers",2,30,game.kitWhite);
 		lights.deadbarFlash(game.arrowWhite,1.5);
+		int scoredValue = comboValue;
 		findProgress++;
 		// The target combo switches to phase 2. It still scores comboValue plus bonus below, but
 		// without the advance splash.
@@ -406,7 +407,7 @@ public class jerryMode : Mode {
 			game.logicMode.backglassPercentage(lightTemp);
 			game.logicMode.apronFlash(1.0d,true);
 		}
-		addModeScore(comboValue+bonus,0.3);
+		addModeScore(scoredValue+bonus,0.3);
 		doWhat = "CHAIN";
 		return true;
 	}
