@@ -648,7 +648,7 @@ public class floodGI
 
         // This counts down temp blinks and pulses, one per update. blinkTime 1 gives 50 frames. At
         // zero the previous state is restored.
-        if (tempFrames > 0) { if (--tempFrames == 0) { revertState(); }; }
+        if (tempFrames > 0 && (tempState == states.blink || tempState == states.pulse)) { if (--tempFrames == 0) { revertState(); }; }
 
 
 
@@ -769,8 +769,15 @@ public class floodGI
         // Flash colours are scaled by 1, so user brightness does not dim the flash peak. Only the
         // colour it settles back to is scaled.
         flashStart = scaleColorBrightness(flashColor, 1);
-        // The flash runs from the flash colour back to the colour shown now. When it ends, the
-        // light is already at the colour revertState restores.
+        // The flash runs from the flash colour back to the colour shown now, or to the target of a
+        // running fadeTo, which is committed. When it ends, the light is already at the colour
+        // revertState restores.
+        if (tempState == states.fadeTo)
+        {
+            currentColor = targetColor;
+            currentState = states.on;
+            tempState = states.off;
+        }
         flashTarget = getCurrentFromLerp();
         flashDurationFrames = (int)(flashDuration * 50f);
         flashStartFrame = lights.GetCurrentFrame(); // Reset frame counter for flash
