@@ -186,7 +186,7 @@ public class logoutput : MonoBehaviour
         logwindow.fontSize = 16;
         logwindow.alignment = TextAnchor.UpperLeft;
         logwindow.wordWrap = true;
-        float h = logwindow.CalcHeight(new GUIContent(log_string), 1000f);
+        float h = logwindow.CalcHeight(new GUIContent(log_string), endX);
         scrollPosition = GUI.BeginScrollView(new Rect(startX, startY, endX, endY), scrollPosition, new Rect(0f, 0f, endX, h));
         // Assigning back from TextArea means any edits typed in the window change the stored log.
         log_string = GUI.TextArea(new Rect(0, 0, endX, h), log_string, logwindow);
@@ -331,8 +331,11 @@ public class logoutput : MonoBehaviour
     private void OnDisable()
     {
         Application.logMessageReceived -= Log;
-        // Closes the file but leaves the static writer set. A later write would throw and disable
-        // logging.
+        // The shared log file stays open while the component is disabled; it is closed on destroy.
+    }
+
+    private void OnDestroy()
+    {
         Close();
     }
 }

@@ -172,6 +172,11 @@ namespace UnityEngine
 			foreach (var c in components.ToArray()) if (c is MonoBehaviour mb) mb.Disable();
 		}
 
+		internal void SendDestroy()
+		{
+			foreach (var c in components.ToArray()) if (c is MonoBehaviour mb && mb.awoken) Engine.Send(mb, "OnDestroy");
+		}
+
 		/// <summary>The first component of the type, or null; works on inactive objects too.</summary>
 		public T GetComponent<T>()
 		{

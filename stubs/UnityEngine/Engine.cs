@@ -85,7 +85,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Runs frames in real time at Application.targetFrameRate (30 if unset) until Application.Quit()
-		/// or the time limit, then runs the quit sequence (OnApplicationQuit, OnDisable).
+		/// or the time limit, then runs the quit sequence (OnApplicationQuit, OnDisable, OnDestroy).
 		/// </summary>
 		public static void Run(double seconds = double.PositiveInfinity)
 		{
@@ -104,13 +104,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Calls OnApplicationQuit, then OnDisable, on every behaviour, destroys the scene and resets
-		/// the clocks, input and quit flag, so a new scene can be built.
+		/// Calls OnApplicationQuit, then OnDisable and OnDestroy, on every behaviour, destroys the scene
+		/// and resets the clocks, input and quit flag, so a new scene can be built.
 		/// </summary>
 		public static void Shutdown()
 		{
 			Broadcast("OnApplicationQuit", started: false);
 			foreach (var go in scene.ToArray()) go.SendDisable();
+			foreach (var go in scene.ToArray()) go.SendDestroy();
 			foreach (var go in scene.ToArray()) { go.destroyed = true; go.transform.Detach(); }
 			scene.Clear();
 			pendingDestroy.Clear();
@@ -200,12 +201,13 @@ namespace UnityEngine
 				{
 					var all = Subtree(go);
 					foreach (var g in all) if (g.activeInHierarchy) g.SendDisable();
+					foreach (var g in all) g.SendDestroy();
 					go.transform.Detach();
 					foreach (var g in all) { g.destroyed = true; scene.Remove(g); }
 				}
 				else if (obj is Component c && !(c is Transform))
 				{
-					if (c is MonoBehaviour mb) mb.Disable();
+					if (c is MonoBehaviour mb) { mb.Disable(); if (mb.awoken) Send(mb, "OnDestroy"); }
 					c.destroyed = true;
 					c.owner.components.Remove(c);
 				}
