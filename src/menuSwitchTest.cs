@@ -148,7 +148,6 @@ public class menuSwitchTest : Mode {
     /// </summary>
     public bool sw_startButton_active() {
         sw_any(SwitchConfig.getSwitchNumber("startButton"), "startButton", 1);
-        update_display();
         return false;
     }
 

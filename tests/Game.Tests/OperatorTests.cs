@@ -176,6 +176,9 @@ public class OperatorTests : IClassFixture<OperatorFixture>
         set(13, true);
         Assert.True(h.ticksUntil(() => h.shows("SW 13 :LOWER RIGHT FLIPPER EOS_ON"), 5), h.report());
         Assert.Contains("image image_crosshair_13:base_layer_A", h.screen());
+        hit(startButton);
+        Assert.True(h.shows("SW 13 :LOWER RIGHT FLIPPER EOS_ON"), h.report());
+        Assert.Contains("image image_crosshair_13:base_layer_A", h.screen());
         set(13, false);
         Assert.True(h.ticksUntil(() => h.shows("SW 13 :LOWER RIGHT FLIPPER EOS_OFF"), 5), h.report());
         Assert.DoesNotContain("image image_crosshair_13:base_layer_A", h.screen());
