@@ -166,7 +166,7 @@ public abstract class Mode
 		if (_delayed == null) return;
 		if (_delayed.Count == 0) return;
 
-		// Due entries stay in the list after they run. A handler that Adds a delay during this
+		// Due entries are removed from the list after the loop. A handler that Adds a delay during this
 		// loop modifies the list being enumerated.
 		foreach (Delayed d in _delayed)
 		{
@@ -184,6 +184,7 @@ public abstract class Mode
                 }
 			}
 		}
+		_delayed = _delayed.Where(x => x.timeInSeconds > t).ToList();
 	}
 
 
