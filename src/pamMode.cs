@@ -1428,6 +1428,7 @@ public class pamMode : Mode
                     if (freezerLockDouble)
                     {
                         pamReleaseFreezerMB(false, false);
+                        game.freezerMode.freezerRespondToMBover = true;
                     }
                     else
                     {
