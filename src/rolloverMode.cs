@@ -328,13 +328,14 @@ public class rolloverMode : Mode
 
 	public void lightFreeRollover()
 	{		
-		// Lights the first unlit slot. rollCount does not change, so this lane does not count
-		// toward completing the set.
+		// Lights the first unlit slot. rollCount is advanced, so this lane counts toward
+		// completing the set.
 		for (int i = 0; i < 4; ++i)
 		{
 			if (meatLights[i] == 0)
 			{
-				meatLights[i] = 1;
+				++rollCount;
+				meatLights[i] = (byte)(rollCount == 4 ? 10 : 1);
 				break;
 			}
 		}
