@@ -855,6 +855,7 @@ public class sallyMode : Mode {
         // give 60.
         secondsCounter = 120 - (game.logicMode.sallyWins * 20);
         if (secondsCounter < 60) { secondsCounter = 60; }
+        timerActive = true;
 
         game.logicMode.backglassFadeOut(5.0f, 0, 20f);
     }
@@ -1071,6 +1072,8 @@ public class sallyMode : Mode {
         if (secondsCounter > 0) {
             speedBonusPhase1 = secondsCounter;
         }
+        timerActive = false;
+        subTimer = 0;
 
         //cab stuff
 
