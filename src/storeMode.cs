@@ -68,7 +68,7 @@ public class storeMode : Mode
         game.display.videoSplash("storeModeStart", 100, 0.3);
         for (int i = 0; i < 6; i++)
         {
-            sold[i] = 0;
+            sold[i] = (i < 5 && upgradeLevel(i) >= maxAllowed[i]) ? 99 : 0;
         }
 
         // The shop screen is drawn and the countdown starts only after the 2 s intro splash. Until
@@ -195,6 +195,19 @@ public class storeMode : Mode
         drawSolidOut(whichItem);
         game.display.update_flat_text("item_name", "SOLD OUT");
         game.display.update_flat_text("item_desc", "Come back later for new stock");
+    }
+
+    private int upgradeLevel(int slot)
+    {
+        switch (slot)
+        {
+            case 0: return game.logicMode.modComboWindow;
+            case 1: return game.logicMode.modClockTimer;
+            case 2: return game.logicMode.modSuperChainsaw;
+            case 3: return game.logicMode.modBallSaver;
+            case 4: return game.logicMode.modSpeedBooster;
+            default: return 0;
+        }
     }
 
     public void drawSolidOut(int whichItem)
