@@ -1243,8 +1243,8 @@ public class troughMode : Mode
             game.ballsavemode.start_standard_save(game.standard_ballsave_time);
         }
 
-        // Queued multiball and replacement balls each schedule a reload. Both share one lane and
-        // the checks in load_shooter_lane.
+        // Only one reload is scheduled per launch: queued multiball balls first, replacement balls
+        // once none are left, since load_shooter_lane does not check for a load already under way.
         if (multiballsToLaunch > 0)
         {
             delaySystem.delay("loadDelayMB+", Name, 0.75, delegate () // 0.75 necessary to clear trough sensor after fizz from launch
@@ -1263,10 +1263,13 @@ public class troughMode : Mode
         // The replacement state only clears once no replacement balls are left to launch.
         if (replacingBallCount > 0)
         {
-            delaySystem.delay("loadDelayReplace", Name, 0.75, delegate () // 0.75 necessary to clear trough sensor after fizz from launch
+            if (multiballsToLaunch == 0)
             {
-                load_shooter_lane();
-            });
+                delaySystem.delay("loadDelayReplace", Name, 0.75, delegate () // 0.75 necessary to clear trough sensor after fizz from launch
+                {
+                    load_shooter_lane();
+                });
+            }
         }
         else
         {

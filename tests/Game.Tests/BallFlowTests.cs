@@ -410,6 +410,24 @@ public class BallFlowTests : System.IDisposable
     }
 
     [Fact]
+    public void a_launch_with_multiball_and_replacement_balls_queued_loads_the_shooter_lane_once()
+    {
+        using Harness h = started();
+        pinballController game = h.game;
+        serve(h);
+        plunge(h);
+        int before = pulses(h, "trough").Count;
+        game.trough.addMultiballs(2);
+        game.trough.replaceLockedBalls(1, false);
+        relaunch(h, trough[5], 2);
+        int oneLoad = pulses(h, "trough").Count - before;
+        h.ticks(50);
+        Assert.True(arrived(() => pulses(h, "trough").Count > before + oneLoad), h.report());
+        Thread.Sleep(200);
+        Assert.Equal(before + 2 * oneLoad, pulses(h, "trough").Count);
+    }
+
+    [Fact]
     public void quiet_play_starts_the_ball_search_a_hit_during_it_is_shown_and_holding_action_searches_at_once()
     {
         using Harness h = started();
