@@ -57,8 +57,8 @@ public class updateMode : Mode
         game.Bash("sync");
         game.Bash(fullLogMFLString.ToString());
         game.Bash("sync");
-        // The logs are deleted right after the archive command. If the tar failed, they are lost.
-        game.Bash("rm -rf /game/logs/*");
+        // The logs are deleted right after the archive command, only if the archive can be read back.
+        game.Bash("tar -tzf /media/logs-" + d + ".tar.gz > /dev/null && rm -rf /game/logs/*");
         game.Bash("sync"); // this line might not work on its own due to async nature of bash
         game.Bash("umount /media");
         game.Bash("sync");
