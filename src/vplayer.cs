@@ -481,10 +481,10 @@ public class vplayer : MonoBehaviour
 			AnimatorClipInfo[] clipInfo = animator.GetCurrentAnimatorClipInfo(0);
 			if (maxFrames == 0)
 			{
-				// Assumes 12 frames per second of clip. The cast happens before the multiply, so a
-				// 2.9 s clip gives 2*12 = 24. A clip shorter than 1 s gives 0, and the division
-				// below would then yield infinity or NaN.
-				maxFrames = (int)clipInfo[0].clip.length * 12;
+				// Assumes 12 frames per second of clip. The multiply happens before the cast, so a
+				// 2.9 s clip gives (int)34.8 = 34. The result is at least 1, so the division below
+				// stays finite.
+				maxFrames = Mathf.Max(1, (int)(clipInfo[0].clip.length * 12f));
 			}
 			// Speed 0 freezes the animator on the frame chosen by the normalized time.
 			animator.speed = 0f;
