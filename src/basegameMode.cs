@@ -428,13 +428,13 @@ public class basegameMode : Mode
 		game.display.baseTextFlat("comboBar:", game.TCMblack, -3, 0, 3.5f, "COMBO BAR VALUE", comboInfoX, 46, 0, 0, 1999, "center");
 		game.display.baseTextFlat("comboBarValue:", game.TCMblack, -3, 0, 5, game.convertScore(game.logicMode.killerCombosTotal), comboInfoX, 90, 0, 0, 1999, "center");
 		game.display.baseImage("meter_background_small", 50, 338, -7);
-		int thepez = 508;
+		int blockY = 508;
 		for(int i = 0; i < 18 ; i++)
 		{
-			int thispez = (int)((i / 6));
-			comboPez[i] = game.display.baseImage(meterColorsFile[thispez], "small_block_" + i, 50, thepez, -8, 0, 0, 65535, 0, 0, false, false, 100f);
+			int colorBand = (int)((i / 6));
+			comboPez[i] = game.display.baseImage(meterColorsFile[colorBand], "small_block_" + i, 50, blockY, -8, 0, 0, 65535, 0, 0, false, false, 100f);
 			comboPez[i].SetActive(false);
-			thepez -= 20;
+			blockY -= 20;
 		}
 		comboMuxText = game.display.baseTextChunky("combo_super_shot_mux", game.TCMoffwhite, game.TCMblack, -8, 0, 4, " ", 100, -200, 0);
 		updateComboBarMode0();
@@ -586,13 +586,13 @@ public class basegameMode : Mode
 		game.display.baseTextFlat("comboBar:", game.TCMblack, -6, 0, 3.5f, "COMBO BAR VALUE", comboInfoX, 46, 0, 0, 1999, "center");
 		game.display.baseTextFlat("comboBarValue:", game.TCMblack, -6, 0, 5, game.convertScore(game.logicMode.killerCombosTotal), comboInfoX, 90, 0, 0, 1999, "center");
 		game.display.baseImage("meter_background_small", 50, 338, -7);
-		int thepez = 508;
+		int blockY = 508;
 		for(int i = 0; i < 18 ; i++)
 		{
-			int thispez = (int)((i / 6));
-			comboPez[i] = game.display.baseImage(meterColorsFile[thispez], "small_block_" + i, 50, thepez, -8, 0, 0, 65535, 0, 0, false, false, 100f);
+			int colorBand = (int)((i / 6));
+			comboPez[i] = game.display.baseImage(meterColorsFile[colorBand], "small_block_" + i, 50, blockY, -8, 0, 0, 65535, 0, 0, false, false, 100f);
 			comboPez[i].SetActive(false);
-			thepez -= 20;
+			blockY -= 20;
 		}
 		comboMuxText = game.display.baseTextChunky("combo_super_shot_mux", game.TCMoffwhite, game.TCMblack, -8, 0, 4, " ", 100, -200, 0);
 		updateComboBarMode0();
@@ -1247,12 +1247,12 @@ public class basegameMode : Mode
 		game.display.baseTextFlat("bar_text_" + whichBar, game.TCMwhite, -5, 0, 3, theText, xPos, yPos, 0, 0, 1999, "center");
 
 		//now add all the interactions
-		bool thefalse = true;
+		bool directionStart = true;
 		if((whichBar & 1) == 1)
 		{
-			thefalse = false;
+			directionStart = false;
 		}
-		thumbs[whichBar].attach("bar_image_" + whichBar, "bar_text_" + whichBar, "bar_" + whichBar, "bar_BG_" + whichBar, xPos , yPos , thefalse);
+		thumbs[whichBar].attach("bar_image_" + whichBar, "bar_text_" + whichBar, "bar_" + whichBar, "bar_BG_" + whichBar, xPos , yPos , directionStart);
 
 	}
 

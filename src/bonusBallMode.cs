@@ -68,9 +68,9 @@ public class bonusBallMode : Mode
     int locksMade = 0;
     /// <summary>
     /// Combo value, which grows by 100000 per phase-1 combo made. It is also used at mode end as
-    /// the per-lock bonus: locksMade * comboValueMeal.
+    /// the per-lock bonus: locksMade * comboValue.
     /// </summary>
-    int comboValueMeal = 250000;
+    int comboValue = 250000;
 
     bool initialCombosLit = false;
 
@@ -241,7 +241,7 @@ public class bonusBallMode : Mode
                 game.arrows[c].modeHandlerOff(true);
         }
 
-        addModeScore(comboValueMeal / 4);
+        addModeScore(comboValue / 4);
 
         game.display.videoSplash("bonus_start_combo", 100, 0, false, true);
         audioHelper.playSFX("bonus_start_combo", -1, false, 1f, 0.5f, 1f);
@@ -270,11 +270,11 @@ public class bonusBallMode : Mode
             case 2:
                 jackpotBaseValue += 250000;
                 game.display.update_chunky_text("message_jackpot_combo", "COMBOS BUILD JACKPOT: " + game.convertScore(jackpotBaseValue));
-                addModeScore(comboValueMeal);
+                addModeScore(comboValue);
                 break;
 
             case 3:
-                addModeScore(comboValueMeal);
+                addModeScore(comboValue);
                 break;
 
             default:
@@ -287,7 +287,7 @@ public class bonusBallMode : Mode
 
                 //score display
                 StringBuilder mText = new StringBuilder("COMBO MADE ");
-                mText.Append(game.convertScore(comboValueMeal));
+                mText.Append(game.convertScore(comboValue));
                 game.display.splashTextChunky("comboValue2", game.TCMoffwhite, game.TCMblack, 0, 10, mText.ToString(), 640, 110, 5, 0, 1999, "center", -5);
                 game.display.addAnimatedText(new textAnimate(game, "comboValue2", "chunky", 640, 110, 5, 100, "zoom", "single"), "splash").setScaleTime(0.3);
 
@@ -295,14 +295,14 @@ public class bonusBallMode : Mode
                 // shot scores 550000 in total.
                 int timeBonus = (bonusBallSeconds * 10000);
                 timeBonusTotal += timeBonus;
-                int displayScore = comboValueMeal + timeBonus;
+                int displayScore = comboValue + timeBonus;
 
                 game.display.splashTextChunky("comboValue3", game.TCMgreen, game.TCMblack, 0, 10, "MAKE GREEN SHOT", 640, 510, 0, 0, 1999, "center", -5);
                 game.display.splashTextChunky("comboValue4", game.TCMgreen, game.TCMblack, 0, 12, "TO LOCK BALL", 640, 625, 0, 0, 1999, "center", -5);
 
                 addModeScore(displayScore);
 
-                comboValueMeal += 100000;
+                comboValue += 100000;
 
                 liteAvailableLocks();
 
@@ -980,8 +980,8 @@ public class bonusBallMode : Mode
         //send to totals
         game.showTotalsMode.addModeTotal("BONUS BALL", "JACKPOT TOTAL", game.convertScore(jackpotTotalScoring), modeStatus);
         game.showTotalsMode.addModeTotal("BONUS BALL", "TIME BONUS TOTAL", game.convertScore(timeBonusTotal), modeStatus);
-        game.showTotalsMode.addModeTotal("BONUS BALL", "LOCK BONUS", game.convertScore(locksMade * comboValueMeal), modeStatus);
-        addModeScore(locksMade * comboValueMeal);
+        game.showTotalsMode.addModeTotal("BONUS BALL", "LOCK BONUS", game.convertScore(locksMade * comboValue), modeStatus);
+        addModeScore(locksMade * comboValue);
         game.showTotalsMode.addModeTotal("BONUS BALL", "MODE TOTAL", game.convertScore(modeTotalScore), modeStatus);
     }
 

@@ -2307,7 +2307,7 @@ public class doorMode : Mode {
         game.eobmode.addModeProgressBonus(3);
         game.display.Text("DOOR SCOOP:----------------------------MODE STARTED: " + doorModeWhich + " DoorScoopAutoKick: " + doorScoopAutoKick);
         
-        bool switchDoorNoAudio = true;
+        bool playModeStartSFX = true;
         switch (doorModeWhich) {
             case "subA_grave":
                 game.logicMode.graveEnable = false;
@@ -2338,7 +2338,7 @@ public class doorMode : Mode {
                 break;
             case "subJ_dummydoor":
                 startDummyDoorMode();
-                switchDoorNoAudio = false;
+                playModeStartSFX = false;
                 break;
             case "subS_kirk":
                 game.add_mode(new kirkMode(game));
@@ -2357,7 +2357,7 @@ public class doorMode : Mode {
                 break;
         }
 
-        if (switchDoorNoAudio) {
+        if (playModeStartSFX) {
             audioHelper.playSFX("mode_start_SFX");
         }
     }

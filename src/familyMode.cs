@@ -74,7 +74,7 @@ public class familyMode : Mode {
     /// Search and chase timer length in seconds. It is recomputed in the constructor and lowered by
     /// 5 on every search start that does not follow an escape.
     /// </summary>
-    int secondsHilton = 40;
+    int timerSeconds = 40;
 
     int killTotal;
     int spinnerBonusTotal;
@@ -153,7 +153,7 @@ public class familyMode : Mode {
 
         // Starts from 50 seconds and is scaled by how many times this mode has been won. The first
         // search start then takes 5 more seconds off, because wasEscape is false.
-        secondsHilton = game.calculateSeconds(50,game.logicMode.familyWins,5,30);
+        timerSeconds = game.calculateSeconds(50,game.logicMode.familyWins,5,30);
 
         // Runs at 11 s, which is before the first search starts at 14 s. The character and boost
         // modifiers therefore change kill value and kills needed before any scoring happens.
@@ -351,7 +351,7 @@ public class familyMode : Mode {
             game.display.splashTextChunky("MBBonusA",game.TCMyellow,game.TCMblack,0,8,"GRANDPA",640,540,0,0,1999);
             game.display.splashTextChunky("MBBonusB",game.TCMyellow,game.TCMblack,0,8,"MORE TIME TO KILL",640,630,4,0,1999);
             game.basegamemode.changeScoreModifier("MORE TIME TO KILL");
-            secondsHilton+=15;
+            timerSeconds+=15;
             victimKillBaseValue -= 200000;
             break;
         }
@@ -433,7 +433,7 @@ public class familyMode : Mode {
         {
             // Each new search after a kill, and the first one, is 5 seconds shorter than the last.
             // Escapes do not shorten it. Nothing here sets a lower limit on the length.
-            secondsHilton-=5;
+            timerSeconds-=5;
         }
         if(phaseRestart)
         {
@@ -455,7 +455,7 @@ public class familyMode : Mode {
         timerActive = false;
         // The countdown restarts from the current timer length, and any time bonus carried over
         // from the previous phase is dropped.
-        secondsCounter = secondsHilton;
+        secondsCounter = timerSeconds;
         secondsTick=0;
 
         delaySystem.delay("timerGap",Name,startTimerAfter,()=>{timerActive=true; game.hookLockMode.update_lamps();});

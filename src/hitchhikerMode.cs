@@ -308,13 +308,13 @@ public class hitchhikerMode : Mode {
 
 		game.arrows[0].modeHandler (
 			game.arrowColorBuild, "blinking", 2,
-			delegate (int whichshot, int orarg, int not) {
+			delegate (int shot, int unused1, int unused2) {
 				hitchJackpotBuild ();
 			}
 		);
 		game.arrows[3].modeHandler (
 			game.arrowColorBuild, "blinking", 2,
-			delegate (int whichshot, int orarg, int not) {
+			delegate (int shot, int unused1, int unused2) {
 				hitchJackpotBuild ();
 			}
 		);
@@ -333,8 +333,8 @@ public class hitchhikerMode : Mode {
 			carShots[ballCode] = 1;
 			// The slot index is passed as the handler argument, so hitchCheckCatchRide receives
 			// the slot, not the arrow number.
-			game.arrows[shotLoc[ballCode]].modeHandler (game.arrowColorModeActive, "blinking", 4, (int whichshot, int orarg, int not) => {
-				hitchCheckCatchRide (whichshot);
+			game.arrows[shotLoc[ballCode]].modeHandler (game.arrowColorModeActive, "blinking", 4, (int shot, int unused1, int unused2) => {
+				hitchCheckCatchRide (shot);
 			}, false, ballCode, 0, 0
 			);
 			ballCode++;
@@ -604,8 +604,8 @@ public class hitchhikerMode : Mode {
 			game.arrows[shotLoc[a]].modeHandlerOff ();
 			switch (vanAdvanceShots[a]) {
 				case 10:
-					game.arrows[shotLoc[a]].modeHandler (game.arrowColorModeActive, "pulsing", 1, (int whichshot, int orarg, int not) => {
-						hitchCheckAdvanceRide (whichshot);
+					game.arrows[shotLoc[a]].modeHandler (game.arrowColorModeActive, "pulsing", 1, (int shot, int unused1, int unused2) => {
+						hitchCheckAdvanceRide (shot);
 					}, false, a, 0, 0
 					);
 					break;
@@ -615,8 +615,8 @@ public class hitchhikerMode : Mode {
 					game.arrows[shotLoc[a]].modeSet (this, game.arrowColorModeActive, "solid", 1, false, true);
 					break;
 				case 20:
-					game.arrows[shotLoc[a]].modeHandler (game.arrowColorModeActive, "blinking", 1, (int whichshot, int orarg, int not) => {
-						hitchCheckAdvanceRide (whichshot);
+					game.arrows[shotLoc[a]].modeHandler (game.arrowColorModeActive, "blinking", 1, (int shot, int unused1, int unused2) => {
+						hitchCheckAdvanceRide (shot);
 					}, false, a, 0, 0
 					);
 					break;
@@ -929,8 +929,8 @@ public class hitchhikerMode : Mode {
 				case 1:
 					game.arrows[shotLoc[a]].modeHandler (
 						game.arrowColorJackpot, "blinking", 2,
-						delegate (int whichshot, int orarg, int not) {
-							hitchJackpot (whichshot, false);
+						delegate (int shot, int unused1, int unused2) {
+							hitchJackpot (shot, false);
 						}, false, a, 0, 0
 					);
 					break;
@@ -938,8 +938,8 @@ public class hitchhikerMode : Mode {
 				case 10:
 					game.arrows[shotLoc[a]].modeHandler (
 						game.arrowColorSuper, "blinking", 2,
-						delegate (int whichshot, int orarg, int not) {
-							hitchJackpot (whichshot, true);
+						delegate (int shot, int unused1, int unused2) {
+							hitchJackpot (shot, true);
 						}, false, a, 0, 0
 					);
 					break;

@@ -908,7 +908,7 @@ public class hookLockMB : Mode {
 			// build. First open at second 2 with one captive hit: 300000 + 4 * 50000 + 100000 =
 			// 600000. The grace path enters with doorSeconds at -1, so remaining counts as 7
 			// seconds before the value is doubled.
-			int prb = doorBaseValue + ( (6-doorSeconds) * doorBonusPerSecond) + doorBonusBuild;
+			int doorJackpotValue = doorBaseValue + ( (6-doorSeconds) * doorBonusPerSecond) + doorBonusBuild;
 			doorBonusBuild = 0;
 			
 			// increment base value of door for next time.. 
@@ -929,13 +929,13 @@ public class hookLockMB : Mode {
 			
 			game.display.splashTextChunky("jackpot", game.TCMmagenta, game.TCMblack, game.rotationToggle, 16, "DOOR JACKPOT", 640, 250, 0, 0, 1999, "center", -5);
 			game.display.addAnimatedText( new textAnimate(game, "jackpot", "chunky", 640, 250, 5, 100, "zoom", "single") , "splash").setScaleTime(0.2,true);
-			game.display.splashTextChunky("jpValue", game.TCMmagenta, game.TCMblack, game.rotationToggle, 20, game.convertScore(prb), 640, 470, 2, 0, 1999, "center", -5);
+			game.display.splashTextChunky("jpValue", game.TCMmagenta, game.TCMblack, game.rotationToggle, 20, game.convertScore(doorJackpotValue), 640, 470, 2, 0, 1999, "center", -5);
 				
 			if (doorSuperGrace) {
 				game.display.splashTextChunky("promptDEADBEEF", game.TCMoffwhite, game.TCMblack, 0f, 8, "NICK OF TIME BONUS!", 640, 80, 2, 0, 1999, "center", -5);
 				// The doubling happens after the value splash has already shown the undoubled
 				// amount; only the scored and totalled value is doubled.
-				prb = prb * 2;
+				doorJackpotValue = doorJackpotValue * 2;
 				doorSuperGrace = false;
 			}
 			
@@ -943,8 +943,8 @@ public class hookLockMB : Mode {
 			// after the doorSuperGrace check above, since it does not touch that flag.
 			liteDoorSuperOff();
 			
-			addModeScore(prb);
-			jackpotsTotalPoints += prb;
+			addModeScore(doorJackpotValue);
+			jackpotsTotalPoints += doorJackpotValue;
 			
 			game.doorMode.leatherfaceSpin(2, (Random.Range(0, 10) > 5 ) );
 			

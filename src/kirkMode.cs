@@ -1032,20 +1032,20 @@ public class kirkMode : Mode
                 {
                     meatColumnState[i] = 3;// it's done
 
-                    int comLete = 0;
+                    int doneColumns = 0;
 
                     for (int j = 0; j < 7; j++)
                     {
                         if (meatColumnState[j] == 3)
                         {
-                            comLete++;
+                            doneColumns++;
 
                         }
                     }
 
                     // When all seven columns are gone, the whole steak is redrawn 2.3 seconds
                     // later and can be sliced again.
-                    if (comLete == 7)
+                    if (doneColumns == 7)
                     {
                         meatGone = true;
                         delaySystem.delay("redrawMeatX", Name, 2.3, delegate ()
@@ -1336,8 +1336,8 @@ public class kirkMode : Mode
 
         if (kirkPhase == 3)
         {
-            int cravalingValue = Random.Range(0, 3);
-            audioHelper.playSFX("crunch_" + cravalingValue);
+            int crunchIndex = Random.Range(0, 3);
+            audioHelper.playSFX("crunch_" + crunchIndex);
             game.logicMode.apronFlash(0.2f);
             lights.apronLeft.flash(game.arrowYellow, 0.2f);
             addModeScore(3200, 0, true);

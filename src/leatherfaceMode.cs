@@ -99,10 +99,10 @@ public class leatherfaceMode : Mode
             leatherMux = 1f + val;
             int out_int = (int)(val * 100);
             game.display.splashTextChunky("LFBonusA", game.TCMyellow, game.TCMblack, 0f, 8, "LEATHERFACE", 640, 540, 0, 3, 1999);
-            var merp = new System.Text.StringBuilder(out_int.ToString());
-            merp.Append("%");
-            game.display.splashTextChunky("LFBonusB", game.TCMyellow, game.TCMblack, 0f, 8, "CHARACTER BONUS: +" + merp, 640, 630, 4, 3, 1999);
-            game.basegamemode.changeScoreModifier("LEATHERFACE BONUS " + merp);
+            var bonusPercentText = new System.Text.StringBuilder(out_int.ToString());
+            bonusPercentText.Append("%");
+            game.display.splashTextChunky("LFBonusB", game.TCMyellow, game.TCMblack, 0f, 8, "CHARACTER BONUS: +" + bonusPercentText, 640, 630, 4, 3, 1999);
+            game.basegamemode.changeScoreModifier("LEATHERFACE BONUS " + bonusPercentText);
         }
         var t1 = delaySystem.delay("first_videoAAX", Name, 4.5,
             () =>
@@ -925,9 +925,9 @@ public class leatherfaceMode : Mode
 
     public void leatherfaceExtra(int value)
     {
-        var nom = new System.Text.StringBuilder("leatherfaceSlam");
-        nom.Append(slamCount);
-        audioHelper.playSFX(nom.ToString(), -1, false, 1.0f, 0.5f, 1.0f);
+        var slamSound = new System.Text.StringBuilder("leatherfaceSlam");
+        slamSound.Append(slamCount);
+        audioHelper.playSFX(slamSound.ToString(), -1, false, 1.0f, 0.5f, 1.0f);
         addModeScore(value * slamCount, 0, true);
         slamCount++;
         if (slamCount > 6)

@@ -162,7 +162,7 @@ public class matchMode : Mode
     /// </summary>
     public string get_false_number() {
         System.Random rnd = new System.Random();
-        bool ANYING_WRITE = false;
+        bool returnPlayerDigit = false;
         int playerCount = game.getPlayerCount();
         int chanceOfZeroBoost = (int)game.machine_pricing.match_boost.value / 10;
         bool matchIsZero = false;
@@ -191,7 +191,7 @@ public class matchMode : Mode
             // This is the second-to-last digit of the raw score: 1230 gives "3". It is a single
             // character, so it never equals a two-character pool entry.
             string compareValue = convertedTemp[convertedTemp.Length - 2].ToString();
-            if (ANYING_WRITE) {
+            if (returnPlayerDigit) {
                 return compareValue;
             }
             if (matchIsZero && availableFalseScores.Contains(compareValue)) {

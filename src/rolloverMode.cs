@@ -35,7 +35,7 @@ public class rolloverMode : Mode
     public bool repaintLeftScoop;
 
     public int scaleLetter;
-    public string scaletLetter;
+    public string scaleLetterImage;
 
     public rolloverMode(pinballController game) : base(game, 100, "rolloverMode", "game")
     {
@@ -58,7 +58,7 @@ public class rolloverMode : Mode
         {
             scaleLetter -= 12;
             if (scaleLetter <= 100) scaleLetter = 100;
-            game.display.scale_image(scaletLetter, scaleLetter);
+            game.display.scale_image(scaleLetterImage, scaleLetter);
         }
     }
 
@@ -92,8 +92,8 @@ public class rolloverMode : Mode
 						}
 						if (rollCount > 0 && rollCount < 5)
 						{
-							StringBuilder soundz = new StringBuilder("roll_" + rollCount);
-							rolloverSFX(soundz.ToString());
+							StringBuilder rollSound = new StringBuilder("roll_" + rollCount);
+							rolloverSFX(rollSound.ToString());
 						}
 						masterFlag = true;
 					}
@@ -154,19 +154,19 @@ public class rolloverMode : Mode
             {
                 case 0:
 					game.display.splashImage("meat_letter_m", 333, 470, -5, 0, 0, 65535, 1, null);
-					scaletLetter = "meat_letter_m";
+					scaleLetterImage = "meat_letter_m";
 					break;
 				case 1:
 					game.display.splashImage("meat_letter_e", 574, 429, -5, 0, 0, 65535, 1, null);
-					scaletLetter = "meat_letter_e";
+					scaleLetterImage = "meat_letter_e";
 					break;
 				case 2:
 					game.display.splashImage("meat_letter_a", 796, 396, -5, 0, 0, 65535, 1, null);
-					scaletLetter = "meat_letter_a";
+					scaleLetterImage = "meat_letter_a";
 					break;
 				default:
 					game.display.splashImage("meat_letter_t", 981, 355, -5, 0, 0, 65535, 1, null);
-					scaletLetter = "meat_letter_t";
+					scaleLetterImage = "meat_letter_t";
 					break;
             }
 			scaleLetter = 400;

@@ -36,7 +36,7 @@ public class videoMode : Mode
     private float faceMoveDelta;
     private float faceMovePerMiss;
     private int missIndex;
-    private bool whiteGirlsCantJump;
+    private bool playerCaught;
     private int videoModeScore;
     private bool invincible;
     private int misses;
@@ -56,11 +56,10 @@ public class videoMode : Mode
     private List<obstacle> obstacles = new List<obstacle>();
     private int nextObstacleSpawnTickMin = 60;
     /// <summary>
-    /// Despite its name, this is the width of the random range added to the minimum, not an upper
-    /// bound. The spawn gap is Random.Range(min, min + max), for example 60..109 ticks at the
-    /// start.
+    /// The width of the random range added to the minimum. The spawn gap is
+    /// Random.Range(min, min + range), for example 60..109 ticks at the start.
     /// </summary>
-    private int nextObstacleSpawnTickMax = 50;
+    private int nextObstacleSpawnTickRange = 50;
     private float faceX = -7.5f;
     private float faceXkill = -2.4f;
     private List<GameObject> missLights = new List<GameObject>();
@@ -237,7 +236,7 @@ public class videoMode : Mode
                 nextObstacleSpawnTick--;
                 if (nextObstacleSpawnTick == 0)
                 {
-                    nextObstacleSpawnTick = UnityEngine.Random.Range(nextObstacleSpawnTickMin, nextObstacleSpawnTickMin + nextObstacleSpawnTickMax);
+                    nextObstacleSpawnTick = UnityEngine.Random.Range(nextObstacleSpawnTickMin, nextObstacleSpawnTickMin + nextObstacleSpawnTickRange);
                     spawnObstacle();
                 }
             }
@@ -258,10 +257,10 @@ public class videoMode : Mode
                 {
                     nextObstacleSpawnTickMin = 25;
                 }
-                nextObstacleSpawnTickMax -= 5;
-                if (nextObstacleSpawnTickMax < 25)
+                nextObstacleSpawnTickRange -= 5;
+                if (nextObstacleSpawnTickRange < 25)
                 {
-                    nextObstacleSpawnTickMax = 25;
+                    nextObstacleSpawnTickRange = 25;
                 }
                 sally.jumpLerpPerFrame += jumpLerpPerFrameAdjust;
                 updateScrollSpeed();
@@ -295,7 +294,7 @@ public class videoMode : Mode
                     {
                         obstacles[i].collisionWithPlayer = true;
                         obstacles[i].scoredOn = true;
-                        if (!whiteGirlsCantJump)
+                        if (!playerCaught)
                         {
                             audioHelper.playSFX("buzzer");
                             // missIndex reaches 0 on the last allowed miss. That hit sends the
@@ -303,7 +302,7 @@ public class videoMode : Mode
                             // later hits are then ignored.
                             if (missIndex == 0)
                             {
-                                whiteGirlsCantJump = true;
+                                playerCaught = true;
                                 faceX = -1.15f;
                                 face.moveXto(faceX, endVideoModeFail);
                             }
@@ -326,7 +325,7 @@ public class videoMode : Mode
                         }
                     }
                 }
-                else if (!obstacles[i].scoredOn && !whiteGirlsCantJump)
+                else if (!obstacles[i].scoredOn && !playerCaught)
                 {
                     // A jump over an obstacle scores it once. The tens reel gets points/10, so 30
                     // points show as 3 on that reel.
@@ -364,7 +363,7 @@ public class videoMode : Mode
     {
         // A press counts only while running and not caught. The first press also starts the
         // obstacles.
-        if (!scrolling || whiteGirlsCantJump)
+        if (!scrolling || playerCaught)
         {
             return false;
         }
