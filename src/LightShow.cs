@@ -43,7 +43,7 @@ public class LightShow {
           callback.DynamicInvoke(null);
         }
         lightShowManager.stop_show(this);
-        pinAPI.led_disable(0, 76, false);
+        pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, false);
         return false;
       }
       if (totalFrames == 0) return true; // a repeating empty show has no frame to draw
@@ -82,7 +82,7 @@ public class LightShow {
 	}
 
 	public void stop() {
-    pinAPI.led_disable(0, 76, false);
+    pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, false);
     delaySystem.cancel_delayed("earlyStop", "LightShow"); // shouldn't we surely clear out any event delays trying to call further later methods, huh?  for instance, for options animations this kills the shutdown animations...
 		running = false;
     lightShowManager.stop_show(this); // remove us from lightShow engine.
@@ -125,8 +125,8 @@ public class LightShow {
       }
       // Every light starts compared against black, so a light that stays black from frame zero
       // never writes a record.
-      Color32[] lastFrameCmp = new Color32[76];
-      for(int k = 0; k < 76; k++) {
+      Color32[] lastFrameCmp = new Color32[total_lights];
+      for(int k = 0; k < total_lights; k++) {
         lastFrameCmp[k] = new Color32(0, 0, 0, 255);
       }
 			for (int l = 0; l < total_lights; l++) {

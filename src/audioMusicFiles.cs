@@ -53,7 +53,7 @@ public static class audioMusicFiles
                 )
                 {
                     totalMusicFiles += 1;
-                    CoroutineController.Start(co_load(Path.GetFileNameWithoutExtension(fileNames[j]), fileNames[j], 0));
+                    CoroutineController.Start(co_load(Path.GetFileNameWithoutExtension(fileNames[j]), fileNames[j], audioHelper.typeMusic));
                 }
             }
         }

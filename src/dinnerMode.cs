@@ -741,8 +741,8 @@ using UnityEngine;
 
 			// The insert LEDs are cleared on both layers and layers are swapped, so the plate
 			// drawing owns the inserts during the multiball. endDinnerMode undoes this.
-			pinAPI.led_disable(0, 76, true);
-			pinAPI.led_disable(0, 76, false);
+			pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, true);
+			pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, false);
 			pinAPI.swapInsertLayers = true;
 			pinAPI.lightShowEnable = false;
 
@@ -1312,8 +1312,8 @@ using UnityEngine;
 
 
 
-			pinAPI.led_disable(0, 76, true);
-			pinAPI.led_disable(0, 76, false);
+			pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, true);
+			pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, false);
 			pinAPI.swapInsertLayers = false;
 			pinAPI.lightShowEnable = true;
 

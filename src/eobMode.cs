@@ -45,7 +45,7 @@ public class eobMode : Mode
     {
       game.lightShows.eob_blood_end.play();
       game.logicMode.comboOff();
-      pinAPI.led_disable(0, 76);
+      pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow);
     }
      );
     if (game.showTotalsMode.modestarted)

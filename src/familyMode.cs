@@ -162,7 +162,7 @@ public class familyMode : Mode {
         lightShowManager.stop_all();
         game.lightShows.familyStart.play(2);
 
-        delaySystem.delay("lightsOutFamily",Name,0.7,()=>{pinAPI.led_disable(0,76,true);});
+        delaySystem.delay("lightsOutFamily",Name,0.7,()=>{pinAPI.led_disable(0,LightConfig.inserts_in_RGB_lampshow,true);});
         game.logicMode.setModeColor(game.arrowLightMagenta,true);
 
         game.logicMode.apronGI(true);
@@ -175,12 +175,12 @@ public class familyMode : Mode {
         {
             game.doorMode.leatherfaceSpin(1,true);
             game.knockershakermode.shake_1_sec();
-            pinAPI.blinkLight(0,game.arrowColorModeActive,1,76,true);
+            pinAPI.blinkLight(0,game.arrowColorModeActive,1,LightConfig.inserts_in_RGB_lampshow,true);
         });
         delaySystem.delay("firstHideSpawnB",Name,14.0,()=>
         {
             game.logicMode.giFade(5,255,-1.0,255,false);
-            pinAPI.led_disable(0,76,true);
+            pinAPI.led_disable(0,LightConfig.inserts_in_RGB_lampshow,true);
             startPhase1Search(2.0);
         });
         game.doorMode.leatherfaceShowTurnStart(-30);

@@ -1574,8 +1574,8 @@ public class grandpaMode : Mode
         game.logicMode.backglass(true);
         
         // Turns off LEDs 0-75 in both layers. The blood rows use indices up to 75.
-        pinAPI.led_disable((byte)0, 76, true);
-        pinAPI.led_disable((byte)0, 76, false);
+        pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, true);
+        pinAPI.led_disable(0, LightConfig.inserts_in_RGB_lampshow, false);
         pinAPI.swapInsertLayers = false; //in mode, leatherface manipulates lamps
         pinAPI.lightShowEnable = true;    //in mode, leatherface manipulates lamps
         lightShowManager.stop_all();
