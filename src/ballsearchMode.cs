@@ -190,7 +190,7 @@ public class ballsearchMode : Mode {
     {
 			// A nonzero gap leaves that many seconds until the next search. For example, a
 			// threshold of 10 and a gap of 3 set the counter to 7.
-			int stagger = (int)game.standardBallSearchStartAfter;
+			int stagger = game.standardBallSearchStartAfter;
 			secondsCounter = stagger - gapTilNext;
 		}
     else

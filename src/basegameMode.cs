@@ -431,7 +431,7 @@ public class basegameMode : Mode
 		int blockY = 508;
 		for(int i = 0; i < 18 ; i++)
 		{
-			int colorBand = (int)((i / 6));
+			int colorBand = i / 6;
 			comboPez[i] = game.display.baseImage(meterColorsFile[colorBand], "small_block_" + i, 50, blockY, -8, 0, 0, 65535, 0, 0, false, false, 100f);
 			comboPez[i].SetActive(false);
 			blockY -= 20;
@@ -589,7 +589,7 @@ public class basegameMode : Mode
 		int blockY = 508;
 		for(int i = 0; i < 18 ; i++)
 		{
-			int colorBand = (int)((i / 6));
+			int colorBand = i / 6;
 			comboPez[i] = game.display.baseImage(meterColorsFile[colorBand], "small_block_" + i, 50, blockY, -8, 0, 0, 65535, 0, 0, false, false, 100f);
 			comboPez[i].SetActive(false);
 			blockY -= 20;

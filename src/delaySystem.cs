@@ -85,7 +85,7 @@ public static class delaySystem
             if (item.Name == newname.ToString())
             {
                 item.modeName = modeName;
-                item.timeInSeconds = (double)Delay;
+                item.timeInSeconds = Delay;
                 item.timeInTicks = (int)(Delay * 50d);
                 item.Handler = Handler;
                 item.Param = Param;

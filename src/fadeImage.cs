@@ -79,7 +79,7 @@ public class fadeImage : MonoBehaviour
             // frame and the fade takes 60 frames regardless of real frame rate.
             delta = 1.0f / (duration_ * 30f);
             alpha_ -= delta;
-            newColor.a = (float)alpha_;
+            newColor.a = alpha_;
             if (alpha_ <= 0)
             {
                 Destroy(this.gameObject);

@@ -76,16 +76,16 @@ public class hitchhikerMode : Mode {
 
 		// Five unlit and five lit slots; the list is shuffled before each draw, so the order here
 		// only matters until the first shuffle.
-		vanAdvanceShots.Add ((byte)0);
-		vanAdvanceShots.Add ((byte)0);
-		vanAdvanceShots.Add ((byte)0);
-		vanAdvanceShots.Add ((byte)0);
-		vanAdvanceShots.Add ((byte)0);
-		vanAdvanceShots.Add ((byte)10);
-		vanAdvanceShots.Add ((byte)10);
-		vanAdvanceShots.Add ((byte)10);
-		vanAdvanceShots.Add ((byte)10);
-		vanAdvanceShots.Add ((byte)10);
+		vanAdvanceShots.Add (0);
+		vanAdvanceShots.Add (0);
+		vanAdvanceShots.Add (0);
+		vanAdvanceShots.Add (0);
+		vanAdvanceShots.Add (0);
+		vanAdvanceShots.Add (10);
+		vanAdvanceShots.Add (10);
+		vanAdvanceShots.Add (10);
+		vanAdvanceShots.Add (10);
+		vanAdvanceShots.Add (10);
 		game.showTotalsMode.resetNextLit ();
 		game.combomode.endSlice (false);
 		audioHelper.fadeStop ();
@@ -857,9 +857,9 @@ public class hitchhikerMode : Mode {
 		// superJacks is at least 3, so 4-7 jackpot shots light. With progress 4 or more: 3 + 1 =
 		// 4.
 		jackpotShots.Clear ();
-		jackpotShots.Add ((byte)10);
+		jackpotShots.Add (10);
 		for (int a = 0; a < 9; a++) {
-			jackpotShots.Add ((byte)0);
+			jackpotShots.Add (0);
 		}
 		int superJacks = 6 - game.logicMode.hitchhikerProgress;
 		if (superJacks < 3) {

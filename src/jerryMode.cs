@@ -1044,8 +1044,7 @@ public class jerryMode : Mode {
 	/// returned value is what was actually added.
 	/// </summary>
 	public int addModeScore(int points, double theDelay = 0, bool canShowRecord = true) {
-		int premux = points;
-		int modeScore = (int)(premux*leatherMux);
+		int modeScore = (int)(points*leatherMux);
 		modeTotalScore += modeScore;
 		if (modeTotalScore > modeTopScore) {
 			// The record splash fires only once per mode. After that, modeTopScore just follows

@@ -3611,8 +3611,8 @@ public class logicMode : Mode
         theTime = theTime + (modComboWindow * 2); //store extender is twice as efficient for chain extenders
 
         comboTimer = theTime * 50;
-        comboSecondThird = (int)(comboTimer / 3);
-        comboFirstThird = (int)(comboSecondThird * 2);
+        comboSecondThird = comboTimer / 3;
+        comboFirstThird = comboSecondThird * 2;
         game.arrows[comboInsertArrow].modeSet(this, game.arrowColorCombo, "blinking", 4, false, false);
         game.arrows[comboInsertArrow].modeTemp(game.arrowColorModeActive, "blinking", 1, 25);
     }
@@ -5198,7 +5198,7 @@ public class logicMode : Mode
         backglassFadeTop = backglassPulseTemp; //save it since we'll overwrite it when pulsing
         int ticksNeeded = (int)(timePerCycle * 50);
         if (ticksNeeded < 1) { ticksNeeded = 1; }
-        backglassPulseTickPer = (float)(backglassPulseTemp / ticksNeeded); //how much to add per tic to go up (BASELINE)
+        backglassPulseTickPer = backglassPulseTemp / ticksNeeded; //how much to add per tic to go up (BASELINE)
         if (backglassPulseTickPer < 0.25f) { backglassPulseTickPer = 0.25f; } //minimum per click
     }
 

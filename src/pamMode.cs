@@ -1372,7 +1372,7 @@ public class pamMode : Mode
     {
         if(modeScoreBeatFlag)
         {
-            highscoreHandler.setModeNewTopScore(modeScoreObject, game.getCurrentPlayerIndex(), player_name, (int)modeTotalScore);
+            highscoreHandler.setModeNewTopScore(modeScoreObject, game.getCurrentPlayerIndex(), player_name, modeTotalScore);
         }
 
         game.logicMode.standupMaskSwitch = false;
