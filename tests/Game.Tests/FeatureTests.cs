@@ -1,4 +1,4 @@
-// The base-game features of a game in play (JOBS.md items 23-42), each played from the start
+// The base-game features of a game in play, each played from the start
 // against the cabinet stand-in, then the rules their results rest on.
 using System;
 using System.Collections.Generic;

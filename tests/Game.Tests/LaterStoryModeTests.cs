@@ -7,7 +7,7 @@ using System.Linq;
 using Xunit;
 
 [Collection("cabinet")]
-public class StoryModeTests2
+public class LaterStoryModeTests
 {
     const int diverterDown = 43, rearVUK = 32, vukGood = 60, magnet = 55, trapBall = 9, shooter = 7, rightFlipper = 80, startButton = 87;
     const int leftRamp2 = 45, grinderLoaded = 53, grindExit = 47, frontScoop = 19, rearDoorScoop = 24, doorOpto = 51;

@@ -1,4 +1,4 @@
-// The story modes of JOBS.md items 43-50 (Door Frenzy, Grave Rob, Hitchhiker, Woods Chase,
+// The early story modes (Door Frenzy, Grave Rob, Hitchhiker, Woods Chase,
 // Leatherface, The Cook, The Family, Gas Station), played from the start against the cabinet
 // stand-in: lit the way the game lights them, started from their shot, played with the switches
 // their handlers read, and ended by a win, a timeout, a drain or a tilt.
@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("cabinet")]
-public class StoryModeTests1
+public class EarlyStoryModeTests
 {
     static readonly int[] trough = Harness.trough;
     const int shooter = 7, startButton = 87, tilt = 84, actionButton = 81, diverterDown = 43;
@@ -112,7 +112,7 @@ public class StoryModeTests1
         Assert.Empty(h.game.showTotalsMode.total_itemName);
     }
 
-    // ---- Door Frenzy (item 43) ----
+    // ---- Door Frenzy ----
 
     // Two knocks light it (target 3, ready one knock early); the next knock on the closed door
     // starts it once the magnet holds the ball.
@@ -187,7 +187,7 @@ public class StoryModeTests1
         Assert.True(game.doorMode.doorModeCheckFor("subJ_dummydoor"));
     }
 
-    // ---- Grave Rob (item 44) ----
+    // ---- Grave Rob ----
 
     static graveMode startGrave(Harness h)
     {
@@ -245,7 +245,7 @@ public class StoryModeTests1
         Assert.False(game.doorMode.doorModeCheckFor("subA_grave"));
     }
 
-    // ---- Hitchhiker (item 45) ----
+    // ---- Hitchhiker ----
 
     static hitchhikerMode startHitch(Harness h)
     {
@@ -317,7 +317,7 @@ public class StoryModeTests1
         Assert.Equal("KIRK", game.doorMode.doorModeGetCurrent());
     }
 
-    // ---- Woods Chase (item 46) ----
+    // ---- Woods Chase ----
 
     static woodsChaseMode startWoods(Harness h)
     {
@@ -368,7 +368,7 @@ public class StoryModeTests1
         Assert.True(game.doorMode.doorModeCheckFor("subV_franklin"));
     }
 
-    // ---- Leatherface (item 47) ----
+    // ---- Leatherface ----
 
     static leatherfaceMode startLeatherface(Harness h)
     {
@@ -435,7 +435,7 @@ public class StoryModeTests1
         Assert.True(h.ticksUntil(() => h.screen().Any(l => l.Contains("next_lit_title") && l.EndsWith(": THE FAMILY")), 50 * 8), h.report());
     }
 
-    // ---- The Cook (item 48) ----
+    // ---- The Cook ----
 
     static cookMode startCook(Harness h)
     {
@@ -494,7 +494,7 @@ public class StoryModeTests1
         Assert.True(game.doorMode.doorModeCheckFor("subI_dinner"));
     }
 
-    // ---- The Family (item 49) ----
+    // ---- The Family ----
 
     static familyMode startFamily(Harness h)
     {
@@ -566,7 +566,7 @@ public class StoryModeTests1
         Assert.Equal(1, game.players[0].extra_ball_lit);
     }
 
-    // ---- Gas Station (item 50) ----
+    // ---- Gas Station ----
 
     // Three left ramp shots (the second arms the grinder), then the diverted ball loads the
     // grinder: the mode starts at once; the ground ball goes on to the front scoop.
