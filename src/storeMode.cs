@@ -173,7 +173,7 @@ public class storeMode : Mode
         }
 
         // Slot numbers map one to one onto the logicMode upgrade counters. The same mapping
-        // appears in updateSelector and update_display and must be kept in step.
+        // appears in upgradeLevel and update_display and must be kept in step.
         switch (whichItem)
         {
             case 0:
@@ -238,25 +238,7 @@ public class storeMode : Mode
 
         game.display.update_image("item_selector", itemLoc[selectorIndex], 30);
         StringBuilder itemMods = new StringBuilder(itemName[selectorIndex]);
-        int upgrade = 0;
-        switch (selectorIndex)
-        {
-            case 0:
-                upgrade = game.logicMode.modComboWindow;
-                break;
-            case 1:
-                upgrade = game.logicMode.modClockTimer;
-                break;
-            case 2:
-                upgrade = game.logicMode.modSuperChainsaw;
-                break;
-            case 3:
-                upgrade = game.logicMode.modBallSaver;
-                break;
-            case 4:
-                upgrade = game.logicMode.modSpeedBooster;
-                break;
-        }
+        int upgrade = upgradeLevel(selectorIndex);
         // The name shows the current upgrade level, for example "CLOCK TIMER +2", once at least
         // one level is owned.
         if (upgrade > 0)
