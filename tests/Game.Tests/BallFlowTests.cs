@@ -67,13 +67,8 @@ public class BallFlowTests : System.IDisposable
         return shown?.Substring(shown.IndexOf(": ") + 2);
     }
 
-    // The board commands that pulse a coil ("WARDEN pulse coil=N", "WARDEN pulse_for_ms coil=N ms=P",
-    // "WARDEN pulse_and_hold_extended... which=N value=H", ...).
-    static List<string> pulses(Harness h, string coil)
-    {
-        string n = "=" + coilControl.getNumber(coil);
-        return h.cabinetLines().Skip(from).ToList().FindAll(l => l.StartsWith("WARDEN pulse") && (l.Contains(" coil" + n) || l.Contains(" which" + n)) && (l.EndsWith(n) || l.Contains(n + " ")));
-    }
+    // The board commands of the game that pulse a coil.
+    static List<string> pulses(Harness h, string coil) => h.pulses(coil, from);
 
     // The trough's kick moves the top ball of the stack into the shooter lane.
     static void load(Harness h, int top = 1)

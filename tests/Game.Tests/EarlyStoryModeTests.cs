@@ -163,8 +163,7 @@ public class EarlyStoryModeTests
         int mark = h.cabinetLines().Count;
         h.send("open " + magnet);
         Assert.True(sees(h, "BALL RELEASED!"), h.report());
-        string kick = "coil=" + coilControl.getNumber("rear_door_scoop");
-        Assert.True(h.realTimeUntil(() => h.cabinetLines().Skip(mark).Any(l => l.StartsWith("WARDEN pulse") && (l.EndsWith(kick) || l.Contains(kick + " "))), 3), h.report());
+        Assert.True(h.realTimeUntil(() => h.pulses("rear_door_scoop", mark).Count > 0, 3), h.report());
     }
 
     [Fact]

@@ -341,6 +341,16 @@ public sealed class Harness : IDisposable
 		return cabinetLines().Any(l => l.Contains(s));
 	}
 
+	/// <summary>
+	/// The board commands from line `from` on that pulse the coil ("WARDEN pulse coil=N", "WARDEN
+	/// pulse_for_ms coil=N ms=P", "WARDEN pulse_and_hold_extended... which=N value=H", ...).
+	/// </summary>
+	public List<string> pulses(string coil, int from = 0)
+	{
+		string n = "=" + coilControl.getNumber(coil);
+		return cabinetLines().Skip(from).ToList().FindAll(l => l.StartsWith("WARDEN pulse") && (l.Contains(" coil" + n) || l.Contains(" which" + n)) && (l.EndsWith(n) || l.Contains(n + " ")));
+	}
+
 	/// <summary>The screen, the last log lines and the cabinet's last lines, for a failed assertion.</summary>
 	public string report(int lines = 40)
 	{
