@@ -154,14 +154,12 @@ public abstract class IOFeature
         {
             UnityEngine.Debug.Log("ERROR: " + e);
             UnityEngine.Debug.Log("Saving default values");
-            // Save and Load here are called with no arguments, so a failed load from a preface
-            // folder writes and then reads the defaults in the local game_settings folder, not in
-            // the folder that was asked for. The defaults written are this instance's current
+            // The defaults written, to the folder that was asked for, are this instance's current
             // values.
-            Save();
+            Save(folderPreface, folder);
             // If the default file still cannot be read, for example because writing failed without
             // an exception or the JSON cannot be deserialized, this recursion does not stop.
-            return Load();
+            return Load(folderPreface, folder);
         }
     }
 

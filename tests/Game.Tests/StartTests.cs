@@ -17,6 +17,9 @@ public class StartTests
 	[Fact]
 	public void boots_into_attract_and_a_coin_and_start_begin_a_game()
 	{
+		// A first start: the audits are written with their defaults in their own folder.
+		Harness.install();
+		File.Delete("/game/audits/_machine_audits.json");
 		// All the machine's balls (pinballController.num_balls_total) rest in the trough at power-on.
 		using Harness h = Harness.Start(true, trough);
 
@@ -24,6 +27,7 @@ public class StartTests
 		Assert.True(h.realTimeUntil(() => h.shows("LOADING AUDIO"), 10), h.report());
 		Assert.True(h.realTimeUntil(() => h.logged("Starting ATTRACT MODE"), 60), h.report());
 		Assert.False(h.shows("HARDWARE CONNECTION ISSUE"), h.report());
+		Assert.True(File.Exists("/game/audits/_machine_audits.json"));
 		// Attract turns its screens: the grand champion follows the 12 s opening video.
 		Assert.True(h.ticksUntil(() => h.shows("GRAND CHAMPION"), 50 * 20), h.report());
 
